@@ -1,0 +1,6 @@
+using Selrotia.NetSoul.Core;
+
+namespace NetSoul.Forms
+{
+    delegate void AddWindow(User Usr, string Message, bool Encrypted);
+}

@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Drawing;
+using System.Threading;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Net;
+
+using log4net;
+
+
+namespace NetSoul
+{
+	public class PictureDownloader
+	{
+		static readonly ILog				log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType); 
+
+		public event EventHandler			PictureAvailable;
+		public event EventHandler			PictureUnavailable;
+	
+		int									_id;
+		string								_login;
+		string								_imagePath;
+		static byte[]						_noPictureData;
+		static string						_userPath;
+	
+		static PictureDownloader()
+		{
+			Stream stream = typeof(PictureDownloader).Assembly.GetManifestResourceStream("NetSoul.Ressources.nopic.jpg");
+			BinaryReader reader = new BinaryReader(stream);
+			_noPictureData = reader.ReadBytes((int)stream.Length);
+
+			_userPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\dotnetSoul\\";
+		}
+
+		public PictureDownloader()
+		{
+		}
+
+		public void Stop()
+		{
+		}
+
+		public void Get(int id, string login)
+		{
+			_id = id;
+			_login = login;
+			_imagePath = string.Format(_userPath + "\\Pictures\\{0}.jpg", _login);
+
+			if (!Directory.Exists(_userPath + "/Pictures"))
+				Directory.CreateDirectory(_userPath + "/Pictures");
+
+			ThreadPool.QueueUserWorkItem(new WaitCallback(GetThreadFunc));
+		}
+
+		protected virtual void OnPictureAvailable()
+		{
+			if (PictureAvailable != null)
+				PictureAvailable(null, null);
+		}
+		protected virtual void OnPictureUnavailable()
+		{
+			if (PictureUnavailable != null)
+				PictureUnavailable(null, null);
+		}
+		void GetThreadFunc(Object state)
+		{
+			try
+			{
+				if (log.IsDebugEnabled)
+					log.Debug("Trying : " + _imagePath);
+
+				if (File.Exists(_imagePath) && IsValidPicture(_imagePath))
+				{
+					log.Debug("OK, photo found !");
+
+					OnPictureAvailable();
+					return ;
+				}
+
+				if (log.IsDebugEnabled)
+					log.Debug("Photo not found, downloading ...");
+			
+				WebClient wc = new WebClient();
+				wc.DownloadFile("http://www.school.example/intra/photo.php?login=" + _login, _imagePath);
+
+				if (IsValidPicture(_imagePath))
+				{
+					if (log.IsDebugEnabled)
+						log.Debug("Download ok !");
+
+					OnPictureAvailable();
+				}
+				else
+				{
+					File.Delete(_imagePath);
+
+					if (log.IsDebugEnabled)
+						log.DebugFormat("Downloaded file {0} is not valid !", _imagePath);
+
+					OnPictureUnavailable();
+				}
+			}
+			catch (Exception ex)
+			{
+				if (log.IsDebugEnabled)
+					log.Debug(ex.ToString());
+
+				OnPictureUnavailable();
+			}
+		}
+
+		bool IsValidPicture(string fileName)
+		{
+			try
+			{
+				using (Stream stream2 = new FileStream(fileName, FileMode.Open))
+				{
+					BinaryReader reader = new BinaryReader(stream2);
+					byte[] buffer1 = reader.ReadBytes((int)stream2.Length);
+
+					if (buffer1.Length == _noPictureData.Length)
+					{
+						bool found = false;
+
+						for (int i = 0; i < buffer1.Length; i++)
+							if (buffer1[i] != _noPictureData[i])
+							{
+								found = true;
+								break;
+							}
+
+						if (!found)
+							return false;
+					}
+				}
+
+				using (FileStream stream = File.OpenRead(fileName))
+				{
+					Bitmap bmp = new Bitmap(stream);
+				}
+
+				return true;
+			}
+			catch 
+			{ 
+				File.Delete(fileName);
+			}
+
+			return false;
+		}
+
+	}
+}
