@@ -13,6 +13,11 @@ namespace Selrotia.NetSoul.Core
 		/// <summary>
 		/// SOCKS5 connect signal is sent through a proxy socket.
 		/// </summary>
-		Socks5
+		Socks5,
+
+		/// <summary>
+		/// HTTP/1.1 connection; Connect resolves no proxy address for it.
+		/// </summary>
+		HTTP_1_1
 	}
 }

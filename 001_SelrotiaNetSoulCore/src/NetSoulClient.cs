@@ -18,9 +18,6 @@ using Microsoft.Win32;
 using log4net;
 
 using Selrotia.NetSoul;
-using Selrotia.NetSoul.HookService;
-using Selrotia.NetSoul.Plugin;
-using Selrotia.NetSoul.Plugin.Implementation;
 using Selrotia.NetSoul.Core.UserConfigService;
 
 namespace Selrotia.NetSoul.Core {
@@ -1551,7 +1548,7 @@ namespace Selrotia.NetSoul.Core {
 						}
 
 						ArrayList groups = new ArrayList();
-						foreach (Selrotia.NetSoul.Group group in this.Groups) {
+						foreach (Selrotia.NetSoul.Core.Group group in this.Groups) {
 							GroupInfo info = new GroupInfo();
 							info.Name = group.Name;
 							groups.Add(info);
