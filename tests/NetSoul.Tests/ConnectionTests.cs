@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using Selrotia.NetSoul.Core;
 using Xunit;
 
@@ -11,14 +9,9 @@ namespace NetSoul.Tests
 		[Fact]
 		public void ConnectWithoutServerRaisesConnectionFailed()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-
 			NetSoulClient client = new NetSoulClient();
 			client.Configuration.Server = "127.0.0.1";
-			client.Configuration.Port = port;
+			client.Configuration.Port = StandIn.FreePort();
 			bool failed = false;
 			client.ConnectionFailed += delegate { failed = true; };
 
