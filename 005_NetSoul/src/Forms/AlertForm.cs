@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Selrotia.NetSoul.Core;
 using Selrotia.NetSoul.UI;
-using HtmlEditor;
 
 using log4net;
 
