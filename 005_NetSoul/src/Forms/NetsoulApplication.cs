@@ -1,12 +1,9 @@
 using System.Windows.Forms;
 using Selrotia;
 using Selrotia.NetSoul.UI;
-using Selrotia.NetSoul.UI.Handlers;
 using System.Web;
-using Selrotia.NetSoul.UI.ClientCommands;
 using Selrotia.NetSoul.Plugin;
 using Selrotia.NetSoul.Core;
-using Selrotia.NetSoul.UI.WhoisManagment;
 
 namespace NetSoul.Forms
 {

@@ -1,5 +1,5 @@
 using log4net.Layout;
-using log4net.spi;
+using log4net.Core;
 
 namespace NetSoul.Logging
 {
