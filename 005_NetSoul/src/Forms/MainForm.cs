@@ -1,4 +1,21 @@
 using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+
+using log4net;
+using log4net.Config;
+using log4net.Layout;
+using Microsoft.Win32;
+
+using Selrotia.NetSoul.Core;
+using Selrotia.NetSoul.UI;
+using NetSoul.Forms.Controls;
+using NetSoul.Logging;
+using TD.SandBar;
 
 namespace NetSoul.Forms
 {
@@ -11,4 +28,685 @@ namespace NetSoul.Forms
 	internal delegate void ConnectionOK();
 	internal delegate void DelegatePictureOK();
 	internal delegate void ShowTaskBarNotificationHandler(string title, string message, EventHandler contentClick);
+
+	/// <summary>
+	/// The main window: holds the client, the contact list, the chat managers and the plugins.
+	/// </summary>
+	public class MainForm : Form, IUserInterface
+	{
+		private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+		/// <summary>
+		/// Edition name looked up in the update feed.
+		/// </summary>
+		private const string EditionName = "dotnetSoul";
+
+		private NetSoulClient _nsClient;
+		private GuiConfiguration _configuration;
+		private SoundHandler _soundHandler;
+		private ChatWindowManager _chatWindowManager;
+		private ChatRoomManager _chatRoomManager;
+		private VersionChecker _versionChecker;
+		private ArrayList _plugins = new ArrayList();
+		private bool _exiting = false;
+		private string _installFile;
+
+		private SimpleUserListControl userList;
+		private StatusBar statusBar;
+		private StatusBarPanel statusBarMessage;
+		private NotifyIcon notifyIcon;
+		private MenuBar menuBar;
+		private MenuBarItem menuItemFile;
+		private MenuButtonItem menuItemConnect;
+		private MenuButtonItem menuItemDisconnect;
+		private MenuButtonItem menuItemOptions;
+		private MenuButtonItem menuItemExit;
+		private MenuBarItem menuItemState;
+		private MenuButtonItem menuItemActive;
+		private MenuButtonItem menuItemAway;
+		private MenuButtonItem menuItemLocked;
+		private MenuBarItem menuItemChat;
+		private MenuButtonItem menuItemNewRoom;
+		private MenuBarItem menuItemPlugins;
+		private ContextMenuBarItem contactMenu;
+		private MenuButtonItem menuItemOpenChat;
+		private MenuButtonItem menuItemSendFile;
+
+		public MainForm()
+		{
+			InitializeComponent();
+
+			GUILogAppender appender = new GUILogAppender(new PatternLayout("%message"));
+			appender.ActivateOptions();
+			BasicConfigurator.Configure(appender);
+			GUILogAppender.EventLog += new GUILogAppender.EventLogHandler(OnEventLog);
+
+			_nsClient = new NetSoulClient();
+			try
+			{
+				_nsClient.LoadConfiguration();
+			}
+			catch (NotImplementedException e)
+			{
+				log.Info("Configuration not loaded: " + e.Message);
+			}
+
+			_configuration = GuiConfiguration.Load();
+			_soundHandler = new SoundHandler();
+			LoadSounds();
+
+			_chatWindowManager = new ChatWindowManager(this, _nsClient, _configuration);
+			_chatRoomManager = new ChatRoomManager(_nsClient);
+			_chatRoomManager.RoomInvitation += new SyncProxy(this, new SyncEventHandler(OnRoomInvitation));
+
+			userList.Configuration = _configuration;
+			userList.NsClient = _nsClient;
+
+			_nsClient.Connected += new SyncProxy(this, new SyncEventHandler(OnConnected));
+			_nsClient.ConnectionFailed += new SyncProxy(this, new SyncEventHandler(OnConnectionFailed));
+			_nsClient.ConnectionLost += new SyncProxy(this, new SyncEventHandler(OnConnectionLost));
+			_nsClient.PasswordVerificationFailed += new SyncProxy(this, new SyncEventHandler(OnPasswordVerificationFailed));
+			_nsClient.NewMail += new SyncProxy(this, new SyncEventHandler(OnNewMail));
+			_nsClient.ContactOnline += new SyncProxy(this, new SyncEventHandler(OnContactOnline));
+			_nsClient.ContactOffline += new SyncProxy(this, new SyncEventHandler(OnContactOffline));
+			_nsClient.MessageReceived += new SyncProxy(this, new SyncEventHandler(OnMessageReceived));
+			_nsClient.UserListUpdated += new SyncProxy(this, new SyncEventHandler(OnUserListUpdated));
+
+			LoadPlugins();
+			ApplyOptionChanges();
+
+			if (_configuration.CheckForNewVersions)
+			{
+				_versionChecker = new VersionChecker(EditionName);
+				_versionChecker.NewVersionAvailable += new SyncProxy(this, new SyncEventHandler(OnNewVersionAvailable));
+			}
+		}
+
+		#region Windows Form Designer generated code
+		private void InitializeComponent()
+		{
+			this.userList = new SimpleUserListControl();
+			this.statusBar = new StatusBar();
+			this.statusBarMessage = new StatusBarPanel();
+			this.notifyIcon = new NotifyIcon();
+			this.menuBar = new MenuBar();
+			this.menuItemFile = new MenuBarItem();
+			this.menuItemConnect = new MenuButtonItem();
+			this.menuItemDisconnect = new MenuButtonItem();
+			this.menuItemOptions = new MenuButtonItem();
+			this.menuItemExit = new MenuButtonItem();
+			this.menuItemState = new MenuBarItem();
+			this.menuItemActive = new MenuButtonItem();
+			this.menuItemAway = new MenuButtonItem();
+			this.menuItemLocked = new MenuButtonItem();
+			this.menuItemChat = new MenuBarItem();
+			this.menuItemNewRoom = new MenuButtonItem();
+			this.menuItemPlugins = new MenuBarItem();
+			this.contactMenu = new ContextMenuBarItem();
+			this.menuItemOpenChat = new MenuButtonItem();
+			this.menuItemSendFile = new MenuButtonItem();
+			((System.ComponentModel.ISupportInitialize)(this.statusBarMessage)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// menuBar
+			// 
+			this.menuBar.Items.AddRange(new ToolStripItem[] {
+																this.menuItemFile,
+																this.menuItemState,
+																this.menuItemChat,
+																this.menuItemPlugins});
+			this.menuBar.Name = "menuBar";
+			// 
+			// menuItemFile
+			// 
+			this.menuItemFile.MenuItems.Insert(0, this.menuItemConnect);
+			this.menuItemFile.MenuItems.Insert(1, this.menuItemDisconnect);
+			this.menuItemFile.MenuItems.Insert(2, this.menuItemOptions);
+			this.menuItemFile.MenuItems.Insert(3, this.menuItemExit);
+			this.menuItemFile.Text = "&File";
+			this.menuItemConnect.Text = "&Connect";
+			this.menuItemConnect.Activate += new EventHandler(this.OnMenuConnect);
+			this.menuItemDisconnect.Text = "&Disconnect";
+			this.menuItemDisconnect.Activate += new EventHandler(this.OnMenuDisconnect);
+			this.menuItemOptions.BeginGroup = true;
+			this.menuItemOptions.Text = "&Options...";
+			this.menuItemOptions.Activate += new EventHandler(this.OnMenuOptions);
+			this.menuItemExit.BeginGroup = true;
+			this.menuItemExit.Text = "E&xit";
+			this.menuItemExit.Activate += new EventHandler(this.OnMenuExit);
+			// 
+			// menuItemState
+			// 
+			this.menuItemState.MenuItems.Insert(0, this.menuItemActive);
+			this.menuItemState.MenuItems.Insert(1, this.menuItemAway);
+			this.menuItemState.MenuItems.Insert(2, this.menuItemLocked);
+			this.menuItemState.Text = "&State";
+			this.menuItemActive.Text = "&Active";
+			this.menuItemActive.Activate += new EventHandler(this.OnMenuState);
+			this.menuItemAway.Text = "A&way";
+			this.menuItemAway.Activate += new EventHandler(this.OnMenuState);
+			this.menuItemLocked.Text = "&Locked";
+			this.menuItemLocked.Activate += new EventHandler(this.OnMenuState);
+			// 
+			// menuItemChat
+			// 
+			this.menuItemChat.MenuItems.Insert(0, this.menuItemNewRoom);
+			this.menuItemChat.Text = "&Chat";
+			this.menuItemNewRoom.Text = "&New chat room";
+			this.menuItemNewRoom.Activate += new EventHandler(this.OnMenuNewRoom);
+			// 
+			// menuItemPlugins
+			// 
+			this.menuItemPlugins.Text = "&Plugins";
+			// 
+			// contactMenu
+			// 
+			this.contactMenu.MenuItems.Insert(0, this.menuItemOpenChat);
+			this.contactMenu.MenuItems.Insert(1, this.menuItemSendFile);
+			this.menuItemOpenChat.Text = "&Open chat";
+			this.menuItemOpenChat.Activate += new EventHandler(this.OnMenuOpenChat);
+			this.menuItemSendFile.Text = "&Send file...";
+			this.menuItemSendFile.Activate += new EventHandler(this.OnMenuSendFile);
+			// 
+			// userList
+			// 
+			this.userList.ContextMenu = this.contactMenu;
+			this.userList.Dock = DockStyle.Fill;
+			this.userList.Name = "userList";
+			this.userList.ContactDoubleClick += new EventHandler(this.OnContactDoubleClick);
+			// 
+			// statusBar
+			// 
+			this.statusBar.Panels.Add(this.statusBarMessage);
+			this.statusBar.ShowPanels = true;
+			this.statusBarMessage.AutoSize = StatusBarPanelAutoSize.Spring;
+			this.statusBarMessage.Text = "Disconnected";
+			// 
+			// notifyIcon
+			// 
+			this.notifyIcon.Text = ".netSoul";
+			this.notifyIcon.Click += new EventHandler(this.OnNotifyIconClick);
+			// 
+			// MainForm
+			// 
+			this.ClientSize = new Size(436, 470);
+			this.Controls.Add(this.userList);
+			this.Controls.Add(this.menuBar);
+			this.Controls.Add(this.statusBar);
+			this.Name = "MainForm";
+			this.Text = ".netSoul";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
+			this.Closed += new EventHandler(this.MainForm_Closed);
+			this.Load += new EventHandler(this.MainForm_Load);
+			((System.ComponentModel.ISupportInitialize)(this.statusBarMessage)).EndInit();
+			this.ResumeLayout(false);
+		}
+		#endregion
+
+		#region Options accessors
+
+		public NetSoulClient NsClient
+		{
+			get { return _nsClient; }
+		}
+
+		public GuiConfiguration Configuration
+		{
+			get { return _configuration; }
+		}
+
+		public string VersionString
+		{
+			get { return _nsClient.VersionString; }
+		}
+
+		public SoundHandler SoundHandler
+		{
+			get { return _soundHandler; }
+		}
+
+		public ChatWindowManager ChatWindowManager
+		{
+			get { return _chatWindowManager; }
+		}
+
+		/// <summary>
+		/// Saves the GUI configuration, the sound files and the client's configuration.
+		/// </summary>
+		public void SaveGUIConfiguration()
+		{
+			_configuration.Save();
+
+			RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\dotnetSoul\Sounds");
+			foreach (SoundHandler.SoundEventClass sound in _soundHandler.SoundEventList)
+			{
+				key.SetValue(sound.EventName, sound.Filename);
+			}
+			key.Close();
+
+			try
+			{
+				_nsClient.SaveConfiguration();
+			}
+			catch (NotImplementedException e)
+			{
+				log.Info("Configuration not saved: " + e.Message);
+			}
+		}
+
+		/// <summary>
+		/// Applies the options to this window, the contact list and the open chats.
+		/// </summary>
+		public void ApplyOptionChanges()
+		{
+			this.TopMost = _configuration.AlwaysOnTop;
+			this.Opacity = _configuration.Opacity;
+			userList.Font = _configuration.ContactListFont;
+			userList.BackColor = _configuration.Colors.ListBackgroundColor;
+			if (_nsClient.IsConnected)
+			{
+				userList.ListRefresh();
+			}
+			_chatWindowManager.BroadcastStyleUpdate();
+		}
+
+		public void Reconnect()
+		{
+			Disconnect();
+			Connect();
+		}
+
+		#endregion
+
+		#region IUserInterface Members
+
+		public IStatusBarItem AddStatusBarItem()
+		{
+			StatusBarPanel panel = new StatusBarPanel();
+			statusBar.Panels.Add(panel);
+			return new StatusBarPanelWrapper(panel);
+		}
+
+		public Control Control
+		{
+			get { return this; }
+		}
+
+		#endregion
+
+		private void LoadSounds()
+		{
+			RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\dotnetSoul\Sounds");
+			if (key == null)
+			{
+				return;
+			}
+			foreach (SoundHandler.SoundEventClass sound in _soundHandler.SoundEventList)
+			{
+				sound.Filename = (string)key.GetValue(sound.EventName, "");
+			}
+			key.Close();
+		}
+
+		/// <summary>
+		/// Creates every IPlugin found in the DLLs of the Plugins folder beside the program.
+		/// </summary>
+		private void LoadPlugins()
+		{
+			string pluginPath = Path.Combine(Application.StartupPath, "Plugins");
+			if (!Directory.Exists(pluginPath))
+			{
+				return;
+			}
+			foreach (string file in Directory.GetFiles(pluginPath, "*.dll"))
+			{
+				try
+				{
+					foreach (Type type in Assembly.LoadFrom(file).GetTypes())
+					{
+						if (typeof(IPlugin).IsAssignableFrom(type) && !type.IsAbstract)
+						{
+							IPlugin plugin = (IPlugin)Activator.CreateInstance(type);
+							plugin.Init(new NetsoulApplication(this));
+							plugin.FillMainMenu(new MenuBarItemWrapper(menuItemPlugins));
+
+							MenuButtonItem item = new MenuButtonItem();
+							item.Text = plugin.Description;
+							item.Tag = plugin;
+							item.Activate += new EventHandler(OnMenuPlugin);
+							menuItemPlugins.MenuItems.Insert(menuItemPlugins.MenuItems.Count, item);
+
+							_plugins.Add(plugin);
+							log.Info("Plugin loaded: " + plugin.Name);
+						}
+					}
+				}
+				catch (Exception e)
+				{
+					log.Error("Could not load plugin " + file + ": " + e.Message);
+				}
+			}
+		}
+
+		private IPlugin FindPlugin(string name)
+		{
+			foreach (IPlugin plugin in _plugins)
+			{
+				if (plugin.Name == name)
+				{
+					return plugin;
+				}
+			}
+			return null;
+		}
+
+		private void Connect()
+		{
+			if (_configuration.AskLocationWhenSigningUp)
+			{
+				string location = AskLocation(_nsClient.Configuration.Location);
+				if (location == null)
+				{
+					return;
+				}
+				_nsClient.Configuration.Location = location;
+			}
+			statusBarMessage.Text = "Connecting...";
+			_nsClient.BeginConnect(null, null);
+		}
+
+		private void Disconnect()
+		{
+			_nsClient.Close();
+			userList.Clear();
+			statusBarMessage.Text = "Disconnected";
+		}
+
+		/// <summary>
+		/// Asks the location to connect from; null when the user cancels.
+		/// </summary>
+		private string AskLocation(string location)
+		{
+			using (Form dialog = new Form())
+			{
+				TextBox text = new TextBox();
+				Button ok = new Button();
+				dialog.Text = "Location";
+				dialog.ClientSize = new Size(240, 56);
+				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
+				text.Bounds = new Rectangle(4, 4, 232, 20);
+				text.Text = location;
+				ok.Bounds = new Rectangle(160, 28, 76, 24);
+				ok.Text = "OK";
+				ok.DialogResult = DialogResult.OK;
+				dialog.Controls.Add(text);
+				dialog.Controls.Add(ok);
+				dialog.AcceptButton = ok;
+				return dialog.ShowDialog(this) == DialogResult.OK ? text.Text : null;
+			}
+		}
+
+		private void PlaySound(SoundEvents soundEvent)
+		{
+			if (!_configuration.DisableSounds)
+			{
+				_soundHandler.Play(soundEvent);
+			}
+		}
+
+		private void ShowOptions()
+		{
+			using (Options options = new Options(_nsClient, this))
+			{
+				options.ShowDialog(this);
+			}
+		}
+
+		#region Window events
+
+		private void MainForm_Load(object sender, EventArgs e)
+		{
+			notifyIcon.Icon = this.Icon;
+			notifyIcon.Visible = true;
+			if (_configuration.MinimizeOnStartup)
+			{
+				this.WindowState = FormWindowState.Minimized;
+			}
+
+			string login = _nsClient.Configuration.Login;
+			if (login == null || login.Length == 0 || login == "unknown")
+			{
+				this.BeginInvoke(new NoParamHandler(ShowOptions));
+			}
+			else if (_nsClient.Configuration.Password != null && _nsClient.Configuration.Password.Length != 0)
+			{
+				this.BeginInvoke(new DelegateConnect(Connect));
+			}
+		}
+
+		private void MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (!_exiting && !_configuration.ExitWithCross)
+			{
+				e.Cancel = true;
+				this.Hide();
+			}
+		}
+
+		private void MainForm_Closed(object sender, EventArgs e)
+		{
+			foreach (IPlugin plugin in _plugins)
+			{
+				IDisposable disposable = plugin as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			_chatWindowManager.Dispose();
+			_nsClient.Close();
+			notifyIcon.Visible = false;
+			if (_installFile != null)
+			{
+				Process.Start(_installFile);
+			}
+		}
+
+		private void OnNotifyIconClick(object sender, EventArgs e)
+		{
+			this.Show();
+			this.WindowState = FormWindowState.Normal;
+			this.Activate();
+		}
+
+		private void OnEventLog(string message)
+		{
+			if (this.IsHandleCreated)
+			{
+				this.BeginInvoke(new OneParamHandler(ShowStatus), new object[] { message });
+			}
+		}
+
+		private void ShowStatus(object message)
+		{
+			statusBarMessage.Text = (string)message;
+		}
+
+		#endregion
+
+		#region Menu events
+
+		private void OnMenuConnect(object sender, EventArgs e)
+		{
+			Connect();
+		}
+
+		private void OnMenuDisconnect(object sender, EventArgs e)
+		{
+			Disconnect();
+		}
+
+		private void OnMenuOptions(object sender, EventArgs e)
+		{
+			ShowOptions();
+		}
+
+		private void OnMenuExit(object sender, EventArgs e)
+		{
+			_exiting = true;
+			this.Close();
+		}
+
+		private void OnMenuState(object sender, EventArgs e)
+		{
+			if (sender == menuItemAway)
+			{
+				_nsClient.CurrentState = nsState.Away;
+			}
+			else if (sender == menuItemLocked)
+			{
+				_nsClient.CurrentState = nsState.Locked;
+			}
+			else
+			{
+				_nsClient.CurrentState = nsState.Active;
+			}
+			menuItemActive.Checked = sender == menuItemActive;
+			menuItemAway.Checked = sender == menuItemAway;
+			menuItemLocked.Checked = sender == menuItemLocked;
+		}
+
+		private void OnMenuNewRoom(object sender, EventArgs e)
+		{
+			ChatRoom room = _chatRoomManager.CreateRoom();
+			new ChatWindow(_nsClient, _configuration, null, false, room).Show();
+		}
+
+		private void OnMenuPlugin(object sender, EventArgs e)
+		{
+			((IPlugin)((MenuButtonItem)sender).Tag).ShowConfig(new object[0]);
+		}
+
+		private void OnMenuOpenChat(object sender, EventArgs e)
+		{
+			if (userList.SelectedContact != null)
+			{
+				_chatWindowManager.OpenChatWindow(userList.SelectedContact.Login, true);
+			}
+		}
+
+		/// <summary>
+		/// Hands the contact's session to the file transfer plugin, which sends to its address.
+		/// </summary>
+		private void OnMenuSendFile(object sender, EventArgs e)
+		{
+			IPlugin fileTransfer = FindPlugin("FileTransfert");
+			if (fileTransfer != null && userList.SelectedContact != null && userList.SelectedContact.MostSignificantUser != null)
+			{
+				fileTransfer.ShowConfig(new object[] { userList.SelectedContact.MostSignificantUser });
+			}
+		}
+
+		private void OnContactDoubleClick(object sender, EventArgs e)
+		{
+			_chatWindowManager.OpenChatWindow(((ContactClickEventArg)e).Login, true);
+		}
+
+		#endregion
+
+		#region Client events
+
+		private void OnConnected(object sender, EventArgs e)
+		{
+			statusBarMessage.Text = "Connected as " + _nsClient.Configuration.Login;
+			PlaySound(SoundEvents.EventConnect);
+		}
+
+		private void OnConnectionFailed(object sender, EventArgs e)
+		{
+			statusBarMessage.Text = "Connection failed";
+		}
+
+		private void OnConnectionLost(object sender, EventArgs e)
+		{
+			userList.Clear();
+			statusBarMessage.Text = "Connection lost";
+			PlaySound(SoundEvents.EventDisconnect);
+		}
+
+		private void OnPasswordVerificationFailed(object sender, EventArgs e)
+		{
+			statusBarMessage.Text = "Wrong login or password";
+			MessageBox.Show(this, "The server refused the login or the password.", ".netSoul", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+		}
+
+		private void OnNewMail(object sender, EventArgs e)
+		{
+			NewMailEventArgs mail = (NewMailEventArgs)e;
+			notifyIcon.ShowBalloonTip(5000, "New mail from " + mail.Sender, mail.Subject, ToolTipIcon.Info);
+			PlaySound(SoundEvents.EventNewMail);
+		}
+
+		private void OnContactOnline(object sender, EventArgs e)
+		{
+			PlaySound(SoundEvents.EventContactOnline);
+		}
+
+		private void OnContactOffline(object sender, EventArgs e)
+		{
+			PlaySound(SoundEvents.EventContactOffline);
+		}
+
+		private void OnMessageReceived(object sender, EventArgs e)
+		{
+			PlaySound(SoundEvents.EventIncomingMessage);
+		}
+
+		private void OnUserListUpdated(object sender, EventArgs e)
+		{
+			_nsClient.BeginGetUserListFromServer();
+		}
+
+		private void OnRoomInvitation(object sender, EventArgs e)
+		{
+			RoomInvitationEventArgs invitation = (RoomInvitationEventArgs)e;
+			ChatRoom room = _chatRoomManager.FindChatRoom(invitation.RoomId);
+			if (room == null)
+			{
+				return;
+			}
+			string message = _nsClient.UserList.GetPrettyNameFromLogin(invitation.Login) + " invites you to a chat room. Join it?";
+			if (MessageBox.Show(this, message, ".netSoul", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+			{
+				room.Join();
+				new ChatWindow(_nsClient, _configuration, null, false, room).Show();
+			}
+			else
+			{
+				room.Dispose();
+			}
+		}
+
+		private void OnNewVersionAvailable(object sender, EventArgs e)
+		{
+			NewVersionEventArgs version = (NewVersionEventArgs)e;
+			string message = string.Format("Version {0} of {1:d} is available:\r\n{2}\r\n\r\nInstall it now?", version.Version, version.ReleaseDate, version.Description);
+			if (MessageBox.Show(this, message, ".netSoul", MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
+			{
+				_installFile = version.File;
+				this.BeginInvoke(new DelegateExitForInstall(ExitForInstall));
+			}
+		}
+
+		/// <summary>
+		/// Closes the program; the downloaded file is started once the window is closed.
+		/// </summary>
+		private void ExitForInstall()
+		{
+			_exiting = true;
+			this.Close();
+		}
+
+		#endregion
+	}
 }

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Selrotia;
 using Selrotia.NetSoul.UI;
 using System.Web;
-using Selrotia.NetSoul.Plugin;
 using Selrotia.NetSoul.Core;
 
 namespace NetSoul.Forms
