@@ -544,7 +544,7 @@ namespace NetSoul.Forms
             if (bMessageMe == true)
             {
                 htmlView.AppendText("Time", string.Format("[{0}] ", DateTime.Now.ToLongTimeString()));
-                htmlView.AppendTextLine("meText", CreateHtmlImagedString("* " + peerLogin + message));
+                htmlView.AppendRawHtml(string.Format("<span id=\"meText\">{0}</span><br>", CreateHtmlImagedString("* " + peerLogin + message)));
                 AddToHistory(_user.Login, string.Format("[{0}] - {1}\r\n", DateTime.Now.ToLongTimeString(), peerLogin + message));
             }
             else
@@ -556,7 +556,7 @@ namespace NetSoul.Forms
                 htmlView.AppendText(cssClass, string.Format("{0}", peerLogin));
                 htmlView.AppendText("", string.Format(" : ", peerLogin));
                 cssClass = user == _nsClient.Configuration.Login ? "myText" : "PeerText";
-                htmlView.AppendTextLine(cssClass, CreateHtmlImagedString(message));
+                htmlView.AppendRawHtml(string.Format("<span id=\"{0}\">{1}</span><br>", cssClass, CreateHtmlImagedString(message)));
                 // History is keyed by this window's contact login, so in a room with no contact
                 // nothing is logged on this branch.
                 if (_user != null)
@@ -603,7 +603,7 @@ namespace NetSoul.Forms
                     string        line;
                     while ((line = sr.ReadLine()) != null)
                         history.Append(line).Append("\r\n");
-                    htmlView.AppendText("history", CreateHtmlImagedString(history.ToString()));
+                    htmlView.AppendRawHtml(string.Format("<span id=\"history\">{0}</span>", CreateHtmlImagedString(history.ToString())));
                     htmlView.AppendRawHtml("<hr/>");
                 }
                 textBox1.Focus();
@@ -710,7 +710,8 @@ namespace NetSoul.Forms
             if (_user != null)
                 Init();
             RefreshStyleSheet();
-            ShowRecentLog(_user.Login);
+            if (_user != null)
+                ShowRecentLog(_user.Login);
         }
 
         private void button1_Click(object PSender, System.EventArgs PE)
