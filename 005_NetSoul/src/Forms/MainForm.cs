@@ -229,7 +229,7 @@ namespace NetSoul.Forms
 			// 
 			// MainForm
 			// 
-			this.ClientSize = new Size(436, 470);
+			this.ClientSize = new Size(436, 480);
 			this.Controls.Add(this.userList);
 			this.Controls.Add(this.menuBar);
 			this.Controls.Add(this.statusBar);
