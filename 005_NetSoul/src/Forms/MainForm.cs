@@ -76,6 +76,9 @@ namespace NetSoul.Forms
 		{
 			InitializeComponent();
 
+			// Options reads the Run key, which every Windows user has; Mono's registry starts empty.
+			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
+
 			GUILogAppender appender = new GUILogAppender(new PatternLayout("%message"));
 			appender.ActivateOptions();
 			BasicConfigurator.Configure(appender);
