@@ -274,6 +274,19 @@ namespace NetSoul.Forms
 		}
 
 		/// <summary>
+		/// Options' slider sets the window's opacity live; it is kept in the configuration too.
+		/// </summary>
+		public new double Opacity
+		{
+			get { return base.Opacity; }
+			set
+			{
+				base.Opacity = value;
+				_configuration.Opacity = value;
+			}
+		}
+
+		/// <summary>
 		/// Saves the GUI configuration, the sound files and the client's configuration.
 		/// </summary>
 		public void SaveGUIConfiguration()
@@ -303,7 +316,7 @@ namespace NetSoul.Forms
 		public void ApplyOptionChanges()
 		{
 			this.TopMost = _configuration.AlwaysOnTop;
-			this.Opacity = _configuration.Opacity;
+			base.Opacity = _configuration.Opacity;
 			userList.Font = _configuration.ContactListFont;
 			userList.BackColor = _configuration.Colors.ListBackgroundColor;
 			if (_nsClient.IsConnected)
