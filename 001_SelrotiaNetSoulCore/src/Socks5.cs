@@ -39,7 +39,8 @@ namespace Selrotia.NetSoul.Core
 			{
 			
 				//Use defaut encoding for string literals
-				BinaryWriter writer = new BinaryWriter(nwStream, Encoding.Default);
+				//Buffered and flushed before each read, so each message leaves in one segment
+				BinaryWriter writer = new BinaryWriter(new BufferedStream(nwStream), Encoding.Default);
 			
 				BinaryReader reader = new BinaryReader(nwStream, Encoding.Default);
      
@@ -70,6 +71,7 @@ namespace Selrotia.NetSoul.Core
 					+----+--------+
 					Result: {0x05(The protocol version)}{0x00/0x02(Answer)}
 				*/
+				writer.Flush();
 				byte[] ret = reader.ReadBytes(2);
 				if(ret.Length != 2)
 					throw new SocksException("Socks: Bad response received from proxy server.");
@@ -93,10 +95,13 @@ namespace Selrotia.NetSoul.Core
 					0x80  - 0xFE = Reserved for private use
 					0xFF = No acceptable methods
 				*/
-				if(userName.Length != 0)
+				if(ret[1] == 0x02)
 				{
+					//VER 0x01, then ULEN UNAME PLEN PASSWD (Write(string) puts the length first)
+					writer.Write( (byte)0x01 );
 					writer.Write( userName );
 					writer.Write( password );
+					writer.Flush();
 					ret = reader.ReadBytes(2);
 
 
@@ -154,6 +159,7 @@ namespace Selrotia.NetSoul.Core
 				*/
 				
 				//read acnowledgement
+				writer.Flush();
 				ret = reader.ReadBytes(10);
 				if(ret[1] != 0)
 				{
