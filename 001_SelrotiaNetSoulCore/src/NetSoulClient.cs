@@ -918,14 +918,16 @@ namespace Selrotia.NetSoul.Core {
 					foreach (UserContainer contact in UserList) {
 						contact.Clear();
 					}
-				}
 
-				// Contacts are cleared before the connector is dropped, and any exception is
-				// logged rather than thrown, so this can run again after a lost connection.
-				_connected = false;
-				if (_connector != null) {
-					_connector.Dispose();
-					_connector = null;
+					// Contacts are cleared before the connector is dropped, and any exception is
+					// logged rather than thrown, so this can run again after a lost connection.
+					// The connector is dropped under the list lock, so a refresh holding that lock
+					// never queues a command on a disposed connector.
+					_connected = false;
+					if (_connector != null) {
+						_connector.Dispose();
+						_connector = null;
+					}
 				}
 			} catch (Exception e) {
 				_log.Error("Exception Caugh : " + e.ToString());

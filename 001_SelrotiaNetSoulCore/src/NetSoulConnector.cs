@@ -26,7 +26,7 @@ namespace Selrotia.NetSoul.Core
         private TcpClient _client;
         private StreamReader _reader;
         private StreamWriter _writer;
-        private static bool _connected = false;
+        private bool _connected = false;
 
         private bool _disposed = false;
 
