@@ -1,0 +1,313 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using Selrotia.NetSoul.Core;
+using Xunit;
+
+namespace NetSoul.Tests
+{
+	/// <summary>
+	/// The protocol jobs of NetSoulClient against the NetSoul server stand-in (accounts from
+	/// stubs/NetSoulServer/accounts.txt).
+	/// </summary>
+	public class ProtocolTests
+	{
+		private static NetSoulClient Client(StandIn server, string login, string password)
+		{
+			NetSoulClient client = new NetSoulClient();
+			client.Configuration.Server = "127.0.0.1";
+			client.Configuration.Port = server.Port;
+			client.Configuration.Login = login;
+			client.Configuration.Password = password;
+			return client;
+		}
+
+		/// <summary>
+		/// Connects and waits for the contact list refresh that Connect starts in the background.
+		/// </summary>
+		private static NetSoulClient LogIn(StandIn server, string login, string password)
+		{
+			NetSoulClient client = Client(server, login, password);
+			ManualResetEvent listed = new ManualResetEvent(false);
+			EventHandler onListed = delegate { listed.Set(); };
+			client.RefreshList += onListed;
+			client.Connect();
+			Wait(listed);
+			client.RefreshList -= onListed;
+			return client;
+		}
+
+		/// <summary>
+		/// Adds contacts after Connect, as Options does, and refreshes the list.
+		/// </summary>
+		private static void AddContacts(NetSoulClient client, params string[] logins)
+		{
+			foreach (string login in logins)
+			{
+				client.UserList.Add(new UserContainer(login, login, ""));
+			}
+			client.RefreshContactList();
+		}
+
+		private static void Wait(WaitHandle handle)
+		{
+			Assert.True(handle.WaitOne(10000), "The event was not raised.");
+		}
+
+		[Fact]
+		public void LogInRaisesConnected()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = Client(server, "alice_a", "alice-pass"))
+			{
+				ManualResetEvent connected = new ManualResetEvent(false);
+				alice.Connected += delegate { connected.Set(); };
+
+				alice.Connect();
+
+				Wait(connected);
+				Assert.True(alice.IsConnected);
+			}
+		}
+
+		[Fact]
+		public void WrongPasswordRaisesPasswordVerificationFailed()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = Client(server, "alice_a", "bob-pass"))
+			{
+				bool failed = false;
+				alice.PasswordVerificationFailed += delegate { failed = true; };
+
+				Assert.ThrowsAny<Exception>(delegate { alice.Connect(); });
+
+				Assert.True(failed);
+				Assert.False(alice.IsConnected);
+			}
+		}
+
+		[Fact]
+		public void OnlineContactsGetTheirSessions()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+			{
+				bool listed = false;
+				alice.RefreshList += delegate { listed = true; };
+
+				AddContacts(alice, "bob_b", "carol_c");
+
+				Assert.True(listed);
+				Assert.Equal(1, alice.UserList.GetContainerFromLogin("bob_b").Count);
+				Assert.Equal(0, alice.UserList.GetContainerFromLogin("carol_c").Count);
+			}
+		}
+
+		[Fact]
+		public void ContactLoggingInAndOutRaisesOnlineAndOffline()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+			{
+				ManualResetEvent online = new ManualResetEvent(false);
+				ManualResetEvent offline = new ManualResetEvent(false);
+				alice.ContactOnline += delegate(object sender, EventArgs e) { if (((ContactActionEventArgs)e).User.Login == "bob_b") online.Set(); };
+				alice.ContactOffline += delegate(object sender, EventArgs e) { if (((ContactActionEventArgs)e).User.Login == "bob_b") offline.Set(); };
+				AddContacts(alice, "bob_b");
+
+				using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+				{
+					Wait(online);
+				}
+
+				Wait(offline);
+			}
+		}
+
+		[Fact]
+		public void StateChangeReachesWatchingContact()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+			{
+				ManualResetEvent away = new ManualResetEvent(false);
+				alice.ContactStateChanged += delegate(object sender, EventArgs e)
+				{
+					User user = alice.UserList.GetUserFromId(((ContactActionEventArgs)e).UserID);
+					if (user != null && user.Login == "bob_b" && user.State == "away")
+					{
+						away.Set();
+					}
+				};
+				AddContacts(alice, "bob_b");
+
+				bob.CurrentState = nsState.Away;
+
+				Wait(away);
+			}
+		}
+
+		[Fact]
+		public void MessageArrivesWithTheSameText()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+			{
+				const string text = "Salut Bob, ça va ? 100% (sûr) !";
+				ManualResetEvent received = new ManualResetEvent(false);
+				MessageReceivedEventArgs message = null;
+				bob.MessageReceived += delegate(object sender, EventArgs e)
+				{
+					message = (MessageReceivedEventArgs)e;
+					received.Set();
+				};
+
+				alice.SendMessage("bob_b", text, false);
+
+				Wait(received);
+				Assert.Equal(text, message.Message);
+				Assert.Equal("alice_a", message.User.Login);
+			}
+		}
+
+		[Fact]
+		public void TypingNoticesArrive()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+			{
+				ManualResetEvent typing = new ManualResetEvent(false);
+				ManualResetEvent cancelled = new ManualResetEvent(false);
+				bob.ContactTypingMessage += delegate(object sender, EventArgs e) { if (((TypingMessageEventArgs)e).User == "alice_a") typing.Set(); };
+				bob.ContactTypingCancelled += delegate(object sender, EventArgs e) { if (((TypingMessageEventArgs)e).User == "alice_a") cancelled.Set(); };
+
+				alice.SendTypingMessage("bob_b");
+				Wait(typing);
+				alice.SendTypingCancel("bob_b");
+
+				Wait(cancelled);
+			}
+		}
+
+		[Fact]
+		public void UserMessageReachesItsHandler()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+			{
+				string text = Guid.NewGuid() + " une salle à deux";
+				ManualResetEvent received = new ManualResetEvent(false);
+				CustomUserMessageEventArgs message = null;
+				bob.RegisterUserMessageHandler("Netsoul_RoomMessage", delegate(object sender, EventArgs e)
+				{
+					message = (CustomUserMessageEventArgs)e;
+					received.Set();
+				});
+
+				alice.SendUserMessage("bob_b", "Netsoul_RoomMessage", text);
+
+				Wait(received);
+				Assert.Equal("alice_a", message.User);
+				Assert.Equal(text, message.Message);
+			}
+		}
+
+		[Fact]
+		public void NewMailNoticeRaisesNewMail()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+			{
+				ManualResetEvent mail = new ManualResetEvent(false);
+				NewMailEventArgs notice = null;
+				bob.NewMail += delegate(object sender, EventArgs e)
+				{
+					notice = (NewMailEventArgs)e;
+					mail.Set();
+				};
+
+				// What a mail notifier logged in as dave_d sends: "new_mail -f <sender> (<subject>)".
+				using (TcpClient tcp = new TcpClient("127.0.0.1", server.Port))
+				{
+					StreamReader reader = new StreamReader(tcp.GetStream());
+					StreamWriter writer = new StreamWriter(tcp.GetStream());
+					writer.AutoFlush = true;
+					string[] hello = reader.ReadLine().Split(' ');
+					writer.WriteLine("ext_user_log dave_d " + Utils.MD5Hash(hello[2] + "-" + hello[3] + "/" + hello[4] + "dave-pass") + " mail mail");
+					Assert.StartsWith("rep 002", reader.ReadLine());
+					writer.WriteLine("user_cmd msg_user bob_b new_mail -f =?utf-8?Q?Ren=C3=A9?=%20%3Crene@mail.example%3E %28=?utf-8?B?UsOpdW5pb24gw6AgMTRo?=%29");
+
+					Wait(mail);
+				}
+				Assert.Equal("René <rene@mail.example>", notice.Sender);
+				Assert.Equal("Réunion à 14h", notice.Subject);
+			}
+		}
+
+		/// <summary>
+		/// Starts microsocks on a free port and waits until it accepts.
+		/// </summary>
+		private static Process StartProxy(int port, string arguments)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("microsocks", "-i 127.0.0.1 -p " + port + " " + arguments);
+			info.UseShellExecute = false;
+			Process proxy = Process.Start(info);
+			for (int i = 0; i < 100; i++)
+			{
+				try
+				{
+					using (new TcpClient("127.0.0.1", port))
+					{
+						return proxy;
+					}
+				}
+				catch (SocketException)
+				{
+					Thread.Sleep(100);
+				}
+			}
+			proxy.Kill();
+			throw new InvalidOperationException("microsocks did not start.");
+		}
+
+		[Theory]
+		[InlineData("", "", "")]
+		[InlineData("-u proxyuser -P proxypass", "proxyuser", "proxypass")]
+		[InlineData("", "proxyuser", "proxypass")]
+		public void Socks5ReachesTheServer(string proxyArguments, string user, string password)
+		{
+			int proxyPort = StandIn.FreePort();
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			{
+				Process proxy = StartProxy(proxyPort, proxyArguments);
+				try
+				{
+					using (NetSoulClient alice = Client(server, "alice_a", "alice-pass"))
+					{
+						alice.Configuration.ConnectMethod = ConnectMethod.Socks5;
+						alice.Configuration.ProxyAddress = "127.0.0.1";
+						alice.Configuration.ProxyPort = proxyPort;
+						alice.Configuration.ProxyUsername = user;
+						alice.Configuration.ProxyPassword = password;
+
+						alice.Connect();
+
+						Assert.True(alice.IsConnected);
+					}
+				}
+				finally
+				{
+					proxy.Kill();
+					proxy.WaitForExit();
+				}
+			}
+		}
+	}
+}
