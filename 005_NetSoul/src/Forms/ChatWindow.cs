@@ -596,8 +596,9 @@ namespace NetSoul.Forms
                     // Only the last 1024 bytes (or the whole file if it is shorter) are replayed;
                     // for a 5000-byte log the read starts at byte 3976.
                     sr.BaseStream.Seek(-Math.Min(1024, sr.BaseStream.Length), System.IO.SeekOrigin.End);
-                    // Read partial line, garbage left
-                    sr.ReadLine();
+                    // Read partial line, garbage left (a shorter file is read whole)
+                    if (sr.BaseStream.Position > 0)
+                        sr.ReadLine();
                     // Read rest of history
                     StringBuilder history = new StringBuilder();
                     string        line;
