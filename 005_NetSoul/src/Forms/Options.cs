@@ -1812,7 +1812,7 @@ namespace NetSoul.Forms
 		}
 		private void linkLabel2_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			tabControl1.SelectedIndex = 2;
+			tabControl1.SelectedIndex = 3;
 		}
 		private void linkLabel3_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
@@ -1826,7 +1826,7 @@ namespace NetSoul.Forms
 		}
 		private void linkLabel5_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			tabControl1.SelectedIndex = 3;
+			tabControl1.SelectedIndex = 2;
 		}
 		private void linkLabel6_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
