@@ -694,8 +694,9 @@ namespace NetSoul.Forms
 			string message = _nsClient.UserList.GetPrettyNameFromLogin(invitation.Login) + " invites you to a chat room. Join it?";
 			if (MessageBox.Show(this, message, ".netSoul", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
-				room.Join();
+				// The window follows the room before the join brings the member list.
 				new ChatWindow(_nsClient, _configuration, null, false, room).Show();
+				room.Join();
 			}
 			else
 			{
