@@ -27,7 +27,7 @@ namespace NetSoul.Tests
 		/// <summary>
 		/// Connects and waits for the contact list refresh that Connect starts in the background.
 		/// </summary>
-		private static NetSoulClient LogIn(StandIn server, string login, string password)
+		internal static NetSoulClient LogIn(StandIn server, string login, string password)
 		{
 			NetSoulClient client = Client(server, login, password);
 			ManualResetEvent listed = new ManualResetEvent(false);
@@ -42,7 +42,7 @@ namespace NetSoul.Tests
 		/// <summary>
 		/// Adds contacts after Connect, as Options does, and refreshes the list.
 		/// </summary>
-		private static void AddContacts(NetSoulClient client, params string[] logins)
+		internal static void AddContacts(NetSoulClient client, params string[] logins)
 		{
 			foreach (string login in logins)
 			{

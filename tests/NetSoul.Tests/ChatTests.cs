@@ -1,0 +1,311 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using NetSoul.Forms;
+using NetSoul.Forms.Controls;
+using onlyconnect;
+using Selrotia.NetSoul.Core;
+using Selrotia.NetSoul.UI;
+using TD.SandBar;
+using Xunit;
+
+namespace NetSoul.Tests
+{
+	/// <summary>
+	/// Chat windows change the current folder and pump their own thread: they run alone.
+	/// </summary>
+	[CollectionDefinition("Chat windows", DisableParallelization = true)]
+	public class ChatWindowsCollection
+	{
+	}
+
+	/// <summary>
+	/// The chat jobs between two users' programs on the NetSoul server stand-in, each program
+	/// built as MainForm builds it.
+	/// </summary>
+	[Collection("Chat windows")]
+	public class ChatTests
+	{
+		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		[Fact]
+		public void MessageShowsInBothProgramsWithItsSmileyAndLinkAndThePeerSeesTyping()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (Program bob = new Program(server, "bob_b", "bob-pass"))
+			using (Program alice = new Program(server, "alice_a", "alice-pass"))
+			{
+				ProtocolTests.AddContacts(alice.Client, "bob_b");
+				ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
+				string link = "http://www.example.org/" + Guid.NewGuid();
+
+				Send(toBob, "Hi :-) see " + link);
+
+				Until(() => Find(bob.Chats, "alice_a") != null && Html(Find(bob.Chats, "alice_a")).Contains(link));
+				foreach (ChatWindow window in new ChatWindow[] { toBob, Find(bob.Chats, "alice_a") })
+				{
+					Assert.Contains("Hi <span class=\"smileyImage\" title=\":-)\"", Html(window));
+					Assert.Contains("see <a href=\"" + link + "\">" + link + "</a>", Html(window));
+				}
+
+				TextBox bobsText = (TextBox) Field(Find(bob.Chats, "alice_a"), "textBox1");
+				bobsText.Text = "Hello";
+				Until(() => Status(toBob) == "bob_b is typing a message ...");
+				bobsText.Text = "";
+				Until(() => Status(toBob) == "bob_b");
+			}
+		}
+
+		[Fact]
+		public void LoggedConversationShowsWhenTheWindowOpensAgain()
+		{
+			string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "dotnetSoul", "Logs", "bob_b.txt");
+			bool existed = File.Exists(log);
+			try
+			{
+				using (StandIn server = new StandIn("NetSoulServer.exe"))
+				using (Program bob = new Program(server, "bob_b", "bob-pass"))
+				using (Program alice = new Program(server, "alice_a", "alice-pass"))
+				{
+					alice.Configuration.EnableLogging = true;
+					string mine = Guid.NewGuid().ToString(), theirs = Guid.NewGuid().ToString();
+					ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
+					Send(toBob, mine);
+					Until(() => Find(bob.Chats, "alice_a") != null);
+					Send(Find(bob.Chats, "alice_a"), theirs);
+					Until(() => Html(toBob).Contains(theirs));
+
+					toBob.Close();
+					string history = Html(alice.Chats.OpenChatWindow("bob_b", true));
+
+					Assert.Contains(mine, history);
+					Assert.Contains(theirs, history);
+					Assert.Contains("alice_a : " + mine, File.ReadAllText(log));
+				}
+			}
+			finally
+			{
+				if (!existed)
+				{
+					File.Delete(log);
+				}
+			}
+		}
+
+		[Fact]
+		public void RoomMembersSeeTheListEachOthersMessagesAndWhoLeft()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (Program bob = new Program(server, "bob_b", "bob-pass"))
+			using (Program alice = new Program(server, "alice_a", "alice-pass"))
+			{
+				ProtocolTests.AddContacts(alice.Client, "bob_b", "carol_c");
+				// What MainForm does on Chat > New chat room, and when Bob accepts the invitation.
+				using (ChatWindow aliceRoom = RoomWindow(alice, alice.Rooms.CreateRoom()))
+				{
+					ChatWindow bobRoom = null;
+					bob.Rooms.RoomInvitation += new SyncProxy(bob.Window, delegate(object sender, EventArgs e)
+					{
+						ChatRoom room = bob.Rooms.FindChatRoom(((RoomInvitationEventArgs) e).RoomId);
+						bobRoom = RoomWindow(bob, room);
+						room.Join();
+					});
+					// The Invite button; Alice picks what the invitation form lists.
+					string listed = null;
+					PickInvitees(aliceRoom, delegate(string contacts) { listed = contacts; });
+					((ButtonItem) Field(aliceRoom, "buttonItemInviteUsers")).PerformClick();
+					Assert.Equal("bob_b", listed);
+
+					Until(() => bobRoom != null && MemberList(bobRoom) == "bob_b alice_a" && MemberList(aliceRoom) == "alice_a bob_b");
+					string hello = Guid.NewGuid().ToString(), hi = Guid.NewGuid().ToString();
+					Send(aliceRoom, hello);
+					Send(bobRoom, hi);
+					Until(() => Html(bobRoom).Contains("<span id=\"PeerText\">" + hello));
+					Until(() => Html(aliceRoom).Contains("<span id=\"PeerText\">" + hi));
+
+					bobRoom.Close();
+					Until(() => Html(aliceRoom).Contains("bob_b has left the room."));
+					Assert.Equal("alice_a", MemberList(aliceRoom));
+				}
+			}
+		}
+
+		[Fact]
+		public void MessageFromAnIgnoredLoginOpensNoWindowAndIsLogged()
+		{
+			string log = Path.Combine(Application.StartupPath, "Logs", "Ignored List _log.txt");
+			string folder = Environment.CurrentDirectory;
+			// EntryPoint runs the program from its own folder, where its Logs folder ships.
+			Environment.CurrentDirectory = Application.StartupPath;
+			try
+			{
+				using (StandIn server = new StandIn("NetSoulServer.exe"))
+				using (Program bob = new Program(server, "bob_b", "bob-pass"))
+				using (Program alice = new Program(server, "alice_a", "alice-pass"))
+				{
+					// What Options' ignore list adds.
+					bob.Chats.IgnoreList.Add(new User("alice_a", false));
+					string text = Guid.NewGuid().ToString();
+
+					Send(alice.Chats.OpenChatWindow("bob_b", true), text);
+
+					Until(() => File.Exists(log) && File.ReadAllText(log).Contains("\r\n" + text + "\r\n"));
+					Assert.Null(Find(bob.Chats, "alice_a"));
+				}
+			}
+			finally
+			{
+				Environment.CurrentDirectory = folder;
+			}
+		}
+
+		[Fact]
+		public void StyleChosenInOptionsAppliesToOpenChats()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (Program alice = new Program(server, "alice_a", "alice-pass"))
+			{
+				ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
+				ChatWindow toCarol = alice.Chats.OpenChatWindow("carol_c", true);
+
+				// What Options does with the chosen style sheet on OK.
+				alice.Configuration.ChatWindowCSS = "blue.css";
+				alice.Chats.BroadcastStyleUpdate();
+
+				foreach (ChatWindow window in new ChatWindow[] { toBob, toCarol })
+				{
+					Assert.Equal(Path.Combine(Application.StartupPath, "Styles", "blue.css"), ((HtmlZoneControl) Field(window, "htmlView")).CSSFile.Replace('\\', '/'));
+				}
+			}
+		}
+
+		/// <summary>
+		/// One user's program: the client logged in, its main window, its options and the chat
+		/// managers built on them as MainForm builds them.
+		/// </summary>
+		private sealed class Program : IDisposable
+		{
+			public readonly NetSoulClient Client;
+			public readonly Form Window = new Form();
+			public readonly GuiConfiguration Configuration = new GuiConfiguration();
+			public readonly ChatWindowManager Chats;
+			public readonly ChatRoomManager Rooms;
+
+			public Program(StandIn server, string login, string password)
+			{
+				Client = ProtocolTests.LogIn(server, login, password);
+				Window.Show();
+				Chats = new ChatWindowManager(Window, Client, Configuration);
+				Rooms = new ChatRoomManager(Client);
+			}
+
+			public void Dispose()
+			{
+				Chats.Dispose();
+				Window.Dispose();
+				Client.Dispose();
+			}
+		}
+
+		private static ChatWindow RoomWindow(Program program, ChatRoom room)
+		{
+			ChatWindow window = (ChatWindow) Activator.CreateInstance(typeof(ChatWindow), Members, null, new object[] { program.Client, program.Configuration, null, false, room }, null);
+			window.Show();
+			return window;
+		}
+
+		/// <summary>
+		/// Once the invitation form shows, tells what it lists and invites them all.
+		/// </summary>
+		private static void PickInvitees(Control owner, Action<string> listed)
+		{
+			owner.BeginInvoke(new MethodInvoker(delegate
+			{
+				foreach (Form form in Application.OpenForms)
+				{
+					InviteUsersForm invite = form as InviteUsersForm;
+					if (invite != null && invite.Visible)
+					{
+						CheckedListBox contacts = (CheckedListBox) Field(invite, "checkedListBoxUsers");
+						string[] logins = new string[contacts.Items.Count];
+						for (int i = 0; i < logins.Length; i++)
+						{
+							logins[i] = ((UserContainer) contacts.Items[i]).Login;
+							contacts.SetItemChecked(i, true);
+						}
+						listed(string.Join(" ", logins));
+						invite.DialogResult = DialogResult.OK;
+						return;
+					}
+				}
+				PickInvitees(owner, listed);
+			}));
+		}
+
+		/// <summary>
+		/// Types the text in the window's box and presses Enter.
+		/// </summary>
+		private static void Send(ChatWindow window, string text)
+		{
+			((TextBox) Field(window, "textBox1")).Text = text;
+			typeof(Control).GetMethod("OnKeyPress", Members).Invoke(window, new object[] { new KeyPressEventArgs('\r') });
+		}
+
+		/// <summary>
+		/// The window the manager has open for a contact, or null.
+		/// </summary>
+		private static ChatWindow Find(ChatWindowManager chats, string login)
+		{
+			foreach (object chat in (ArrayList) Field(chats, "_chatWindowList"))
+			{
+				if (((User) Field(chat, "UserInfo")).Login == login)
+				{
+					return (ChatWindow) Field(chat, "Window");
+				}
+			}
+			return null;
+		}
+
+		private static string Html(ChatWindow window)
+		{
+			return ((HtmlEditor) Field(Field(window, "htmlView"), "htmlEditor1")).Document.body.innerHTML;
+		}
+
+		private static string Status(ChatWindow window)
+		{
+			return ((StatusBarPanel) Field(window, "statusBarMessage")).Text;
+		}
+
+		private static string MemberList(ChatWindow window)
+		{
+			ArrayList names = new ArrayList();
+			foreach (ListViewItem item in ((ListView) Field(window, "membersList")).Items)
+			{
+				names.Add(item.Text);
+			}
+			return string.Join(" ", (string[]) names.ToArray(typeof(string)));
+		}
+
+		private static object Field(object target, string name)
+		{
+			return target.GetType().GetField(name, Members).GetValue(target);
+		}
+
+		/// <summary>
+		/// Runs the thread's windows until the condition holds, ten seconds at most.
+		/// </summary>
+		private static void Until(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!done() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			Assert.True(done(), "The windows did not get there.");
+		}
+	}
+}
