@@ -121,9 +121,9 @@ namespace NetSoul.Tests
 
 					Until(() => bobRoom != null && MemberList(bobRoom) == "bob_b alice_a" && MemberList(aliceRoom) == "alice_a bob_b");
 					string hello = Guid.NewGuid().ToString(), hi = Guid.NewGuid().ToString();
-					Send(aliceRoom, hello);
+					Send(aliceRoom, "/me " + hello);
 					Send(bobRoom, hi);
-					Until(() => Html(bobRoom).Contains("<span id=\"PeerText\">" + hello));
+					Until(() => Html(bobRoom).Contains("<span id=\"meText\">* alice_a " + hello));
 					Until(() => Html(aliceRoom).Contains("<span id=\"PeerText\">" + hi));
 
 					bobRoom.Close();

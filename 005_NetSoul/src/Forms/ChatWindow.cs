@@ -545,7 +545,8 @@ namespace NetSoul.Forms
             {
                 htmlView.AppendText("Time", string.Format("[{0}] ", DateTime.Now.ToLongTimeString()));
                 htmlView.AppendRawHtml(string.Format("<span id=\"meText\">{0}</span><br>", CreateHtmlImagedString("* " + peerLogin + message)));
-                AddToHistory(_user.Login, string.Format("[{0}] - {1}\r\n", DateTime.Now.ToLongTimeString(), peerLogin + message));
+                if (_user != null)
+                    AddToHistory(_user.Login, string.Format("[{0}] - {1}\r\n", DateTime.Now.ToLongTimeString(), peerLogin + message));
             }
             else
             {
