@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Threading;
+using Selrotia.NetSoul.Core;
+using Selrotia.NetSoul.Core.UserConfigService;
 using Xunit;
 
 namespace NetSoul.Tests
@@ -15,8 +17,8 @@ namespace NetSoul.Tests
 	}
 
 	/// <summary>
-	/// The web service jobs, against the web services stand-in (stubs/WebServices). The proxy is
-	/// set in process, as Mono does from http_proxy.
+	/// The core's web service jobs, against the web services stand-in (stubs/WebServices) and the
+	/// NetSoul server stand-in. The proxy is set in process, as Mono does from http_proxy.
 	/// </summary>
 	[Collection("Web services")]
 	public sealed class WebServicesTests : IDisposable
@@ -42,6 +44,24 @@ namespace NetSoul.Tests
 			_web.Dispose();
 		}
 
+		private static NetSoulClient Client(StandIn server, string login, string password)
+		{
+			NetSoulClient client = new NetSoulClient();
+			client.Configuration.Server = "127.0.0.1";
+			client.Configuration.Port = server.Port;
+			client.Configuration.Login = login;
+			client.Configuration.Password = password;
+			return client;
+		}
+
+		private static NetSoulClient LogIn(StandIn server, string login, string password)
+		{
+			NetSoulClient client = Client(server, login, password);
+			client.Connect();
+			Assert.True(client.IsConnected);
+			return client;
+		}
+
 		private static void Wait(WaitHandle handle)
 		{
 			Assert.True(handle.WaitOne(10000), "The event was not raised.");
@@ -60,6 +80,99 @@ namespace NetSoul.Tests
 		private static string Data(string name)
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
+		}
+
+		[Fact]
+		public void ConnectTakesTheNewerServerList()
+		{
+			UserInfo bob = new UserInfo();
+			bob.Login = "bob_b";
+			bob.Alias = "Bob";
+			bob.Group = "Friends";
+			GroupInfo friends = new GroupInfo();
+			friends.Name = "Friends";
+			UserList stored = new UserList();
+			stored.Users = new UserInfo[] { bob };
+			stored.Groups = new GroupInfo[] { friends };
+			Assert.True(new UserConfig().SetUserList("alice_a", stored));
+
+			ManualResetEvent refreshed = new ManualResetEvent(false);
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = Client(server, "alice_a", "alice-pass"))
+			{
+				alice.RefreshList += delegate
+				{
+					if (alice.UserList.GetContainerFromLogin("bob_b") != null)
+					{
+						refreshed.Set();
+					}
+				};
+				alice.Connect();
+
+				Wait(refreshed);
+				Assert.Equal("Bob", alice.UserList.GetContainerFromLogin("bob_b").Alias);
+				Assert.Equal("Friends", ((Group)alice.Groups[0]).Name);
+			}
+		}
+
+		[Fact]
+		public void UploadStoresTheListAndTellsOtherSessions()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient first = LogIn(server, "alice_a", "alice-pass"))
+			using (NetSoulClient second = LogIn(server, "alice_a", "alice-pass"))
+			{
+				ManualResetEvent updated = new ManualResetEvent(false);
+				second.UserListUpdated += delegate { updated.Set(); };
+
+				first.UserList.Add(new UserContainer("bob_b", "Bob", "Friends"));
+				first.Groups.Add(new Group("Friends"));
+				first.BeginUploadUserListToServer();
+
+				Wait(updated);
+				UserList stored = new UserConfig().GetUserList("alice_a");
+				Assert.Equal("bob_b", stored.Users[0].Login);
+				Assert.Equal("Friends", stored.Groups[0].Name);
+			}
+		}
+
+		[Fact]
+		public void ListFetchWithTheServiceDownRaisesGetUserListFailed()
+		{
+			_web.Dispose();
+			ManualResetEvent failed = new ManualResetEvent(false);
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = Client(server, "alice_a", "alice-pass"))
+			{
+				alice.GetUserListFailed += delegate { failed.Set(); };
+				alice.Connect();
+
+				Wait(failed);
+			}
+		}
+
+		[Fact]
+		public void LoginLocationComesFromTheDownloadedLocations()
+		{
+			string locations = Path.Combine(UserFolder(), "locations.xml");
+			long served = new FileInfo(Data("locations.xml")).Length;
+			File.Delete(locations);
+
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			{
+				using (LogIn(server, "alice_a", "alice-pass"))
+				{
+					for (int i = 0; i < 100 && !(File.Exists(locations) && new FileInfo(locations).Length == served); i++)
+					{
+						Thread.Sleep(100);
+					}
+				}
+
+				using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+				{
+					Assert.Contains(alice.GetUserList("alice_a"), delegate(User session) { return session.Host == "This machine"; });
+				}
+			}
 		}
 
 		[Fact]
