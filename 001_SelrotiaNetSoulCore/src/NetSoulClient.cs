@@ -922,9 +922,11 @@ namespace Selrotia.NetSoul.Core {
 					// Contacts are cleared before the connector is dropped, and any exception is
 					// logged rather than thrown, so this can run again after a lost connection.
 					// The connector is dropped under the list lock, so a refresh holding that lock
-					// never queues a command on a disposed connector.
+					// never queues a command on a disposed connector. Its end, which Dispose raises
+					// as a lost connection, no longer concerns this client or its next connector.
 					_connected = false;
 					if (_connector != null) {
+						_connector.ConnectionLost -= new System.EventHandler(this.OnConnectorConnectionLost);
 						_connector.Dispose();
 						_connector = null;
 					}

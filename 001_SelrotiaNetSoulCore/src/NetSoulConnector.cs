@@ -381,7 +381,7 @@ namespace Selrotia.NetSoul.Core
                                     //stock message (not end)
                                     data.Append(line).Append("\n");
                                 }
-                            } while (!done);
+                            } while (!done && !_disposed);
 
                             item.ResponseBody = data.ToString();
                             item.ResponseCode = line;
