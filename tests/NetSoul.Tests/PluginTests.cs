@@ -1,0 +1,313 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using NetSoul.Forms;
+using Selrotia.NetSoul.Core;
+using Selrotia.NetSoul.UI;
+using Xunit;
+
+namespace NetSoul.Tests
+{
+	/// <summary>
+	/// The plugins' jobs, as the main window loads them from the Plugins folder beside the
+	/// tests. The file transfer receiver holds the fixed port 4243 while a window is open, so
+	/// the windows of these tests are opened one at a time.
+	/// </summary>
+	[Collection("Main window")]
+	public class PluginTests
+	{
+		private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+
+		/// <summary>
+		/// Shows a main window; with a password it logs in to the stand-in and waits until it has.
+		/// </summary>
+		private static MainForm Start(StandIn server, string login, string password)
+		{
+			MainForm form = new MainForm();
+			form.NsClient.Configuration.Server = "127.0.0.1";
+			form.NsClient.Configuration.Port = server == null ? StandIn.FreePort() : server.Port;
+			form.NsClient.Configuration.Login = login;
+			form.NsClient.Configuration.Password = password;
+			form.Show();
+			Pump(delegate { return password.Length == 0 || form.NsClient.IsConnected; });
+			return form;
+		}
+
+		/// <summary>
+		/// File > Exit: closes the window and disposes its plugins.
+		/// </summary>
+		private static void Exit(MainForm form)
+		{
+			((ToolStripItem)Field(form, "menuItemExit")).PerformClick();
+		}
+
+		private static void Pump(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(15);
+			while (!done())
+			{
+				Assert.True(DateTime.Now < end, "Timed out.");
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		/// <summary>
+		/// Waits until what the window was asked to do before now has run on its thread.
+		/// </summary>
+		private static void Drain(Control form)
+		{
+			bool drained = false;
+			form.BeginInvoke(new MethodInvoker(delegate { drained = true; }));
+			Pump(delegate { return drained; });
+		}
+
+		/// <summary>
+		/// The open windows; tests of other classes may open some meanwhile on their threads.
+		/// </summary>
+		private static ArrayList OpenForms()
+		{
+			return new ArrayList(Application.OpenForms);
+		}
+
+		/// <summary>
+		/// The open window of the given type, or whose text is the given one.
+		/// </summary>
+		private static Form OpenForm(string typeOrText)
+		{
+			foreach (Form form in OpenForms())
+			{
+				if (form.GetType().Name == typeOrText || form.Text == typeOrText)
+				{
+					return form;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Whether a window shows a label holding the text.
+		/// </summary>
+		private static bool Shown(string text)
+		{
+			foreach (Form form in OpenForms())
+			{
+				foreach (Control control in form.Controls)
+				{
+					if (control is Label && control.Text.IndexOf(text) >= 0)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Runs an action on the first window of the type (or text) to open, from within the
+		/// modal loop the code under test runs.
+		/// </summary>
+		private static System.Windows.Forms.Timer Answer(string typeOrText, Action<Form> answer)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				Form dialog = OpenForm(typeOrText);
+				if (dialog != null && dialog.Visible)
+				{
+					timer.Dispose();
+					answer(dialog);
+				}
+			};
+			timer.Start();
+			return timer;
+		}
+
+		private static object Field(object target, string name)
+		{
+			return target.GetType().GetField(name, Hidden | BindingFlags.Public).GetValue(target);
+		}
+
+		private static void Click(object target, string button)
+		{
+			((Button)Field(target, button)).PerformClick();
+		}
+
+		private static void SendMailNotice(StandIn server, string login, string subject)
+		{
+			using (TcpClient tcp = new TcpClient("127.0.0.1", server.Port))
+			{
+				StreamReader reader = new StreamReader(tcp.GetStream());
+				StreamWriter writer = new StreamWriter(tcp.GetStream());
+				writer.AutoFlush = true;
+				string[] hello = reader.ReadLine().Split(' ');
+				writer.WriteLine("ext_user_log dave_d " + Utils.MD5Hash(hello[2] + "-" + hello[3] + "/" + hello[4] + "dave-pass") + " mail mail");
+				reader.ReadLine();
+				writer.WriteLine("user_cmd msg_user " + login + " new_mail -f carol@mail.example %28" + subject + "%29");
+			}
+		}
+
+		[Fact]
+		public void PluginsMenuListsTheThreePlugins()
+		{
+			MainForm form = Start(null, "alice_a", "");
+			ArrayList texts = new ArrayList();
+			foreach (ToolStripItem item in ((ToolStripMenuItem)Field(form, "menuItemPlugins")).DropDownItems)
+			{
+				texts.Add(item.Text);
+			}
+			Exit(form);
+
+			texts.Sort();
+			Assert.Equal(new object[] { "Event Notifier Plugin", "File Transfert Plugin", "Network status plugin" }, texts.ToArray());
+		}
+
+		[Fact]
+		public void MailAndMessagesShowANoticeUntilTurnedOff()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = new NetSoulClient())
+			{
+				alice.Configuration.Server = "127.0.0.1";
+				alice.Configuration.Port = server.Port;
+				alice.Configuration.Login = "alice_a";
+				alice.Configuration.Password = "alice-pass";
+				alice.Connect();
+				MainForm form = Start(server, "bob_b", "bob-pass");
+				try
+				{
+					SendMailNotice(server, "bob_b", "First%20mail");
+					Pump(delegate { return Shown("First mail"); });
+					alice.SendMessage("bob_b", "First message", false);
+					Pump(delegate { return Shown("First message"); });
+
+					// Plugins > Event Notifier Plugin: both kinds turned off.
+					Answer("EventNotifier", delegate(Form settings)
+					{
+						((CheckBox)Field(settings, "checkBoxMail")).Checked = false;
+						((CheckBox)Field(settings, "checkBoxMessage")).Checked = false;
+						Click(settings, "buttonClose");
+					});
+					foreach (ToolStripItem item in ((ToolStripMenuItem)Field(form, "menuItemPlugins")).DropDownItems)
+					{
+						if (item.Text == "Event Notifier Plugin")
+						{
+							item.PerformClick();
+						}
+					}
+
+					int events = 0;
+					form.NsClient.NewMail += delegate { events++; };
+					form.NsClient.MessageReceived += delegate { events++; };
+					SendMailNotice(server, "bob_b", "Second%20mail");
+					alice.SendMessage("bob_b", "Second message", false);
+					Pump(delegate { return events == 2; });
+					Drain(form);
+					Assert.False(Shown("Second mail"));
+					Assert.False(Shown("Second message"));
+				}
+				finally
+				{
+					Exit(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void FileSentToAContactArrivesWholeWithProgress()
+		{
+			string name = Guid.NewGuid() + ".bin";
+			string source = Path.Combine(Path.GetTempPath(), name);
+			string received = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "dotnetSoul", "Received files", name);
+			byte[] content = new byte[200000];
+			new Random().NextBytes(content);
+			File.WriteAllBytes(source, content);
+			// Only one program on a machine receives: no other may hold the port.
+			TcpListener free = new TcpListener(IPAddress.Any, 4243);
+			free.Start();
+			free.Stop();
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			{
+				// The first window holds port 4243: the file is sent to it.
+				MainForm bob = Start(server, "bob_b", "bob-pass");
+				MainForm alice = Start(server, "alice_a", "alice-pass");
+				try
+				{
+					alice.NsClient.UserList.Add(new UserContainer("bob_b", "bob_b", ""));
+					alice.NsClient.RefreshContactList();
+					TreeListControl contacts = (TreeListControl)Field(Field(alice, "userList"), "viewControl");
+					Pump(delegate { return alice.NsClient.UserList.GetContainerFromLogin("bob_b").Count == 1 && contacts.Nodes.Count == 1; });
+
+					// Right-click on the contact (row 1, under its group), then "Send file...".
+					MouseEventArgs right = new MouseEventArgs(MouseButtons.Right, 1, 40, 27, 0);
+					typeof(Control).GetMethod("OnMouseDown", Hidden).Invoke(contacts, new object[] { right });
+					typeof(Control).GetMethod("OnMouseUp", Hidden).Invoke(contacts, new object[] { right });
+					((ToolStripItem)Field(alice, "menuItemSendFile")).PerformClick();
+					Form send = OpenForm("Send a file to bob_b");
+					((TextBox)Field(send, "textBoxFile")).Text = source;
+					Click(send, "buttonSend");
+
+					// The receiving side asks with a message box on its own thread: Yes is
+					// answered on that thread.
+					Pump(delegate { return OpenForm("File") != null; });
+					Form ask = OpenForm("File");
+					ask.Invoke(new MethodInvoker(delegate { ask.DialogResult = DialogResult.Yes; }));
+
+					Label sent = (Label)Field(send, "labelProgress");
+					Pump(delegate { return sent.Text == "Sent."; });
+					Form progress = OpenForm("FileReceiveDialog");
+					Label done = (Label)Field(progress, "labelProgress");
+					Pump(delegate { return done.Text == "Done: 200000 bytes."; });
+					progress.Invoke(new MethodInvoker(progress.Close));
+					send.Close();
+					Assert.Equal(content, File.ReadAllBytes(received));
+				}
+				finally
+				{
+					Exit(alice);
+					Exit(bob);
+					File.Delete(source);
+					File.Delete(received);
+					File.Delete(received + ":Zone.Identifier");
+				}
+			}
+		}
+
+		[Fact]
+		public void NetworkStatusTellsWhetherTheHostSetAnswers()
+		{
+			MainForm form = Start(null, "alice_a", "");
+			try
+			{
+				StatusBar bar = (StatusBar)Field(form, "statusBar");
+				StatusBarPanel item = bar.Panels[bar.Panels.Count - 1];
+				MethodInfo panelClick = typeof(StatusBar).GetMethod("OnPanelClick", Hidden);
+
+				string[] hosts = { "127.0.0.1", "no-such-host.invalid" };
+				string[] states = { "reachable. (", "unreachable." };
+				for (int i = 0; i < hosts.Length; i++)
+				{
+					string host = hosts[i];
+					Answer("HostConfigurationForm", delegate(Form config)
+					{
+						((TextBox)Field(config, "textBoxHostname")).Text = host;
+						Click(config, "buttonApply");
+					});
+					panelClick.Invoke(bar, new object[] { new StatusBarPanelClickEventArgs(item, MouseButtons.Left, 1, 0, 0) });
+					Pump(delegate { return item.ToolTipText.StartsWith("Host " + host + " is "); });
+					Assert.StartsWith("Host " + host + " is " + states[i], item.ToolTipText);
+				}
+			}
+			finally
+			{
+				Exit(form);
+			}
+		}
+	}
+}
