@@ -15,10 +15,8 @@ namespace NetSoul.Tests
 {
 	/// <summary>
 	/// The plugins' jobs, as the main window loads them from the Plugins folder beside the
-	/// tests. The file transfer receiver holds the fixed port 4243 while a window is open, so
-	/// the windows of these tests are opened one at a time.
+	/// tests.
 	/// </summary>
-	[Collection("Main window")]
 	public class PluginTests
 	{
 		private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;

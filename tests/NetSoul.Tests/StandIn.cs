@@ -5,6 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
+// The tests share windows, the registry, the web proxy setting and the file transfer port.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace NetSoul.Tests
 {
 	/// <summary>

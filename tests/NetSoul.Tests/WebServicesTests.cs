@@ -9,18 +9,9 @@ using Xunit;
 namespace NetSoul.Tests
 {
 	/// <summary>
-	/// Tests that change the process's web proxy run alone.
-	/// </summary>
-	[CollectionDefinition("Web services", DisableParallelization = true)]
-	public class WebServicesCollection
-	{
-	}
-
-	/// <summary>
 	/// The core's web service jobs, against the web services stand-in (stubs/WebServices) and the
 	/// NetSoul server stand-in. The proxy is set in process, as Mono does from http_proxy.
 	/// </summary>
-	[Collection("Web services")]
 	public sealed class WebServicesTests : IDisposable
 	{
 		private readonly StandIn _web;
