@@ -78,6 +78,9 @@ namespace NetSoul.Forms
 
 			// Options reads the Run key, which every Windows user has; Mono's registry starts empty.
 			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
+			// The client makes its folder when it saves its configuration, which only Windows does;
+			// the update and locations downloads are written there.
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\dotnetSoul");
 
 			GUILogAppender appender = new GUILogAppender(new PatternLayout("%message"));
 			appender.ActivateOptions();
