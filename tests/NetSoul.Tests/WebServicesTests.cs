@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using NetSoul.Forms;
 using Selrotia.NetSoul.Core;
 using Selrotia.NetSoul.Core.UserConfigService;
 using Xunit;
@@ -210,14 +213,42 @@ namespace NetSoul.Tests
 			Assert.False(olderRaised);
 		}
 
+		/// <summary>
+		/// The error dialog sends what the user typed and the stack trace, and says whether the
+		/// report went out.
+		/// </summary>
 		[Fact]
-		public void SubmitReportIsKept()
+		public void ErrorDialogSendsTheReportOrSaysItCouldNot()
 		{
 			string description = "Crashed " + Guid.NewGuid();
+			Exception error = new InvalidOperationException("outer failure", new ArgumentException("inner failure"));
 
-			new UserSupportService.UserSupportService().SubmitReport("Alice", "alice@mail.example", "Crash", description, "at NetSoul.EntryPoint.Main()");
+			Assert.Equal("The report has been sent. Thank you.", Send(error, description));
+			string reports = File.ReadAllText(Data("reports.txt"));
+			Assert.Contains(description, reports);
+			Assert.Contains("alice@mail.example", reports);
+			Assert.Contains("inner failure", reports);
 
-			Assert.Contains(description, File.ReadAllText(Data("reports.txt")));
+			_web.Dispose();
+			Assert.Equal("The report could not be sent.", Send(error, description));
+		}
+
+		private static string Send(Exception error, string description)
+		{
+			using (ExceptionForm dialog = new ExceptionForm(error))
+			{
+				dialog.Show();
+				FormField(dialog, "textBoxName").Text = "Alice";
+				FormField(dialog, "textBoxEmail").Text = "alice@mail.example";
+				FormField(dialog, "textBoxDescription").Text = description;
+				((Button)FormField(dialog, "buttonSend")).PerformClick();
+				return FormField(dialog, "labelStatus").Text;
+			}
+		}
+
+		private static Control FormField(Form form, string name)
+		{
+			return (Control)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 		}
 	}
 }
