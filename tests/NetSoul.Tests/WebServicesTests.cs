@@ -1,0 +1,254 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using NetSoul.Forms;
+using Selrotia.NetSoul.Core;
+using Selrotia.NetSoul.Core.UserConfigService;
+using Xunit;
+
+namespace NetSoul.Tests
+{
+	/// <summary>
+	/// The core's web service jobs, against the web services stand-in (stubs/WebServices) and the
+	/// NetSoul server stand-in. The proxy is set in process, as Mono does from http_proxy.
+	/// </summary>
+	public sealed class WebServicesTests : IDisposable
+	{
+		private readonly StandIn _web;
+		private readonly IWebProxy _systemProxy = WebRequest.DefaultWebProxy;
+
+		public WebServicesTests()
+		{
+			// The stand-in starts with no stored contact lists.
+			string lists = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "userlists");
+			if (Directory.Exists(lists))
+			{
+				Directory.Delete(lists, true);
+			}
+			_web = new StandIn("WebServices.exe");
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + _web.Port);
+		}
+
+		public void Dispose()
+		{
+			WebRequest.DefaultWebProxy = _systemProxy;
+			_web.Dispose();
+		}
+
+		private static NetSoulClient Client(StandIn server, string login, string password)
+		{
+			NetSoulClient client = new NetSoulClient();
+			client.Configuration.Server = "127.0.0.1";
+			client.Configuration.Port = server.Port;
+			client.Configuration.Login = login;
+			client.Configuration.Password = password;
+			return client;
+		}
+
+		private static NetSoulClient LogIn(StandIn server, string login, string password)
+		{
+			NetSoulClient client = Client(server, login, password);
+			client.Connect();
+			Assert.True(client.IsConnected);
+			return client;
+		}
+
+		private static void Wait(WaitHandle handle)
+		{
+			Assert.True(handle.WaitOne(10000), "The event was not raised.");
+		}
+
+		/// <summary>
+		/// The program's folder under ApplicationData, where the downloads go.
+		/// </summary>
+		private static string UserFolder()
+		{
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "dotnetSoul");
+			Directory.CreateDirectory(folder);
+			return folder;
+		}
+
+		private static string Data(string name)
+		{
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
+		}
+
+		[Fact]
+		public void ConnectTakesTheNewerServerList()
+		{
+			UserInfo bob = new UserInfo();
+			bob.Login = "bob_b";
+			bob.Alias = "Bob";
+			bob.Group = "Friends";
+			GroupInfo friends = new GroupInfo();
+			friends.Name = "Friends";
+			UserList stored = new UserList();
+			stored.Users = new UserInfo[] { bob };
+			stored.Groups = new GroupInfo[] { friends };
+			Assert.True(new UserConfig().SetUserList("alice_a", stored));
+
+			ManualResetEvent refreshed = new ManualResetEvent(false);
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = Client(server, "alice_a", "alice-pass"))
+			{
+				alice.RefreshList += delegate
+				{
+					if (alice.UserList.GetContainerFromLogin("bob_b") != null)
+					{
+						refreshed.Set();
+					}
+				};
+				alice.Connect();
+
+				Wait(refreshed);
+				Assert.Equal("Bob", alice.UserList.GetContainerFromLogin("bob_b").Alias);
+				Assert.Equal("Friends", ((Group)alice.Groups[0]).Name);
+			}
+		}
+
+		[Fact]
+		public void UploadStoresTheListAndTellsOtherSessions()
+		{
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient first = LogIn(server, "alice_a", "alice-pass"))
+			using (NetSoulClient second = LogIn(server, "alice_a", "alice-pass"))
+			{
+				ManualResetEvent updated = new ManualResetEvent(false);
+				second.UserListUpdated += delegate { updated.Set(); };
+
+				first.UserList.Add(new UserContainer("bob_b", "Bob", "Friends"));
+				first.Groups.Add(new Group("Friends"));
+				first.BeginUploadUserListToServer();
+
+				Wait(updated);
+				UserList stored = new UserConfig().GetUserList("alice_a");
+				Assert.Equal("bob_b", stored.Users[0].Login);
+				Assert.Equal("Friends", stored.Groups[0].Name);
+			}
+		}
+
+		[Fact]
+		public void ListFetchWithTheServiceDownRaisesGetUserListFailed()
+		{
+			_web.Dispose();
+			ManualResetEvent failed = new ManualResetEvent(false);
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (NetSoulClient alice = Client(server, "alice_a", "alice-pass"))
+			{
+				alice.GetUserListFailed += delegate { failed.Set(); };
+				alice.Connect();
+
+				Wait(failed);
+			}
+		}
+
+		[Fact]
+		public void LoginLocationComesFromTheDownloadedLocations()
+		{
+			string locations = Path.Combine(UserFolder(), "locations.xml");
+			long served = new FileInfo(Data("locations.xml")).Length;
+			File.Delete(locations);
+
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			{
+				using (LogIn(server, "alice_a", "alice-pass"))
+				{
+					for (int i = 0; i < 100 && !(File.Exists(locations) && new FileInfo(locations).Length == served); i++)
+					{
+						Thread.Sleep(100);
+					}
+				}
+
+				using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
+				{
+					Assert.Contains(alice.GetUserList("alice_a"), delegate(User session) { return session.Host == "This machine"; });
+				}
+			}
+		}
+
+		[Fact]
+		public void PictureDownloaderSavesAPhotoAndRefusesTheNoPictureImage()
+		{
+			string pictures = Path.Combine(UserFolder(), "Pictures");
+			File.Delete(Path.Combine(pictures, "alice_a.jpg"));
+			File.Delete(Path.Combine(pictures, "bob_b.jpg"));
+			ManualResetEvent available = new ManualResetEvent(false);
+			ManualResetEvent unavailable = new ManualResetEvent(false);
+			PictureDownloader alice = new PictureDownloader();
+			alice.PictureAvailable += delegate { available.Set(); };
+			PictureDownloader bob = new PictureDownloader();
+			bob.PictureUnavailable += delegate { unavailable.Set(); };
+
+			alice.Get(1, "alice_a");
+			bob.Get(2, "bob_b");
+
+			Wait(available);
+			Wait(unavailable);
+			Assert.Equal(File.ReadAllBytes(Data("photos/alice_a.jpg")), File.ReadAllBytes(Path.Combine(pictures, "alice_a.jpg")));
+			Assert.False(File.Exists(Path.Combine(pictures, "bob_b.jpg")));
+		}
+
+		[Fact]
+		public void VersionCheckerTellsOfANewerReleaseOfItsEditionOnly()
+		{
+			UserFolder();
+			bool olderRaised = false;
+			new VersionChecker("stable").NewVersionAvailable += delegate { olderRaised = true; };
+			NewVersionEventArgs newer = null;
+			ManualResetEvent raised = new ManualResetEvent(false);
+			new VersionChecker("dotnetSoul").NewVersionAvailable += delegate(object sender, EventArgs e)
+			{
+				newer = (NewVersionEventArgs)e;
+				raised.Set();
+			};
+
+			Wait(raised);
+			Assert.Equal(new Version(0, 99, 31, 0), newer.Version);
+			Assert.Equal(new DateTime(2005, 11, 20), newer.ReleaseDate);
+			Assert.Equal("Contact list kept on the server.", newer.Description);
+			Assert.Equal(File.ReadAllBytes(Data("releases/dotnetSoul-0.99.31.zip")), File.ReadAllBytes(newer.File));
+			Assert.False(olderRaised);
+		}
+
+		/// <summary>
+		/// The error dialog sends what the user typed and the stack trace, and says whether the
+		/// report went out.
+		/// </summary>
+		[Fact]
+		public void ErrorDialogSendsTheReportOrSaysItCouldNot()
+		{
+			string description = "Crashed " + Guid.NewGuid();
+			Exception error = new InvalidOperationException("outer failure", new ArgumentException("inner failure"));
+
+			Assert.Equal("The report has been sent. Thank you.", Send(error, description));
+			string reports = File.ReadAllText(Data("reports.txt"));
+			Assert.Contains(description, reports);
+			Assert.Contains("alice@mail.example", reports);
+			Assert.Contains("inner failure", reports);
+
+			_web.Dispose();
+			Assert.Equal("The report could not be sent.", Send(error, description));
+		}
+
+		private static string Send(Exception error, string description)
+		{
+			using (ExceptionForm dialog = new ExceptionForm(error))
+			{
+				dialog.Show();
+				FormField(dialog, "textBoxName").Text = "Alice";
+				FormField(dialog, "textBoxEmail").Text = "alice@mail.example";
+				FormField(dialog, "textBoxDescription").Text = description;
+				((Button)FormField(dialog, "buttonSend")).PerformClick();
+				return FormField(dialog, "labelStatus").Text;
+			}
+		}
+
+		private static Control FormField(Form form, string name)
+		{
+			return (Control)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+		}
+	}
+}
