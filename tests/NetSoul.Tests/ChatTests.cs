@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -15,18 +16,9 @@ using Xunit;
 namespace NetSoul.Tests
 {
 	/// <summary>
-	/// Chat windows change the current folder and pump their own thread: they run alone.
-	/// </summary>
-	[CollectionDefinition("Chat windows", DisableParallelization = true)]
-	public class ChatWindowsCollection
-	{
-	}
-
-	/// <summary>
 	/// The chat jobs between two users' programs on the NetSoul server stand-in, each program
 	/// built as MainForm builds it.
 	/// </summary>
-	[Collection("Chat windows")]
 	public class ChatTests
 	{
 		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -91,6 +83,41 @@ namespace NetSoul.Tests
 				if (!existed)
 				{
 					File.Delete(log);
+				}
+			}
+		}
+
+		[Fact]
+		public void InformationButtonShowsTheContactsPictureOrSaysThereIsNone()
+		{
+			string pictures = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "dotnetSoul", "Pictures");
+			IWebProxy systemProxy = WebRequest.DefaultWebProxy;
+			using (StandIn web = new StandIn("WebServices.exe"))
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			using (Program bob = new Program(server, "bob_b", "bob-pass"))
+			{
+				// The program reaches the web services through http_proxy.
+				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web.Port);
+				try
+				{
+					// Pictures fetched before are taken from the folder instead.
+					File.Delete(Path.Combine(pictures, "alice_a.jpg"));
+					File.Delete(Path.Combine(pictures, "dave_d.jpg"));
+					ChatWindow toAlice = bob.Chats.OpenChatWindow("alice_a", true);
+					Until(() => ((PictureBox) Field(toAlice, "pictureBox1")).Image != null);
+					using (ShowPictureForm alice = Information(toAlice))
+					{
+						Until(() => ((PictureBox) Field(alice, "pictureBox1")).Image != null);
+						Assert.Equal("", ((Label) Field(alice, "labelPicture")).Text);
+					}
+					using (ShowPictureForm dave = Information(bob.Chats.OpenChatWindow("dave_d", true)))
+					{
+						Until(() => ((Label) Field(dave, "labelPicture")).Text == "No picture is available for dave_d.");
+					}
+				}
+				finally
+				{
+					WebRequest.DefaultWebProxy = systemProxy;
 				}
 			}
 		}
@@ -243,6 +270,15 @@ namespace NetSoul.Tests
 				}
 				PickInvitees(owner, listed);
 			}));
+		}
+
+		/// <summary>
+		/// Clicks the window's Contact Information button; gives the form it opens.
+		/// </summary>
+		private static ShowPictureForm Information(ChatWindow window)
+		{
+			((ButtonItem) Field(window, "buttonItemContactInfos")).PerformClick();
+			return (ShowPictureForm) Field(window, "_contactInfoform");
 		}
 
 		/// <summary>
