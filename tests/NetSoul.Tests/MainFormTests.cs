@@ -84,7 +84,9 @@ namespace NetSoul.Tests
 					if (open is Options)
 					{
 						optionsShown = true;
+						// Closing changes the list: go no further in it.
 						open.Close();
+						break;
 					}
 				}
 			};
