@@ -12,6 +12,7 @@ using Selrotia.NetSoul.Core;
 using Selrotia.NetSoul.UI;
 using TD.SandBar;
 using Xunit;
+using static NetSoul.Tests.Helpers;
 
 namespace NetSoul.Tests
 {
@@ -21,8 +22,6 @@ namespace NetSoul.Tests
 	/// </summary>
 	public class ChatTests
 	{
-		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
 		[Fact]
 		public void MessageShowsInBothProgramsWithItsSmileyAndLinkAndThePeerSeesTyping()
 		{
@@ -30,13 +29,13 @@ namespace NetSoul.Tests
 			using (Program bob = new Program(server, "bob_b", "bob-pass"))
 			using (Program alice = new Program(server, "alice_a", "alice-pass"))
 			{
-				ProtocolTests.AddContacts(alice.Client, "bob_b");
+				AddContacts(alice.Client, "bob_b");
 				ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
 				string link = "http://www.example.org/" + Guid.NewGuid();
 
 				Send(toBob, "Hi :-) see " + link);
 
-				Until(() => Find(bob.Chats, "alice_a") != null && Html(Find(bob.Chats, "alice_a")).Contains(link));
+				Pump(() => Find(bob.Chats, "alice_a") != null && Html(Find(bob.Chats, "alice_a")).Contains(link));
 				foreach (ChatWindow window in new ChatWindow[] { toBob, Find(bob.Chats, "alice_a") })
 				{
 					Assert.Contains("Hi <span class=\"smileyImage\" title=\":-)\"", Html(window));
@@ -45,9 +44,9 @@ namespace NetSoul.Tests
 
 				TextBox bobsText = (TextBox) Field(Find(bob.Chats, "alice_a"), "textBox1");
 				bobsText.Text = "Hello";
-				Until(() => Status(toBob) == "bob_b is typing a message ...");
+				Pump(() => Status(toBob) == "bob_b is typing a message ...");
 				bobsText.Text = "";
-				Until(() => Status(toBob) == "bob_b");
+				Pump(() => Status(toBob) == "bob_b");
 			}
 		}
 
@@ -66,9 +65,9 @@ namespace NetSoul.Tests
 					string mine = Guid.NewGuid().ToString(), theirs = Guid.NewGuid().ToString();
 					ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
 					Send(toBob, mine);
-					Until(() => Find(bob.Chats, "alice_a") != null);
+					Pump(() => Find(bob.Chats, "alice_a") != null);
 					Send(Find(bob.Chats, "alice_a"), theirs);
-					Until(() => Html(toBob).Contains(theirs));
+					Pump(() => Html(toBob).Contains(theirs));
 
 					toBob.Close();
 					string history = Html(alice.Chats.OpenChatWindow("bob_b", true));
@@ -104,15 +103,15 @@ namespace NetSoul.Tests
 					File.Delete(Path.Combine(pictures, "alice_a.jpg"));
 					File.Delete(Path.Combine(pictures, "dave_d.jpg"));
 					ChatWindow toAlice = bob.Chats.OpenChatWindow("alice_a", true);
-					Until(() => ((PictureBox) Field(toAlice, "pictureBox1")).Image != null);
+					Pump(() => ((PictureBox) Field(toAlice, "pictureBox1")).Image != null);
 					using (ShowPictureForm alice = Information(toAlice))
 					{
-						Until(() => ((PictureBox) Field(alice, "pictureBox1")).Image != null);
+						Pump(() => ((PictureBox) Field(alice, "pictureBox1")).Image != null);
 						Assert.Equal("", ((Label) Field(alice, "labelPicture")).Text);
 					}
 					using (ShowPictureForm dave = Information(bob.Chats.OpenChatWindow("dave_d", true)))
 					{
-						Until(() => ((Label) Field(dave, "labelPicture")).Text == "No picture is available for dave_d.");
+						Pump(() => ((Label) Field(dave, "labelPicture")).Text == "No picture is available for dave_d.");
 					}
 				}
 				finally
@@ -129,7 +128,7 @@ namespace NetSoul.Tests
 			using (Program bob = new Program(server, "bob_b", "bob-pass"))
 			using (Program alice = new Program(server, "alice_a", "alice-pass"))
 			{
-				ProtocolTests.AddContacts(alice.Client, "bob_b", "carol_c");
+				AddContacts(alice.Client, "bob_b", "carol_c");
 				// What MainForm does on Chat > New chat room, and when Bob accepts the invitation.
 				using (ChatWindow aliceRoom = RoomWindow(alice, alice.Rooms.CreateRoom()))
 				{
@@ -146,15 +145,15 @@ namespace NetSoul.Tests
 					((ButtonItem) Field(aliceRoom, "buttonItemInviteUsers")).PerformClick();
 					Assert.Equal("bob_b", listed);
 
-					Until(() => bobRoom != null && MemberList(bobRoom) == "bob_b alice_a" && MemberList(aliceRoom) == "alice_a bob_b");
+					Pump(() => bobRoom != null && MemberList(bobRoom) == "bob_b alice_a" && MemberList(aliceRoom) == "alice_a bob_b");
 					string hello = Guid.NewGuid().ToString(), hi = Guid.NewGuid().ToString();
 					Send(aliceRoom, "/me " + hello);
 					Send(bobRoom, hi);
-					Until(() => Html(bobRoom).Contains("<span id=\"meText\">* alice_a " + hello));
-					Until(() => Html(aliceRoom).Contains("<span id=\"PeerText\">" + hi));
+					Pump(() => Html(bobRoom).Contains("<span id=\"meText\">* alice_a " + hello));
+					Pump(() => Html(aliceRoom).Contains("<span id=\"PeerText\">" + hi));
 
 					bobRoom.Close();
-					Until(() => Html(aliceRoom).Contains("bob_b has left the room."));
+					Pump(() => Html(aliceRoom).Contains("bob_b has left the room."));
 					Assert.Equal("alice_a", MemberList(aliceRoom));
 				}
 			}
@@ -179,7 +178,7 @@ namespace NetSoul.Tests
 
 					Send(alice.Chats.OpenChatWindow("bob_b", true), text);
 
-					Until(() => File.Exists(log) && File.ReadAllText(log).Contains("\r\n" + text + "\r\n"));
+					Pump(() => File.Exists(log) && File.ReadAllText(log).Contains("\r\n" + text + "\r\n"));
 					Assert.Null(Find(bob.Chats, "alice_a"));
 				}
 			}
@@ -223,7 +222,7 @@ namespace NetSoul.Tests
 
 			public Program(StandIn server, string login, string password)
 			{
-				Client = ProtocolTests.LogIn(server, login, password);
+				Client = LogIn(server, login, password);
 				Window.Show();
 				Chats = new ChatWindowManager(Window, Client, Configuration);
 				Rooms = new ChatRoomManager(Client);
@@ -323,25 +322,6 @@ namespace NetSoul.Tests
 				names.Add(item.Text);
 			}
 			return string.Join(" ", (string[]) names.ToArray(typeof(string)));
-		}
-
-		private static object Field(object target, string name)
-		{
-			return target.GetType().GetField(name, Members).GetValue(target);
-		}
-
-		/// <summary>
-		/// Runs the thread's windows until the condition holds, ten seconds at most.
-		/// </summary>
-		private static void Until(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-			Assert.True(done(), "The windows did not get there.");
 		}
 	}
 }

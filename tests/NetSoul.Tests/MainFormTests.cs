@@ -1,10 +1,9 @@
 using System;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using NetSoul.Forms;
 using Selrotia.NetSoul.Core;
 using Xunit;
+using static NetSoul.Tests.Helpers;
 
 namespace NetSoul.Tests
 {
@@ -13,64 +12,6 @@ namespace NetSoul.Tests
 	/// </summary>
 	public class MainFormTests
 	{
-		/// <summary>
-		/// Shows a main window whose client logs in to the stand-in, and waits until its contact
-		/// list has been listed and its fetch from the (absent) web service has failed.
-		/// </summary>
-		private static MainForm Start(StandIn server, string login, string password)
-		{
-			MainForm form = new MainForm();
-			form.NsClient.Configuration.Server = "127.0.0.1";
-			form.NsClient.Configuration.Port = server.Port;
-			form.NsClient.Configuration.Login = login;
-			form.NsClient.Configuration.Password = password;
-			bool listed = false;
-			bool fetched = false;
-			form.NsClient.RefreshList += delegate { listed = true; };
-			form.NsClient.GetUserListFailed += delegate { fetched = true; };
-			form.Show();
-			Pump(delegate { return listed && fetched; });
-			return form;
-		}
-
-		private static void Pump(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done())
-			{
-				Assert.True(DateTime.Now < end, "Timed out.");
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
-		private static void Click(MainForm form, string menuItem)
-		{
-			((ToolStripItem)typeof(MainForm).GetField(menuItem, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
-		}
-
-		/// <summary>
-		/// Exits from the File menu, then runs what the window's thread still had queued.
-		/// </summary>
-		private static void Exit(MainForm form)
-		{
-			Click(form, "menuItemExit");
-			Application.DoEvents();
-		}
-
-		private static NetSoulClient Watch(StandIn server, string login, string password, string contact)
-		{
-			NetSoulClient client = new NetSoulClient();
-			client.Configuration.Server = "127.0.0.1";
-			client.Configuration.Port = server.Port;
-			client.Configuration.Login = login;
-			client.Configuration.Password = password;
-			client.Connect();
-			client.UserList.Add(new UserContainer(contact, contact, ""));
-			client.RefreshContactList();
-			return client;
-		}
-
 		[Fact]
 		public void WithoutLoginOptionsOpens()
 		{
@@ -104,8 +45,9 @@ namespace NetSoul.Tests
 		public void StateChosenInTheMenuReachesAWatchingClient()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (NetSoulClient bob = Watch(server, "bob_b", "bob-pass", "alice_a"))
+			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
 			{
+				AddContacts(bob, "alice_a");
 				MainForm form = Start(server, "alice_a", "alice-pass");
 				UserContainer alice = bob.UserList.GetContainerFromLogin("alice_a");
 				Pump(delegate { return alice.Count == 1; });

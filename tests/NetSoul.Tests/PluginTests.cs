@@ -10,6 +10,7 @@ using NetSoul.Forms;
 using Selrotia.NetSoul.Core;
 using Selrotia.NetSoul.UI;
 using Xunit;
+using static NetSoul.Tests.Helpers;
 
 namespace NetSoul.Tests
 {
@@ -19,42 +20,6 @@ namespace NetSoul.Tests
 	/// </summary>
 	public class PluginTests
 	{
-		private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
-
-		/// <summary>
-		/// Shows a main window; with a password it logs in to the stand-in and waits until it has.
-		/// </summary>
-		private static MainForm Start(StandIn server, string login, string password)
-		{
-			MainForm form = new MainForm();
-			form.NsClient.Configuration.Server = "127.0.0.1";
-			form.NsClient.Configuration.Port = server == null ? StandIn.FreePort() : server.Port;
-			form.NsClient.Configuration.Login = login;
-			form.NsClient.Configuration.Password = password;
-			form.Show();
-			Pump(delegate { return password.Length == 0 || form.NsClient.IsConnected; });
-			return form;
-		}
-
-		/// <summary>
-		/// File > Exit: closes the window and disposes its plugins.
-		/// </summary>
-		private static void Exit(MainForm form)
-		{
-			((ToolStripItem)Field(form, "menuItemExit")).PerformClick();
-		}
-
-		private static void Pump(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(15);
-			while (!done())
-			{
-				Assert.True(DateTime.Now < end, "Timed out.");
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
 		/// <summary>
 		/// Waits until what the window was asked to do before now has run on its thread.
 		/// </summary>
@@ -127,16 +92,6 @@ namespace NetSoul.Tests
 			return timer;
 		}
 
-		private static object Field(object target, string name)
-		{
-			return target.GetType().GetField(name, Hidden | BindingFlags.Public).GetValue(target);
-		}
-
-		private static void Click(object target, string button)
-		{
-			((Button)Field(target, button)).PerformClick();
-		}
-
 		private static void SendMailNotice(StandIn server, string login, string subject)
 		{
 			using (TcpClient tcp = new TcpClient("127.0.0.1", server.Port))
@@ -170,13 +125,8 @@ namespace NetSoul.Tests
 		public void MailAndMessagesShowANoticeUntilTurnedOff()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (NetSoulClient alice = new NetSoulClient())
+			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
 			{
-				alice.Configuration.Server = "127.0.0.1";
-				alice.Configuration.Port = server.Port;
-				alice.Configuration.Login = "alice_a";
-				alice.Configuration.Password = "alice-pass";
-				alice.Connect();
 				MainForm form = Start(server, "bob_b", "bob-pass");
 				try
 				{
@@ -244,8 +194,8 @@ namespace NetSoul.Tests
 
 					// Right-click on the contact (row 1, under its group), then "Send file...".
 					MouseEventArgs right = new MouseEventArgs(MouseButtons.Right, 1, 40, 27, 0);
-					typeof(Control).GetMethod("OnMouseDown", Hidden).Invoke(contacts, new object[] { right });
-					typeof(Control).GetMethod("OnMouseUp", Hidden).Invoke(contacts, new object[] { right });
+					typeof(Control).GetMethod("OnMouseDown", Members).Invoke(contacts, new object[] { right });
+					typeof(Control).GetMethod("OnMouseUp", Members).Invoke(contacts, new object[] { right });
 					((ToolStripItem)Field(alice, "menuItemSendFile")).PerformClick();
 					Form send = OpenForm("Send a file to bob_b");
 					((TextBox)Field(send, "textBoxFile")).Text = source;
@@ -285,7 +235,7 @@ namespace NetSoul.Tests
 			{
 				StatusBar bar = (StatusBar)Field(form, "statusBar");
 				StatusBarPanel item = bar.Panels[bar.Panels.Count - 1];
-				MethodInfo panelClick = typeof(StatusBar).GetMethod("OnPanelClick", Hidden);
+				MethodInfo panelClick = typeof(StatusBar).GetMethod("OnPanelClick", Members);
 
 				string[] hosts = { "127.0.0.1", "no-such-host.invalid" };
 				string[] states = { "reachable. (", "unreachable." };

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Selrotia.NetSoul.Core;
 using Xunit;
+using static NetSoul.Tests.Helpers;
 
 namespace NetSoul.Tests
 {
@@ -14,48 +15,6 @@ namespace NetSoul.Tests
 	/// </summary>
 	public class ProtocolTests
 	{
-		private static NetSoulClient Client(StandIn server, string login, string password)
-		{
-			NetSoulClient client = new NetSoulClient();
-			client.Configuration.Server = "127.0.0.1";
-			client.Configuration.Port = server.Port;
-			client.Configuration.Login = login;
-			client.Configuration.Password = password;
-			return client;
-		}
-
-		/// <summary>
-		/// Connects and waits for the contact list refresh that Connect starts in the background.
-		/// </summary>
-		internal static NetSoulClient LogIn(StandIn server, string login, string password)
-		{
-			NetSoulClient client = Client(server, login, password);
-			ManualResetEvent listed = new ManualResetEvent(false);
-			EventHandler onListed = delegate { listed.Set(); };
-			client.RefreshList += onListed;
-			client.Connect();
-			Wait(listed);
-			client.RefreshList -= onListed;
-			return client;
-		}
-
-		/// <summary>
-		/// Adds contacts after Connect, as Options does, and refreshes the list.
-		/// </summary>
-		internal static void AddContacts(NetSoulClient client, params string[] logins)
-		{
-			foreach (string login in logins)
-			{
-				client.UserList.Add(new UserContainer(login, login, ""));
-			}
-			client.RefreshContactList();
-		}
-
-		private static void Wait(WaitHandle handle)
-		{
-			Assert.True(handle.WaitOne(10000), "The event was not raised.");
-		}
-
 		[Fact]
 		public void LogInRaisesConnected()
 		{

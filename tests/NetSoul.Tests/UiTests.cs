@@ -10,6 +10,7 @@ using NetSoul.Forms.Controls;
 using Selrotia.NetSoul.Core;
 using Selrotia.NetSoul.UI;
 using Xunit;
+using static NetSoul.Tests.Helpers;
 
 namespace NetSoul.Tests
 {
@@ -19,14 +20,12 @@ namespace NetSoul.Tests
 	/// </summary>
 	public class UiTests
 	{
-		private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
-
 		[Fact]
 		public void OptionsSurviveARestart()
 		{
 			using (new RegistryKeep(@"Software\dotnetSoul"))
 			{
-				MethodInfo hasMultipleInstances = typeof(EntryPoint).GetMethod("HasMultipleInstances", Hidden);
+				MethodInfo hasMultipleInstances = typeof(EntryPoint).GetMethod("HasMultipleInstances", Members);
 				GuiConfiguration saved = GuiConfiguration.Load();
 				// With the key present, the first check takes the instance mutex as the running
 				// program holds it.
@@ -125,7 +124,7 @@ namespace NetSoul.Tests
 				using (new GroupsConfigPanel(config))
 				{
 					Control view = (Control) Activator.CreateInstance(typeof(MiscPanel).Assembly.GetType("NetSoul.Forms.Configuration.PanelView"), true);
-					view.GetType().GetProperty("ChildPanel", Hidden).SetValue(view, misc, null);
+					view.GetType().GetProperty("ChildPanel", Members).SetValue(view, misc, null);
 					options.Controls.Add(view);
 					options.Show();
 					misc.Show();
@@ -170,14 +169,9 @@ namespace NetSoul.Tests
 			return string.Join(" ", (string[]) texts.ToArray(typeof(string)));
 		}
 
-		private static object Field(object target, string name)
-		{
-			return target.GetType().GetField(name, Hidden).GetValue(target);
-		}
-
 		private static void Call(Control target, string method, EventArgs e)
 		{
-			typeof(Control).GetMethod(method, Hidden).Invoke(target, new object[] { e });
+			typeof(Control).GetMethod(method, Members).Invoke(target, new object[] { e });
 		}
 
 		/// <summary>

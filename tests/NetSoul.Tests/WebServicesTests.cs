@@ -8,6 +8,7 @@ using NetSoul.Forms;
 using Selrotia.NetSoul.Core;
 using Selrotia.NetSoul.Core.UserConfigService;
 using Xunit;
+using static NetSoul.Tests.Helpers;
 
 namespace NetSoul.Tests
 {
@@ -38,32 +39,6 @@ namespace NetSoul.Tests
 			_web.Dispose();
 		}
 
-		private static NetSoulClient Client(StandIn server, string login, string password)
-		{
-			NetSoulClient client = new NetSoulClient();
-			client.Configuration.Server = "127.0.0.1";
-			client.Configuration.Port = server.Port;
-			client.Configuration.Login = login;
-			client.Configuration.Password = password;
-			return client;
-		}
-
-		private static NetSoulClient LogIn(StandIn server, string login, string password)
-		{
-			NetSoulClient client = Client(server, login, password);
-			client.Connect();
-			Assert.True(client.IsConnected);
-			return client;
-		}
-
-		private static void Wait(WaitHandle handle)
-		{
-			Assert.True(handle.WaitOne(10000), "The event was not raised.");
-		}
-
-		/// <summary>
-		/// The program's folder under ApplicationData, where the downloads go.
-		/// </summary>
 		private static string UserFolder()
 		{
 			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "dotnetSoul");
@@ -238,17 +213,12 @@ namespace NetSoul.Tests
 			using (ExceptionForm dialog = new ExceptionForm(error))
 			{
 				dialog.Show();
-				FormField(dialog, "textBoxName").Text = "Alice";
-				FormField(dialog, "textBoxEmail").Text = "alice@mail.example";
-				FormField(dialog, "textBoxDescription").Text = description;
-				((Button)FormField(dialog, "buttonSend")).PerformClick();
-				return FormField(dialog, "labelStatus").Text;
+				((Control)Field(dialog, "textBoxName")).Text = "Alice";
+				((Control)Field(dialog, "textBoxEmail")).Text = "alice@mail.example";
+				((Control)Field(dialog, "textBoxDescription")).Text = description;
+				Click(dialog, "buttonSend");
+				return ((Control)Field(dialog, "labelStatus")).Text;
 			}
-		}
-
-		private static Control FormField(Form form, string name)
-		{
-			return (Control)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 		}
 	}
 }
