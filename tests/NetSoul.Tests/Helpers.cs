@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -51,6 +53,24 @@ namespace NetSoul.Tests
 				client.UserList.Add(new UserContainer(login, login, ""));
 			}
 			client.RefreshContactList();
+		}
+
+		/// <summary>
+		/// Sends a login the notice a mail notifier logged in as dave_d sends:
+		/// "new_mail -f &lt;sender&gt; (&lt;subject&gt;)", both encoded as the protocol has them.
+		/// </summary>
+		internal static void SendMailNotice(StandIn server, string login, string sender, string subject)
+		{
+			using (TcpClient tcp = new TcpClient("127.0.0.1", server.Port))
+			{
+				StreamReader reader = new StreamReader(tcp.GetStream());
+				StreamWriter writer = new StreamWriter(tcp.GetStream());
+				writer.AutoFlush = true;
+				string[] hello = reader.ReadLine().Split(' ');
+				writer.WriteLine("ext_user_log dave_d " + Utils.MD5Hash(hello[2] + "-" + hello[3] + "/" + hello[4] + "dave-pass") + " mail mail");
+				Assert.StartsWith("rep 002", reader.ReadLine());
+				writer.WriteLine("user_cmd msg_user " + login + " new_mail -f " + sender + " %28" + subject + "%29");
+			}
 		}
 
 		internal static void Wait(WaitHandle handle)

@@ -92,20 +92,6 @@ namespace NetSoul.Tests
 			return timer;
 		}
 
-		private static void SendMailNotice(StandIn server, string login, string subject)
-		{
-			using (TcpClient tcp = new TcpClient("127.0.0.1", server.Port))
-			{
-				StreamReader reader = new StreamReader(tcp.GetStream());
-				StreamWriter writer = new StreamWriter(tcp.GetStream());
-				writer.AutoFlush = true;
-				string[] hello = reader.ReadLine().Split(' ');
-				writer.WriteLine("ext_user_log dave_d " + Utils.MD5Hash(hello[2] + "-" + hello[3] + "/" + hello[4] + "dave-pass") + " mail mail");
-				reader.ReadLine();
-				writer.WriteLine("user_cmd msg_user " + login + " new_mail -f carol@mail.example %28" + subject + "%29");
-			}
-		}
-
 		[Fact]
 		public void PluginsMenuListsTheThreePlugins()
 		{
@@ -130,7 +116,7 @@ namespace NetSoul.Tests
 				MainForm form = Start(server, "bob_b", "bob-pass");
 				try
 				{
-					SendMailNotice(server, "bob_b", "First%20mail");
+					SendMailNotice(server, "bob_b", "carol@mail.example", "First%20mail");
 					Pump(delegate { return Shown("First mail"); });
 					alice.SendMessage("bob_b", "First message", false);
 					Pump(delegate { return Shown("First message"); });
@@ -153,7 +139,7 @@ namespace NetSoul.Tests
 					int events = 0;
 					form.NsClient.NewMail += delegate { events++; };
 					form.NsClient.MessageReceived += delegate { events++; };
-					SendMailNotice(server, "bob_b", "Second%20mail");
+					SendMailNotice(server, "bob_b", "carol@mail.example", "Second%20mail");
 					alice.SendMessage("bob_b", "Second message", false);
 					Pump(delegate { return events == 2; });
 					Drain(form);

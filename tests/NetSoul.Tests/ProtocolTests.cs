@@ -192,19 +192,9 @@ namespace NetSoul.Tests
 					mail.Set();
 				};
 
-				// What a mail notifier logged in as dave_d sends: "new_mail -f <sender> (<subject>)".
-				using (TcpClient tcp = new TcpClient("127.0.0.1", server.Port))
-				{
-					StreamReader reader = new StreamReader(tcp.GetStream());
-					StreamWriter writer = new StreamWriter(tcp.GetStream());
-					writer.AutoFlush = true;
-					string[] hello = reader.ReadLine().Split(' ');
-					writer.WriteLine("ext_user_log dave_d " + Utils.MD5Hash(hello[2] + "-" + hello[3] + "/" + hello[4] + "dave-pass") + " mail mail");
-					Assert.StartsWith("rep 002", reader.ReadLine());
-					writer.WriteLine("user_cmd msg_user bob_b new_mail -f =?utf-8?Q?Ren=C3=A9?=%20%3Crene@mail.example%3E %28=?utf-8?B?UsOpdW5pb24gw6AgMTRo?=%29");
+				SendMailNotice(server, "bob_b", "=?utf-8?Q?Ren=C3=A9?=%20%3Crene@mail.example%3E", "=?utf-8?B?UsOpdW5pb24gw6AgMTRo?=");
 
-					Wait(mail);
-				}
+				Wait(mail);
 				Assert.Equal("René <rene@mail.example>", notice.Sender);
 				Assert.Equal("Réunion à 14h", notice.Subject);
 			}
