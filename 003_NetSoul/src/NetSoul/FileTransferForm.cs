@@ -11,7 +11,6 @@ namespace NetSoul
 	/// </summary>
 	public class FileTransferForm : Form
 	{
-		private INetsoulCore	_nsClient;
 		private FileTransfer	_receiver;
 		private Label			labelInfo;
 		private Button			buttonHide;
@@ -19,7 +18,6 @@ namespace NetSoul
 		public FileTransferForm(INetsoulCore nsClient)
 		{
 			InitializeComponent();
-			_nsClient = nsClient;
 			_receiver = new FileTransfer();
 			_receiver.InitReceiver();
 		}

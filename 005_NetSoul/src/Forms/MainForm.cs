@@ -51,26 +51,30 @@ namespace NetSoul.Forms
 		private bool _exiting = false;
 		private string _installFile;
 
-		private SimpleUserListControl userList;
-		private StatusBar statusBar;
-		private StatusBarPanel statusBarMessage;
-		private NotifyIcon notifyIcon;
-		private MenuBar menuBar;
-		private MenuBarItem menuItemFile;
-		private MenuButtonItem menuItemConnect;
-		private MenuButtonItem menuItemDisconnect;
-		private MenuButtonItem menuItemOptions;
-		private MenuButtonItem menuItemExit;
-		private MenuBarItem menuItemState;
-		private MenuButtonItem menuItemActive;
-		private MenuButtonItem menuItemAway;
-		private MenuButtonItem menuItemLocked;
-		private MenuBarItem menuItemChat;
-		private MenuButtonItem menuItemNewRoom;
-		private MenuBarItem menuItemPlugins;
-		private ContextMenuBarItem contactMenu;
-		private MenuButtonItem menuItemOpenChat;
-		private MenuButtonItem menuItemSendFile;
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.IContainer components;
+		private NetSoul.Forms.Controls.SimpleUserListControl userList;
+		private System.Windows.Forms.StatusBar statusBar;
+		private System.Windows.Forms.StatusBarPanel statusBarMessage;
+		private System.Windows.Forms.NotifyIcon notifyIcon;
+		private TD.SandBar.MenuBar menuBar;
+		private TD.SandBar.MenuBarItem menuItemFile;
+		private TD.SandBar.MenuButtonItem menuItemConnect;
+		private TD.SandBar.MenuButtonItem menuItemDisconnect;
+		private TD.SandBar.MenuButtonItem menuItemOptions;
+		private TD.SandBar.MenuButtonItem menuItemExit;
+		private TD.SandBar.MenuBarItem menuItemState;
+		private TD.SandBar.MenuButtonItem menuItemActive;
+		private TD.SandBar.MenuButtonItem menuItemAway;
+		private TD.SandBar.MenuButtonItem menuItemLocked;
+		private TD.SandBar.MenuBarItem menuItemChat;
+		private TD.SandBar.MenuButtonItem menuItemNewRoom;
+		private TD.SandBar.MenuBarItem menuItemPlugins;
+		private TD.SandBar.ContextMenuBarItem contactMenu;
+		private TD.SandBar.MenuButtonItem menuItemOpenChat;
+		private TD.SandBar.MenuButtonItem menuItemSendFile;
 
 		public MainForm()
 		{
@@ -128,40 +132,94 @@ namespace NetSoul.Forms
 			}
 		}
 
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
 		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
 		private void InitializeComponent()
 		{
-			this.userList = new SimpleUserListControl();
-			this.statusBar = new StatusBar();
-			this.statusBarMessage = new StatusBarPanel();
-			this.notifyIcon = new NotifyIcon();
-			this.menuBar = new MenuBar();
-			this.menuItemFile = new MenuBarItem();
-			this.menuItemConnect = new MenuButtonItem();
-			this.menuItemDisconnect = new MenuButtonItem();
-			this.menuItemOptions = new MenuButtonItem();
-			this.menuItemExit = new MenuButtonItem();
-			this.menuItemState = new MenuBarItem();
-			this.menuItemActive = new MenuButtonItem();
-			this.menuItemAway = new MenuButtonItem();
-			this.menuItemLocked = new MenuButtonItem();
-			this.menuItemChat = new MenuBarItem();
-			this.menuItemNewRoom = new MenuButtonItem();
-			this.menuItemPlugins = new MenuBarItem();
-			this.contactMenu = new ContextMenuBarItem();
-			this.menuItemOpenChat = new MenuButtonItem();
-			this.menuItemSendFile = new MenuButtonItem();
+			this.components = new System.ComponentModel.Container();
+			this.userList = new NetSoul.Forms.Controls.SimpleUserListControl();
+			this.statusBar = new System.Windows.Forms.StatusBar();
+			this.statusBarMessage = new System.Windows.Forms.StatusBarPanel();
+			this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
+			this.menuBar = new TD.SandBar.MenuBar();
+			this.menuItemFile = new TD.SandBar.MenuBarItem();
+			this.menuItemConnect = new TD.SandBar.MenuButtonItem();
+			this.menuItemDisconnect = new TD.SandBar.MenuButtonItem();
+			this.menuItemOptions = new TD.SandBar.MenuButtonItem();
+			this.menuItemExit = new TD.SandBar.MenuButtonItem();
+			this.menuItemState = new TD.SandBar.MenuBarItem();
+			this.menuItemActive = new TD.SandBar.MenuButtonItem();
+			this.menuItemAway = new TD.SandBar.MenuButtonItem();
+			this.menuItemLocked = new TD.SandBar.MenuButtonItem();
+			this.menuItemChat = new TD.SandBar.MenuBarItem();
+			this.menuItemNewRoom = new TD.SandBar.MenuButtonItem();
+			this.menuItemPlugins = new TD.SandBar.MenuBarItem();
+			this.contactMenu = new TD.SandBar.ContextMenuBarItem();
+			this.menuItemOpenChat = new TD.SandBar.MenuButtonItem();
+			this.menuItemSendFile = new TD.SandBar.MenuButtonItem();
 			((System.ComponentModel.ISupportInitialize)(this.statusBarMessage)).BeginInit();
 			this.SuspendLayout();
 			// 
+			// userList
+			// 
+			this.userList.ContextMenu = this.contactMenu;
+			this.userList.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.userList.Location = new System.Drawing.Point(0, 24);
+			this.userList.Name = "userList";
+			this.userList.Size = new System.Drawing.Size(436, 434);
+			this.userList.TabIndex = 0;
+			this.userList.ContactDoubleClick += new System.EventHandler(this.OnContactDoubleClick);
+			// 
+			// statusBar
+			// 
+			this.statusBar.Location = new System.Drawing.Point(0, 458);
+			this.statusBar.Name = "statusBar";
+			this.statusBar.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
+																										 this.statusBarMessage});
+			this.statusBar.ShowPanels = true;
+			this.statusBar.Size = new System.Drawing.Size(436, 22);
+			this.statusBar.TabIndex = 2;
+			// 
+			// statusBarMessage
+			// 
+			this.statusBarMessage.AutoSize = System.Windows.Forms.StatusBarPanelAutoSize.Spring;
+			this.statusBarMessage.Text = "Disconnected";
+			this.statusBarMessage.Width = 420;
+			// 
+			// notifyIcon
+			// 
+			this.notifyIcon.Text = ".netSoul";
+			this.notifyIcon.Click += new System.EventHandler(this.OnNotifyIconClick);
+			// 
 			// menuBar
 			// 
-			this.menuBar.Items.AddRange(new ToolStripItem[] {
-																this.menuItemFile,
-																this.menuItemState,
-																this.menuItemChat,
-																this.menuItemPlugins});
+			this.menuBar.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+																	  this.menuItemFile,
+																	  this.menuItemState,
+																	  this.menuItemChat,
+																	  this.menuItemPlugins});
+			this.menuBar.Location = new System.Drawing.Point(0, 0);
 			this.menuBar.Name = "menuBar";
+			this.menuBar.Size = new System.Drawing.Size(436, 24);
+			this.menuBar.TabIndex = 1;
 			// 
 			// menuItemFile
 			// 
@@ -170,16 +228,28 @@ namespace NetSoul.Forms
 			this.menuItemFile.MenuItems.Insert(2, this.menuItemOptions);
 			this.menuItemFile.MenuItems.Insert(3, this.menuItemExit);
 			this.menuItemFile.Text = "&File";
+			// 
+			// menuItemConnect
+			// 
 			this.menuItemConnect.Text = "&Connect";
-			this.menuItemConnect.Activate += new EventHandler(this.OnMenuConnect);
+			this.menuItemConnect.Activate += new System.EventHandler(this.OnMenuConnect);
+			// 
+			// menuItemDisconnect
+			// 
 			this.menuItemDisconnect.Text = "&Disconnect";
-			this.menuItemDisconnect.Activate += new EventHandler(this.OnMenuDisconnect);
+			this.menuItemDisconnect.Activate += new System.EventHandler(this.OnMenuDisconnect);
+			// 
+			// menuItemOptions
+			// 
 			this.menuItemOptions.BeginGroup = true;
 			this.menuItemOptions.Text = "&Options...";
-			this.menuItemOptions.Activate += new EventHandler(this.OnMenuOptions);
+			this.menuItemOptions.Activate += new System.EventHandler(this.OnMenuOptions);
+			// 
+			// menuItemExit
+			// 
 			this.menuItemExit.BeginGroup = true;
 			this.menuItemExit.Text = "E&xit";
-			this.menuItemExit.Activate += new EventHandler(this.OnMenuExit);
+			this.menuItemExit.Activate += new System.EventHandler(this.OnMenuExit);
 			// 
 			// menuItemState
 			// 
@@ -187,19 +257,31 @@ namespace NetSoul.Forms
 			this.menuItemState.MenuItems.Insert(1, this.menuItemAway);
 			this.menuItemState.MenuItems.Insert(2, this.menuItemLocked);
 			this.menuItemState.Text = "&State";
+			// 
+			// menuItemActive
+			// 
 			this.menuItemActive.Text = "&Active";
-			this.menuItemActive.Activate += new EventHandler(this.OnMenuState);
+			this.menuItemActive.Activate += new System.EventHandler(this.OnMenuState);
+			// 
+			// menuItemAway
+			// 
 			this.menuItemAway.Text = "A&way";
-			this.menuItemAway.Activate += new EventHandler(this.OnMenuState);
+			this.menuItemAway.Activate += new System.EventHandler(this.OnMenuState);
+			// 
+			// menuItemLocked
+			// 
 			this.menuItemLocked.Text = "&Locked";
-			this.menuItemLocked.Activate += new EventHandler(this.OnMenuState);
+			this.menuItemLocked.Activate += new System.EventHandler(this.OnMenuState);
 			// 
 			// menuItemChat
 			// 
 			this.menuItemChat.MenuItems.Insert(0, this.menuItemNewRoom);
 			this.menuItemChat.Text = "&Chat";
+			// 
+			// menuItemNewRoom
+			// 
 			this.menuItemNewRoom.Text = "&New chat room";
-			this.menuItemNewRoom.Activate += new EventHandler(this.OnMenuNewRoom);
+			this.menuItemNewRoom.Activate += new System.EventHandler(this.OnMenuNewRoom);
 			// 
 			// menuItemPlugins
 			// 
@@ -209,43 +291,31 @@ namespace NetSoul.Forms
 			// 
 			this.contactMenu.MenuItems.Insert(0, this.menuItemOpenChat);
 			this.contactMenu.MenuItems.Insert(1, this.menuItemSendFile);
+			// 
+			// menuItemOpenChat
+			// 
 			this.menuItemOpenChat.Text = "&Open chat";
-			this.menuItemOpenChat.Activate += new EventHandler(this.OnMenuOpenChat);
+			this.menuItemOpenChat.Activate += new System.EventHandler(this.OnMenuOpenChat);
+			// 
+			// menuItemSendFile
+			// 
 			this.menuItemSendFile.Text = "&Send file...";
-			this.menuItemSendFile.Activate += new EventHandler(this.OnMenuSendFile);
-			// 
-			// userList
-			// 
-			this.userList.ContextMenu = this.contactMenu;
-			this.userList.Dock = DockStyle.Fill;
-			this.userList.Name = "userList";
-			this.userList.ContactDoubleClick += new EventHandler(this.OnContactDoubleClick);
-			// 
-			// statusBar
-			// 
-			this.statusBar.Panels.Add(this.statusBarMessage);
-			this.statusBar.ShowPanels = true;
-			this.statusBarMessage.AutoSize = StatusBarPanelAutoSize.Spring;
-			this.statusBarMessage.Text = "Disconnected";
-			// 
-			// notifyIcon
-			// 
-			this.notifyIcon.Text = ".netSoul";
-			this.notifyIcon.Click += new EventHandler(this.OnNotifyIconClick);
+			this.menuItemSendFile.Activate += new System.EventHandler(this.OnMenuSendFile);
 			// 
 			// MainForm
 			// 
-			this.ClientSize = new Size(436, 480);
+			this.ClientSize = new System.Drawing.Size(436, 480);
 			this.Controls.Add(this.userList);
 			this.Controls.Add(this.menuBar);
 			this.Controls.Add(this.statusBar);
 			this.Name = "MainForm";
 			this.Text = ".netSoul";
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
-			this.Closed += new EventHandler(this.MainForm_Closed);
-			this.Load += new EventHandler(this.MainForm_Load);
+			this.Closed += new System.EventHandler(this.MainForm_Closed);
+			this.Load += new System.EventHandler(this.MainForm_Load);
 			((System.ComponentModel.ISupportInitialize)(this.statusBarMessage)).EndInit();
 			this.ResumeLayout(false);
+
 		}
 		#endregion
 
