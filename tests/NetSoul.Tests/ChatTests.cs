@@ -2,14 +2,11 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using NetSoul.Forms;
 using NetSoul.Forms.Controls;
 using onlyconnect;
 using Selrotia.NetSoul.Core;
-using Selrotia.NetSoul.UI;
 using TD.SandBar;
 using Xunit;
 using static NetSoul.Tests.Helpers;
@@ -17,8 +14,8 @@ using static NetSoul.Tests.Helpers;
 namespace NetSoul.Tests
 {
 	/// <summary>
-	/// The chat jobs between two users' programs on the NetSoul server stand-in, each program
-	/// built as MainForm builds it.
+	/// The chat jobs between two users' programs, each its main window, on the NetSoul server
+	/// stand-in.
 	/// </summary>
 	public class ChatTests
 	{
@@ -26,27 +23,37 @@ namespace NetSoul.Tests
 		public void MessageShowsInBothProgramsWithItsSmileyAndLinkAndThePeerSeesTyping()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (Program bob = new Program(server, "bob_b", "bob-pass"))
-			using (Program alice = new Program(server, "alice_a", "alice-pass"))
 			{
-				AddContacts(alice.Client, "bob_b");
-				ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
-				string link = "http://www.example.org/" + Guid.NewGuid();
-
-				Send(toBob, "Hi :-) see " + link);
-
-				Pump(() => Find(bob.Chats, "alice_a") != null && Html(Find(bob.Chats, "alice_a")).Contains(link));
-				foreach (ChatWindow window in new ChatWindow[] { toBob, Find(bob.Chats, "alice_a") })
+				MainForm bob = Start(server, "bob_b", "bob-pass");
+				MainForm alice = Start(server, "alice_a", "alice-pass");
+				try
 				{
-					Assert.Contains("Hi <span class=\"smileyImage\" title=\":-)\"", Html(window));
-					Assert.Contains("see <a href=\"" + link + "\">" + link + "</a>", Html(window));
-				}
+					AddContacts(alice.NsClient, "bob_b");
+					ChatWindow toBob = alice.ChatWindowManager.OpenChatWindow("bob_b", true);
+					string link = "http://www.example.org/" + Guid.NewGuid();
 
-				TextBox bobsText = (TextBox) Field(Find(bob.Chats, "alice_a"), "textBox1");
-				bobsText.Text = "Hello";
-				Pump(() => Status(toBob) == "bob_b is typing a message ...");
-				bobsText.Text = "";
-				Pump(() => Status(toBob) == "bob_b");
+					Send(toBob, "Hi :-) see " + link);
+
+					Pump(() => Find(bob, "alice_a") != null && Html(Find(bob, "alice_a")).Contains(link));
+					foreach (ChatWindow window in new ChatWindow[] { toBob, Find(bob, "alice_a") })
+					{
+						Assert.Contains("Hi <span class=\"smileyImage\" title=\":-)\"", Html(window));
+						Assert.Contains("see <a href=\"" + link + "\">" + link + "</a>", Html(window));
+					}
+
+					TextBox bobsText = (TextBox) Field(Find(bob, "alice_a"), "textBox1");
+					bobsText.Text = "Hello";
+					Pump(() => Status(toBob) == "bob_b is typing a message ...");
+					bobsText.Text = "";
+					Pump(() => Status(toBob) == "bob_b");
+					// The window plays the sounds the main window has set.
+					Assert.Same(alice.SoundHandler, toBob.m_SoundHandler);
+				}
+				finally
+				{
+					Exit(alice);
+					Exit(bob);
+				}
 			}
 		}
 
@@ -55,33 +62,35 @@ namespace NetSoul.Tests
 		{
 			string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "dotnetSoul", "Logs", "bob_b.txt");
 			bool existed = File.Exists(log);
-			try
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
 			{
-				using (StandIn server = new StandIn("NetSoulServer.exe"))
-				using (Program bob = new Program(server, "bob_b", "bob-pass"))
-				using (Program alice = new Program(server, "alice_a", "alice-pass"))
+				MainForm bob = Start(server, "bob_b", "bob-pass");
+				MainForm alice = Start(server, "alice_a", "alice-pass");
+				try
 				{
 					alice.Configuration.EnableLogging = true;
 					string mine = Guid.NewGuid().ToString(), theirs = Guid.NewGuid().ToString();
-					ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
+					ChatWindow toBob = alice.ChatWindowManager.OpenChatWindow("bob_b", true);
 					Send(toBob, mine);
-					Pump(() => Find(bob.Chats, "alice_a") != null);
-					Send(Find(bob.Chats, "alice_a"), theirs);
+					Pump(() => Find(bob, "alice_a") != null);
+					Send(Find(bob, "alice_a"), theirs);
 					Pump(() => Html(toBob).Contains(theirs));
 
 					toBob.Close();
-					string history = Html(alice.Chats.OpenChatWindow("bob_b", true));
+					string history = Html(alice.ChatWindowManager.OpenChatWindow("bob_b", true));
 
 					Assert.Contains(mine, history);
 					Assert.Contains(theirs, history);
 					Assert.Contains("alice_a : " + mine, File.ReadAllText(log));
 				}
-			}
-			finally
-			{
-				if (!existed)
+				finally
 				{
-					File.Delete(log);
+					Exit(alice);
+					Exit(bob);
+					if (!existed)
+					{
+						File.Delete(log);
+					}
 				}
 			}
 		}
@@ -93,8 +102,8 @@ namespace NetSoul.Tests
 			IWebProxy systemProxy = WebRequest.DefaultWebProxy;
 			using (StandIn web = new StandIn("WebServices.exe"))
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (Program bob = new Program(server, "bob_b", "bob-pass"))
 			{
+				MainForm bob = Start(server, "bob_b", "bob-pass");
 				// The program reaches the web services through http_proxy.
 				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web.Port);
 				try
@@ -102,21 +111,25 @@ namespace NetSoul.Tests
 					// Pictures fetched before are taken from the folder instead.
 					File.Delete(Path.Combine(pictures, "alice_a.jpg"));
 					File.Delete(Path.Combine(pictures, "dave_d.jpg"));
-					ChatWindow toAlice = bob.Chats.OpenChatWindow("alice_a", true);
+					ChatWindow toAlice = bob.ChatWindowManager.OpenChatWindow("alice_a", true);
 					Pump(() => ((PictureBox) Field(toAlice, "pictureBox1")).Image != null);
 					using (ShowPictureForm alice = Information(toAlice))
 					{
 						Pump(() => ((PictureBox) Field(alice, "pictureBox1")).Image != null);
 						Assert.Equal("", ((Label) Field(alice, "labelPicture")).Text);
 					}
-					using (ShowPictureForm dave = Information(bob.Chats.OpenChatWindow("dave_d", true)))
+					Assert.Equal(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "photos", "alice_a.jpg")), File.ReadAllBytes(Path.Combine(pictures, "alice_a.jpg")));
+					// The service's "no picture" image is not kept.
+					using (ShowPictureForm dave = Information(bob.ChatWindowManager.OpenChatWindow("dave_d", true)))
 					{
 						Pump(() => ((Label) Field(dave, "labelPicture")).Text == "No picture is available for dave_d.");
 					}
+					Assert.False(File.Exists(Path.Combine(pictures, "dave_d.jpg")));
 				}
 				finally
 				{
 					WebRequest.DefaultWebProxy = systemProxy;
+					Exit(bob);
 				}
 			}
 		}
@@ -125,36 +138,50 @@ namespace NetSoul.Tests
 		public void RoomMembersSeeTheListEachOthersMessagesAndWhoLeft()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (Program bob = new Program(server, "bob_b", "bob-pass"))
-			using (Program alice = new Program(server, "alice_a", "alice-pass"))
 			{
-				AddContacts(alice.Client, "bob_b", "carol_c");
-				// What MainForm does on Chat > New chat room, and when Bob accepts the invitation.
-				using (ChatWindow aliceRoom = RoomWindow(alice, alice.Rooms.CreateRoom()))
+				MainForm bob = Start(server, "bob_b", "bob-pass");
+				MainForm alice = Start(server, "alice_a", "alice-pass");
+				try
 				{
-					ChatWindow bobRoom = null;
-					bob.Rooms.RoomInvitation += new SyncProxy(bob.Window, delegate(object sender, EventArgs e)
+					AddContacts(alice.NsClient, "bob_b", "carol_c");
+					Click(alice, "menuItemNewRoom");
+					using (ChatWindow aliceRoom = Room(alice))
 					{
-						ChatRoom room = bob.Rooms.FindChatRoom(((RoomInvitationEventArgs) e).RoomId);
-						bobRoom = RoomWindow(bob, room);
-						room.Join();
-					});
-					// The Invite button; Alice picks what the invitation form lists.
-					string listed = null;
-					PickInvitees(aliceRoom, delegate(string contacts) { listed = contacts; });
-					((ButtonItem) Field(aliceRoom, "buttonItemInviteUsers")).PerformClick();
-					Assert.Equal("bob_b", listed);
+						// The Invite button; Alice picks what the invitation form lists, Bob joins.
+						string listed = null;
+						Answer("InviteUsersForm", delegate(Form invite)
+						{
+							CheckedListBox contacts = (CheckedListBox) Field(invite, "checkedListBoxUsers");
+							string[] logins = new string[contacts.Items.Count];
+							for (int i = 0; i < logins.Length; i++)
+							{
+								logins[i] = ((UserContainer) contacts.Items[i]).Login;
+								contacts.SetItemChecked(i, true);
+							}
+							listed = string.Join(" ", logins);
+							invite.DialogResult = DialogResult.OK;
+						});
+						AnswerYes();
+						((ButtonItem) Field(aliceRoom, "buttonItemInviteUsers")).PerformClick();
+						Assert.Equal("bob_b", listed);
 
-					Pump(() => bobRoom != null && MemberList(bobRoom) == "bob_b alice_a" && MemberList(aliceRoom) == "alice_a bob_b");
-					string hello = Guid.NewGuid().ToString(), hi = Guid.NewGuid().ToString();
-					Send(aliceRoom, "/me " + hello);
-					Send(bobRoom, hi);
-					Pump(() => Html(bobRoom).Contains("<span id=\"meText\">* alice_a " + hello));
-					Pump(() => Html(aliceRoom).Contains("<span id=\"PeerText\">" + hi));
+						Pump(() => Room(bob) != null && MemberList(Room(bob)) == "bob_b alice_a" && MemberList(aliceRoom) == "alice_a bob_b");
+						ChatWindow bobRoom = Room(bob);
+						string hello = Guid.NewGuid().ToString(), hi = Guid.NewGuid().ToString();
+						Send(aliceRoom, "/me " + hello);
+						Send(bobRoom, hi);
+						Pump(() => Html(bobRoom).Contains("<span id=\"meText\">* alice_a " + hello));
+						Pump(() => Html(aliceRoom).Contains("<span id=\"PeerText\">" + hi));
 
-					bobRoom.Close();
-					Pump(() => Html(aliceRoom).Contains("bob_b has left the room."));
-					Assert.Equal("alice_a", MemberList(aliceRoom));
+						bobRoom.Close();
+						Pump(() => Html(aliceRoom).Contains("bob_b has left the room."));
+						Assert.Equal("alice_a", MemberList(aliceRoom));
+					}
+				}
+				finally
+				{
+					Exit(alice);
+					Exit(bob);
 				}
 			}
 		}
@@ -164,111 +191,87 @@ namespace NetSoul.Tests
 		{
 			string log = Path.Combine(Application.StartupPath, "Logs", "Ignored List _log.txt");
 			string folder = Environment.CurrentDirectory;
-			// EntryPoint runs the program from its own folder, where its Logs folder ships.
-			Environment.CurrentDirectory = Application.StartupPath;
-			try
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
 			{
-				using (StandIn server = new StandIn("NetSoulServer.exe"))
-				using (Program bob = new Program(server, "bob_b", "bob-pass"))
-				using (Program alice = new Program(server, "alice_a", "alice-pass"))
+				MainForm bob = Start(server, "bob_b", "bob-pass");
+				MainForm alice = Start(server, "alice_a", "alice-pass");
+				try
 				{
-					// What Options' ignore list adds.
-					bob.Chats.IgnoreList.Add(new User("alice_a", false));
+					// EntryPoint runs the program from its own folder, where its Logs folder ships.
+					Environment.CurrentDirectory = Application.StartupPath;
+					// Options > Ignore List: alice_a added, then Cancel.
+					Answer("Options", delegate(Form options)
+					{
+						((TextBox) Field(options, "textBox8")).Text = "alice_a";
+						AnswerYes();
+						Click(options, "buttonEx15");
+						Click(options, "buttonEx3");
+					});
+					Click(bob, "menuItemOptions");
 					string text = Guid.NewGuid().ToString();
 
-					Send(alice.Chats.OpenChatWindow("bob_b", true), text);
+					Send(alice.ChatWindowManager.OpenChatWindow("bob_b", true), text);
 
 					Pump(() => File.Exists(log) && File.ReadAllText(log).Contains("\r\n" + text + "\r\n"));
-					Assert.Null(Find(bob.Chats, "alice_a"));
+					Assert.Null(Find(bob, "alice_a"));
 				}
-			}
-			finally
-			{
-				Environment.CurrentDirectory = folder;
+				finally
+				{
+					Environment.CurrentDirectory = folder;
+					Exit(alice);
+					Exit(bob);
+				}
 			}
 		}
 
 		[Fact]
 		public void StyleChosenInOptionsAppliesToOpenChats()
 		{
+			string sheet = Path.Combine(Application.StartupPath, "Styles", "blue.css");
+			using (new RegistryKeep(@"Software\dotnetSoul"))
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (Program alice = new Program(server, "alice_a", "alice-pass"))
 			{
-				ChatWindow toBob = alice.Chats.OpenChatWindow("bob_b", true);
-				ChatWindow toCarol = alice.Chats.OpenChatWindow("carol_c", true);
-
-				// What Options does with the chosen style sheet on OK.
-				alice.Configuration.ChatWindowCSS = "blue.css";
-				alice.Chats.BroadcastStyleUpdate();
-
-				foreach (ChatWindow window in new ChatWindow[] { toBob, toCarol })
+				MainForm alice = Start(server, "alice_a", "alice-pass");
+				try
 				{
-					Assert.Equal(Path.Combine(Application.StartupPath, "Styles", "blue.css"), ((HtmlZoneControl) Field(window, "htmlView")).CSSFile.Replace('\\', '/'));
-				}
-			}
-		}
+					ChatWindow toBob = alice.ChatWindowManager.OpenChatWindow("bob_b", true);
+					ChatWindow toCarol = alice.ChatWindowManager.OpenChatWindow("carol_c", true);
+					// A sheet beside the shipped default.css, for Options to list.
+					File.WriteAllText(sheet, "");
 
-		/// <summary>
-		/// One user's program: the client logged in, its main window, its options and the chat
-		/// managers built on them as MainForm builds them.
-		/// </summary>
-		private sealed class Program : IDisposable
-		{
-			public readonly NetSoulClient Client;
-			public readonly Form Window = new Form();
-			public readonly GuiConfiguration Configuration = new GuiConfiguration();
-			public readonly ChatWindowManager Chats;
-			public readonly ChatRoomManager Rooms;
-
-			public Program(StandIn server, string login, string password)
-			{
-				Client = LogIn(server, login, password);
-				Window.Show();
-				Chats = new ChatWindowManager(Window, Client, Configuration);
-				Rooms = new ChatRoomManager(Client);
-			}
-
-			public void Dispose()
-			{
-				Chats.Dispose();
-				Window.Dispose();
-				Client.Dispose();
-			}
-		}
-
-		private static ChatWindow RoomWindow(Program program, ChatRoom room)
-		{
-			ChatWindow window = (ChatWindow) Activator.CreateInstance(typeof(ChatWindow), Members, null, new object[] { program.Client, program.Configuration, null, false, room }, null);
-			window.Show();
-			return window;
-		}
-
-		/// <summary>
-		/// Once the invitation form shows, tells what it lists and invites them all.
-		/// </summary>
-		private static void PickInvitees(Control owner, Action<string> listed)
-		{
-			owner.BeginInvoke(new MethodInvoker(delegate
-			{
-				foreach (Form form in Application.OpenForms)
-				{
-					InviteUsersForm invite = form as InviteUsersForm;
-					if (invite != null && invite.Visible)
+					Answer("Options", delegate(Form options)
 					{
-						CheckedListBox contacts = (CheckedListBox) Field(invite, "checkedListBoxUsers");
-						string[] logins = new string[contacts.Items.Count];
-						for (int i = 0; i < logins.Length; i++)
-						{
-							logins[i] = ((UserContainer) contacts.Items[i]).Login;
-							contacts.SetItemChecked(i, true);
-						}
-						listed(string.Join(" ", logins));
-						invite.DialogResult = DialogResult.OK;
-						return;
+						((ComboBox) Field(options, "comboBoxCSSFiles")).SelectedItem = "blue.css";
+						Click(options, "buttonOk");
+					});
+					Click(alice, "menuItemOptions");
+
+					foreach (ChatWindow window in new ChatWindow[] { toBob, toCarol })
+					{
+						Assert.Equal(sheet, ((HtmlZoneControl) Field(window, "htmlView")).CSSFile.Replace('\\', '/'));
 					}
 				}
-				PickInvitees(owner, listed);
-			}));
+				finally
+				{
+					Exit(alice);
+					File.Delete(sheet);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The chat room window open in a program, or null.
+		/// </summary>
+		private static ChatWindow Room(MainForm program)
+		{
+			foreach (Form form in OpenForms())
+			{
+				if (form is ChatWindow && Field(form, "_chatRoom") != null && Field(form, "_nsClient") == program.NsClient)
+				{
+					return (ChatWindow) form;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>
@@ -290,11 +293,11 @@ namespace NetSoul.Tests
 		}
 
 		/// <summary>
-		/// The window the manager has open for a contact, or null.
+		/// The window a program has open for a contact, or null.
 		/// </summary>
-		private static ChatWindow Find(ChatWindowManager chats, string login)
+		private static ChatWindow Find(MainForm program, string login)
 		{
-			foreach (object chat in (ArrayList) Field(chats, "_chatWindowList"))
+			foreach (object chat in (ArrayList) Field(program.ChatWindowManager, "_chatWindowList"))
 			{
 				if (((User) Field(chat, "UserInfo")).Login == login)
 				{

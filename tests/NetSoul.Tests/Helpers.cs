@@ -1,9 +1,11 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using NetSoul.Forms;
 using Selrotia.NetSoul.Core;
 using Xunit;
@@ -12,7 +14,8 @@ namespace NetSoul.Tests
 {
 	/// <summary>
 	/// What the tests share: clients of the NetSoul server stand-in, the program's main window,
-	/// waiting while windows run, and reaching the parts of a window.
+	/// waiting while windows run, reaching the parts of a window, answering its dialogs and
+	/// putting the registry back.
 	/// </summary>
 	internal static class Helpers
 	{
@@ -98,7 +101,7 @@ namespace NetSoul.Tests
 		}
 
 		/// <summary>
-		/// Clicks a window's button or menu item.
+		/// Clicks a window's button (the program's own drawn ones too) or menu item.
 		/// </summary>
 		internal static void Click(object target, string name)
 		{
@@ -107,10 +110,66 @@ namespace NetSoul.Tests
 			{
 				((ToolStripItem)item).PerformClick();
 			}
-			else
+			else if (item is Button)
 			{
 				((Button)item).PerformClick();
 			}
+			else
+			{
+				typeof(Control).GetMethod("OnClick", Members).Invoke(item, new object[] { EventArgs.Empty });
+			}
+		}
+
+		/// <summary>
+		/// The open windows; tests of other classes may open some meanwhile on their threads.
+		/// </summary>
+		internal static ArrayList OpenForms()
+		{
+			return new ArrayList(Application.OpenForms);
+		}
+
+		/// <summary>
+		/// The open window of the given type, or whose text is the given one.
+		/// </summary>
+		internal static Form OpenForm(string typeOrText)
+		{
+			foreach (Form form in OpenForms())
+			{
+				if (form.GetType().Name == typeOrText || form.Text == typeOrText)
+				{
+					return form;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Runs an action on the first window of the type (or text) to open, from within the
+		/// modal loop the code under test runs.
+		/// </summary>
+		internal static System.Windows.Forms.Timer Answer(string typeOrText, Action<Form> answer)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				Form dialog = OpenForm(typeOrText);
+				if (dialog != null && dialog.Visible)
+				{
+					timer.Dispose();
+					answer(dialog);
+				}
+			};
+			timer.Start();
+			return timer;
+		}
+
+		/// <summary>
+		/// Answers Yes to the next message box.
+		/// </summary>
+		internal static void AnswerYes()
+		{
+			Answer("MessageBoxForm", delegate(Form box) { box.DialogResult = DialogResult.Yes; });
 		}
 
 		/// <summary>
@@ -145,6 +204,62 @@ namespace NetSoul.Tests
 		{
 			Click(form, "menuItemExit");
 			Application.DoEvents();
+		}
+
+		/// <summary>
+		/// Puts a key of the current user back as a test found it: the part of its path that was
+		/// missing is deleted, or else its values are restored.
+		/// </summary>
+		internal sealed class RegistryKeep : IDisposable
+		{
+			private readonly string _path;
+			private readonly string _created;
+			private readonly Hashtable _values = new Hashtable();
+
+			public RegistryKeep(string path)
+			{
+				_path = path;
+				string part = null;
+				foreach (string name in path.Split('\\'))
+				{
+					part = (part == null) ? name : part + "\\" + name;
+					using (RegistryKey key = Registry.CurrentUser.OpenSubKey(part))
+					{
+						if (key == null)
+						{
+							_created = part;
+							return;
+						}
+					}
+				}
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(path))
+				{
+					foreach (string name in key.GetValueNames())
+					{
+						_values[name] = key.GetValue(name);
+					}
+				}
+			}
+
+			public void Dispose()
+			{
+				if (_created != null)
+				{
+					Registry.CurrentUser.DeleteSubKeyTree(_created, false);
+					return;
+				}
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(_path, true))
+				{
+					foreach (string name in key.GetValueNames())
+					{
+						key.DeleteValue(name);
+					}
+					foreach (DictionaryEntry value in _values)
+					{
+						key.SetValue((string) value.Key, value.Value);
+					}
+				}
+			}
 		}
 	}
 }

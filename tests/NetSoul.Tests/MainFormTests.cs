@@ -1,7 +1,9 @@
 using System;
+using System.Net;
 using System.Windows.Forms;
 using NetSoul.Forms;
 using Selrotia.NetSoul.Core;
+using Selrotia.NetSoul.Core.UserConfigService;
 using Xunit;
 using static NetSoul.Tests.Helpers;
 
@@ -17,26 +19,15 @@ namespace NetSoul.Tests
 		{
 			MainForm form = new MainForm();
 			bool optionsShown = false;
-			System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
-			closer.Tick += delegate
+			Answer("Options", delegate(Form options)
 			{
-				foreach (Form open in Application.OpenForms)
-				{
-					if (open is Options)
-					{
-						optionsShown = true;
-						// Closing changes the list: go no further in it.
-						open.Close();
-						break;
-					}
-				}
-			};
-			closer.Start();
+				optionsShown = true;
+				options.Close();
+			});
 
 			form.Show();
 			Pump(delegate { return optionsShown; });
 
-			closer.Dispose();
 			Exit(form);
 			Assert.False(form.NsClient.IsConnected);
 		}
@@ -45,17 +36,90 @@ namespace NetSoul.Tests
 		public void StateChosenInTheMenuReachesAWatchingClient()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
 			{
-				AddContacts(bob, "alice_a");
 				MainForm form = Start(server, "alice_a", "alice-pass");
-				UserContainer alice = bob.UserList.GetContainerFromLogin("alice_a");
-				Pump(delegate { return alice.Count == 1; });
+				try
+				{
+					using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
+					{
+						// Alice is online already: the list Bob gets has her session.
+						AddContacts(bob, "alice_a");
+						UserContainer alice = bob.UserList.GetContainerFromLogin("alice_a");
+						bool away = false;
+						bob.ContactStateChanged += delegate { away = alice[0].State == "away"; };
 
-				Click(form, "menuItemAway");
+						Click(form, "menuItemAway");
 
-				Pump(delegate { return alice[0].State == "away"; });
-				Exit(form);
+						Pump(delegate { return away; });
+					}
+				}
+				finally
+				{
+					Exit(form);
+				}
+			}
+		}
+
+		/// <summary>
+		/// File > Options > Manage Contact List: contacts added and one removed, groups added (a
+		/// name twice) and moved; OK uploads them to the web services and tells the other sessions.
+		/// </summary>
+		[Fact]
+		public void ContactsAndGroupsEditedInOptionsAreUploadedOnOk()
+		{
+			IWebProxy systemProxy = WebRequest.DefaultWebProxy;
+			using (new RegistryKeep(@"Software\dotnetSoul"))
+			using (StandIn web = new StandIn("WebServices.exe"))
+			using (StandIn server = new StandIn("NetSoulServer.exe"))
+			{
+				MainForm form = Start(server, "alice_a", "alice-pass");
+				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web.Port);
+				try
+				{
+					using (NetSoulClient other = LogIn(server, "alice_a", "alice-pass"))
+					{
+						bool updated = false;
+						other.UserListUpdated += delegate { updated = true; };
+						Answer("Options", delegate(Form options)
+						{
+							// The Manage Contact List link, then Manage Groups.
+							TabControl pages = (TabControl) Field(options, "tabControl1");
+							pages.SelectedIndex = 4;
+							foreach (string login in new string[] { "dave_d", "carol_c" })
+							{
+								((TextBox) Field(options, "textBox3")).Text = login;
+								Click(options, "buttonEx7");
+							}
+							((ListView) Field(options, "listView1")).Items[0].Selected = true;
+							AnswerYes();
+							Click(options, "buttonEx8");
+							pages.SelectedIndex = 5;
+							foreach (string group in new string[] { "Work", "Friends", "Work", "Home" })
+							{
+								((TextBox) Field(options, "textBox7")).Text = group;
+								Click(options, "buttonAddGroup");
+							}
+							ListView groups = (ListView) Field(options, "listViewGroups");
+							groups.Items[2].Selected = true;
+							Click(options, "buttonGroupMoveUp");
+							groups.Items[1].Selected = false;
+							groups.Items[0].Selected = true;
+							Click(options, "buttonGroupMoveDown");
+							Click(options, "buttonOk");
+						});
+						Click(form, "menuItemOptions");
+
+						Pump(delegate { return updated; });
+						UserList stored = new UserConfig().GetUserList("alice_a");
+						Assert.Equal(new string[] { "carol_c" }, Array.ConvertAll(stored.Users, delegate(UserInfo user) { return user.Login; }));
+						Assert.Equal(new string[] { "Home", "Work", "Friends" }, Array.ConvertAll(stored.Groups, delegate(GroupInfo group) { return group.Name; }));
+					}
+				}
+				finally
+				{
+					WebRequest.DefaultWebProxy = systemProxy;
+					Exit(form);
+				}
 			}
 		}
 

@@ -31,29 +31,6 @@ namespace NetSoul.Tests
 		}
 
 		/// <summary>
-		/// The open windows; tests of other classes may open some meanwhile on their threads.
-		/// </summary>
-		private static ArrayList OpenForms()
-		{
-			return new ArrayList(Application.OpenForms);
-		}
-
-		/// <summary>
-		/// The open window of the given type, or whose text is the given one.
-		/// </summary>
-		private static Form OpenForm(string typeOrText)
-		{
-			foreach (Form form in OpenForms())
-			{
-				if (form.GetType().Name == typeOrText || form.Text == typeOrText)
-				{
-					return form;
-				}
-			}
-			return null;
-		}
-
-		/// <summary>
 		/// Whether a window shows a label holding the text.
 		/// </summary>
 		private static bool Shown(string text)
@@ -69,27 +46,6 @@ namespace NetSoul.Tests
 				}
 			}
 			return false;
-		}
-
-		/// <summary>
-		/// Runs an action on the first window of the type (or text) to open, from within the
-		/// modal loop the code under test runs.
-		/// </summary>
-		private static System.Windows.Forms.Timer Answer(string typeOrText, Action<Form> answer)
-		{
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
-			{
-				Form dialog = OpenForm(typeOrText);
-				if (dialog != null && dialog.Visible)
-				{
-					timer.Dispose();
-					answer(dialog);
-				}
-			};
-			timer.Start();
-			return timer;
 		}
 
 		[Fact]

@@ -87,30 +87,6 @@ namespace NetSoul.Tests
 		}
 
 		[Fact]
-		public void StateChangeReachesWatchingContact()
-		{
-			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (NetSoulClient bob = LogIn(server, "bob_b", "bob-pass"))
-			using (NetSoulClient alice = LogIn(server, "alice_a", "alice-pass"))
-			{
-				ManualResetEvent away = new ManualResetEvent(false);
-				alice.ContactStateChanged += delegate(object sender, EventArgs e)
-				{
-					User user = alice.UserList.GetUserFromId(((ContactActionEventArgs)e).UserID);
-					if (user != null && user.Login == "bob_b" && user.State == "away")
-					{
-						away.Set();
-					}
-				};
-				AddContacts(alice, "bob_b");
-
-				bob.CurrentState = nsState.Away;
-
-				Wait(away);
-			}
-		}
-
-		[Fact]
 		public void MessageArrivesWithTheSameText()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using NetSoul.Forms.Configuration;
 using NetSoul.Forms.Controls;
 using Selrotia.NetSoul.Core;
@@ -172,62 +171,6 @@ namespace NetSoul.Tests
 		private static void Call(Control target, string method, EventArgs e)
 		{
 			typeof(Control).GetMethod(method, Members).Invoke(target, new object[] { e });
-		}
-
-		/// <summary>
-		/// Puts a key of the current user back as a test found it: the part of its path that was
-		/// missing is deleted, or else its values are restored.
-		/// </summary>
-		private sealed class RegistryKeep : IDisposable
-		{
-			private readonly string _path;
-			private readonly string _created;
-			private readonly Hashtable _values = new Hashtable();
-
-			public RegistryKeep(string path)
-			{
-				_path = path;
-				string part = null;
-				foreach (string name in path.Split('\\'))
-				{
-					part = (part == null) ? name : part + "\\" + name;
-					using (RegistryKey key = Registry.CurrentUser.OpenSubKey(part))
-					{
-						if (key == null)
-						{
-							_created = part;
-							return;
-						}
-					}
-				}
-				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(path))
-				{
-					foreach (string name in key.GetValueNames())
-					{
-						_values[name] = key.GetValue(name);
-					}
-				}
-			}
-
-			public void Dispose()
-			{
-				if (_created != null)
-				{
-					Registry.CurrentUser.DeleteSubKeyTree(_created, false);
-					return;
-				}
-				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(_path, true))
-				{
-					foreach (string name in key.GetValueNames())
-					{
-						key.DeleteValue(name);
-					}
-					foreach (DictionaryEntry value in _values)
-					{
-						key.SetValue((string) value.Key, value.Value);
-					}
-				}
-			}
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using NetSoul.Forms;
@@ -85,27 +84,6 @@ namespace NetSoul.Tests
 		}
 
 		[Fact]
-		public void UploadStoresTheListAndTellsOtherSessions()
-		{
-			using (StandIn server = new StandIn("NetSoulServer.exe"))
-			using (NetSoulClient first = LogIn(server, "alice_a", "alice-pass"))
-			using (NetSoulClient second = LogIn(server, "alice_a", "alice-pass"))
-			{
-				ManualResetEvent updated = new ManualResetEvent(false);
-				second.UserListUpdated += delegate { updated.Set(); };
-
-				first.UserList.Add(new UserContainer("bob_b", "Bob", "Friends"));
-				first.Groups.Add(new Group("Friends"));
-				first.BeginUploadUserListToServer();
-
-				Wait(updated);
-				UserList stored = new UserConfig().GetUserList("alice_a");
-				Assert.Equal("bob_b", stored.Users[0].Login);
-				Assert.Equal("Friends", stored.Groups[0].Name);
-			}
-		}
-
-		[Fact]
 		public void ListFetchWithTheServiceDownRaisesGetUserListFailed()
 		{
 			_web.Dispose();
@@ -142,28 +120,6 @@ namespace NetSoul.Tests
 					Assert.Contains(alice.GetUserList("alice_a"), delegate(User session) { return session.Host == "This machine"; });
 				}
 			}
-		}
-
-		[Fact]
-		public void PictureDownloaderSavesAPhotoAndRefusesTheNoPictureImage()
-		{
-			string pictures = Path.Combine(UserFolder(), "Pictures");
-			File.Delete(Path.Combine(pictures, "alice_a.jpg"));
-			File.Delete(Path.Combine(pictures, "bob_b.jpg"));
-			ManualResetEvent available = new ManualResetEvent(false);
-			ManualResetEvent unavailable = new ManualResetEvent(false);
-			PictureDownloader alice = new PictureDownloader();
-			alice.PictureAvailable += delegate { available.Set(); };
-			PictureDownloader bob = new PictureDownloader();
-			bob.PictureUnavailable += delegate { unavailable.Set(); };
-
-			alice.Get(1, "alice_a");
-			bob.Get(2, "bob_b");
-
-			Wait(available);
-			Wait(unavailable);
-			Assert.Equal(File.ReadAllBytes(Data("photos/alice_a.jpg")), File.ReadAllBytes(Path.Combine(pictures, "alice_a.jpg")));
-			Assert.False(File.Exists(Path.Combine(pictures, "bob_b.jpg")));
 		}
 
 		[Fact]
