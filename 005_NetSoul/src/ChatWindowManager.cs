@@ -148,6 +148,7 @@ namespace NetSoul
                     chatWin.UserInfo = new User(login, true);
                     chatWin.Window = new ChatWindow(this._nsClient, this._config, chatWin.UserInfo, false, null);
                 }
+                chatWin.Window.m_SoundHandler = ((MainForm)this._guiControl).SoundHandler;
                 // A window is brought up normally only when both the configuration and the caller
                 // ask for it. Otherwise it opens minimized and flashes.
                 if (this._config.PopupNewWindowsToFront && setFocus)

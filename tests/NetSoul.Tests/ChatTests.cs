@@ -176,6 +176,7 @@ namespace NetSoul.Tests
 						bobRoom.Close();
 						Pump(() => Html(aliceRoom).Contains("bob_b has left the room."));
 						Assert.Equal("alice_a", MemberList(aliceRoom));
+						Assert.Same(alice.SoundHandler, aliceRoom.m_SoundHandler);
 					}
 				}
 				finally

@@ -124,7 +124,7 @@ namespace NetSoul.Tests
 		}
 
 		[Fact]
-		public void ReconnectLogsInAgain()
+		public void ReconnectLogsInAgainActive()
 		{
 			using (StandIn server = new StandIn("NetSoulServer.exe"))
 			{
@@ -133,11 +133,14 @@ namespace NetSoul.Tests
 				bool fetched = false;
 				form.NsClient.Connected += delegate { connected++; };
 				form.NsClient.GetUserListFailed += delegate { fetched = true; };
+				Click(form, "menuItemAway");
 
 				form.Reconnect();
 
 				Pump(delegate { return connected == 1 && fetched; });
 				Assert.True(form.NsClient.IsConnected);
+				// The client logs in active again; the State menu says so once the window hears of it.
+				Pump(delegate { return ((ToolStripMenuItem) Field(form, "menuItemActive")).Checked; });
 				Exit(form);
 			}
 		}

@@ -720,7 +720,7 @@ namespace NetSoul.Forms
         {
             if (textBox1.Text.Length > 0)
             {
-                if (m_SoundHandler != null)
+                if (m_SoundHandler != null && !_configuration.DisableSounds)
                     m_SoundHandler.Play(SoundEvents.EventOutgoingMessage);
 
                 // Trim strips newlines only at the ends, so an Enter press that leaves just "\r\n"

@@ -660,15 +660,32 @@ namespace NetSoul.Forms
 			{
 				_nsClient.CurrentState = nsState.Active;
 			}
-			menuItemActive.Checked = sender == menuItemActive;
-			menuItemAway.Checked = sender == menuItemAway;
-			menuItemLocked.Checked = sender == menuItemLocked;
+			CheckState();
+		}
+
+		/// <summary>
+		/// Ticks the State menu's item of the client's state.
+		/// </summary>
+		private void CheckState()
+		{
+			menuItemActive.Checked = _nsClient.CurrentState == nsState.Active;
+			menuItemAway.Checked = _nsClient.CurrentState == nsState.Away;
+			menuItemLocked.Checked = _nsClient.CurrentState == nsState.Locked;
 		}
 
 		private void OnMenuNewRoom(object sender, EventArgs e)
 		{
-			ChatRoom room = _chatRoomManager.CreateRoom();
-			new ChatWindow(_nsClient, _configuration, null, false, room).Show();
+			ShowRoomWindow(_chatRoomManager.CreateRoom());
+		}
+
+		/// <summary>
+		/// Opens a room's window, which plays the outgoing message sound of this window's handler.
+		/// </summary>
+		private void ShowRoomWindow(ChatRoom room)
+		{
+			ChatWindow window = new ChatWindow(_nsClient, _configuration, null, false, room);
+			window.m_SoundHandler = _soundHandler;
+			window.Show();
 		}
 
 		private void OnMenuPlugin(object sender, EventArgs e)
@@ -708,6 +725,7 @@ namespace NetSoul.Forms
 		private void OnConnected(object sender, EventArgs e)
 		{
 			statusBarMessage.Text = "Connected as " + _nsClient.Configuration.Login;
+			CheckState();
 			PlaySound(SoundEvents.EventConnect);
 		}
 
@@ -768,7 +786,7 @@ namespace NetSoul.Forms
 			if (MessageBox.Show(this, message, ".netSoul", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
 				// The window follows the room before the join brings the member list.
-				new ChatWindow(_nsClient, _configuration, null, false, room).Show();
+				ShowRoomWindow(room);
 				room.Join();
 			}
 			else
