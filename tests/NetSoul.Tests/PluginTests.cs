@@ -48,6 +48,20 @@ namespace NetSoul.Tests
 			return false;
 		}
 
+		/// <summary>
+		/// Waits until the condition holds, fifteen seconds at most, without running this
+		/// thread's windows.
+		/// </summary>
+		private static void Sleep(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(15);
+			while (!done())
+			{
+				Assert.True(DateTime.Now < end, "Timed out.");
+				Thread.Sleep(10);
+			}
+		}
+
 		[Fact]
 		public void PluginsMenuListsTheThreePlugins()
 		{
@@ -143,18 +157,21 @@ namespace NetSoul.Tests
 					((TextBox)Field(send, "textBoxFile")).Text = source;
 					Click(send, "buttonSend");
 
-					// The receiving side asks with a message box on its own thread: Yes is
-					// answered on that thread.
-					Pump(delegate { return OpenForm("File") != null; });
+					// The receiving side asks with a message box on its own thread, then shows the
+					// progress on another: they are answered on their threads, and this one draws
+					// nothing meanwhile (Mono's GDI+ is not safe to draw from two threads at once).
+					Sleep(delegate { return OpenForm("File") != null; });
 					Form ask = OpenForm("File");
 					ask.Invoke(new MethodInvoker(delegate { ask.DialogResult = DialogResult.Yes; }));
+					Sleep(delegate { return OpenForm("FileReceiveDialog") != null; });
+					Form progress = OpenForm("FileReceiveDialog");
+					Label done = (Label)Field(progress, "labelProgress");
+					Sleep(delegate { return done.Text == "Done: 200000 bytes."; });
+					progress.Invoke(new MethodInvoker(progress.Close));
+					Sleep(delegate { return OpenForm("FileReceiveDialog") == null; });
 
 					Label sent = (Label)Field(send, "labelProgress");
 					Pump(delegate { return sent.Text == "Sent."; });
-					Form progress = OpenForm("FileReceiveDialog");
-					Label done = (Label)Field(progress, "labelProgress");
-					Pump(delegate { return done.Text == "Done: 200000 bytes."; });
-					progress.Invoke(new MethodInvoker(progress.Close));
 					send.Close();
 					Assert.Equal(content, File.ReadAllBytes(received));
 				}
