@@ -82,15 +82,19 @@ namespace NetSoul.Tests
 		}
 
 		/// <summary>
-		/// Runs the thread's windows until the condition holds, fifteen seconds at most.
+		/// Runs the thread's windows until the condition holds, fifteen seconds at most; with
+		/// runWindows false, only waits.
 		/// </summary>
-		internal static void Pump(Func<bool> done)
+		internal static void Pump(Func<bool> done, bool runWindows = true)
 		{
 			DateTime end = DateTime.Now.AddSeconds(15);
 			while (!done())
 			{
 				Assert.True(DateTime.Now < end, "Timed out.");
-				Application.DoEvents();
+				if (runWindows)
+				{
+					Application.DoEvents();
+				}
 				Thread.Sleep(10);
 			}
 		}

@@ -48,20 +48,6 @@ namespace NetSoul.Tests
 			return false;
 		}
 
-		/// <summary>
-		/// Waits until the condition holds, fifteen seconds at most, without running this
-		/// thread's windows.
-		/// </summary>
-		private static void Sleep(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(15);
-			while (!done())
-			{
-				Assert.True(DateTime.Now < end, "Timed out.");
-				Thread.Sleep(10);
-			}
-		}
-
 		[Fact]
 		public void PluginsMenuListsTheThreePlugins()
 		{
@@ -160,15 +146,15 @@ namespace NetSoul.Tests
 					// The receiving side asks with a message box on its own thread, then shows the
 					// progress on another: they are answered on their threads, and this one draws
 					// nothing meanwhile (Mono's GDI+ is not safe to draw from two threads at once).
-					Sleep(delegate { return OpenForm("File") != null; });
+					Pump(delegate { return OpenForm("File") != null; }, false);
 					Form ask = OpenForm("File");
 					ask.Invoke(new MethodInvoker(delegate { ask.DialogResult = DialogResult.Yes; }));
-					Sleep(delegate { return OpenForm("FileReceiveDialog") != null; });
+					Pump(delegate { return OpenForm("FileReceiveDialog") != null; }, false);
 					Form progress = OpenForm("FileReceiveDialog");
 					Label done = (Label)Field(progress, "labelProgress");
-					Sleep(delegate { return done.Text == "Done: 200000 bytes."; });
+					Pump(delegate { return done.Text == "Done: 200000 bytes."; }, false);
 					progress.Invoke(new MethodInvoker(progress.Close));
-					Sleep(delegate { return OpenForm("FileReceiveDialog") == null; });
+					Pump(delegate { return OpenForm("FileReceiveDialog") == null; }, false);
 
 					Label sent = (Label)Field(send, "labelProgress");
 					Pump(delegate { return sent.Text == "Sent."; });
