@@ -10,10 +10,10 @@ namespace Selrotia.NetSoul.Core {
 	/// </summary>
 	public sealed class MailUtilities {
 		/// <summary>
-		/// The groups are greedy, so only one encoded word is decoded, running to the last "?B?" or
-		/// "?Q?" and the last "?=". Text before "=?" is dropped.
+		/// One encoded word, with the white space that separates it from a following one; the
+		/// text before, between and after the words is kept as it is.
 		/// </summary>
-		static Regex regex = new Regex(@"\=\?(?<encoding>.*)\?(?<type>[BQbq])\?(?<body>.*)\?\=(?<trailer>.*)");
+		static Regex regex = new Regex(@"\=\?(?<encoding>[^?]*)\?(?<type>[BQbq])\?(?<body>[^?]*)\?\=(\s+(?=\=\?))?");
 
 		private MailUtilities() {}
 
@@ -27,23 +27,29 @@ namespace Selrotia.NetSoul.Core {
 			Match match = regex.Match(message);
 			if (match.Success) {
 				try {
-					string encoding = match.Groups["encoding"].Value;
-					string type = match.Groups["type"].Value.ToLower(CultureInfo.InvariantCulture);
-					string body = match.Groups["body"].Value;
-					string trailer = match.Groups["trailer"].Value;
-					switch (type) {
-						case "b":
-							byte[] buffer = Convert.FromBase64String(body);
-							body = Encoding.GetEncoding(encoding).GetString(buffer);
-							break;
-						case "q":
-							// Q encoding writes bytes as =XX. Turning them into %XX lets UrlDecode
-							// rebuild the bytes in the named charset.
-							body = body.Replace("=", "%");
-							body = HttpUtility.UrlDecode(body, Encoding.GetEncoding(encoding));
-							break;
+					StringBuilder decoded = new StringBuilder();
+					int trailer = 0;
+					for (; match.Success; match = match.NextMatch()) {
+						string encoding = match.Groups["encoding"].Value;
+						string type = match.Groups["type"].Value.ToLower(CultureInfo.InvariantCulture);
+						string body = match.Groups["body"].Value;
+						switch (type) {
+							case "b":
+								byte[] buffer = Convert.FromBase64String(body);
+								body = Encoding.GetEncoding(encoding).GetString(buffer);
+								break;
+							case "q":
+								// Q encoding writes bytes as =XX and a space as _. Turning them into %XX
+								// lets UrlDecode rebuild the bytes in the named charset.
+								body = body.Replace("_", " ");
+								body = body.Replace("=", "%");
+								body = HttpUtility.UrlDecode(body, Encoding.GetEncoding(encoding));
+								break;
+						}
+						decoded.Append(message, trailer, match.Index - trailer).Append(body);
+						trailer = match.Index + match.Length;
 					}
-					return body + trailer;
+					return decoded.Append(message, trailer, message.Length - trailer).ToString();
 				} catch {
 					return message;
 				}

@@ -262,7 +262,7 @@ namespace Selrotia.NetSoul.Core {
 		}
 
 		/// <summary>
-		/// The ping fires every 180 seconds; it uses _connector without a null check.
+		/// The ping fires every 180 seconds while connected; it uses _connector without a null check.
 		/// </summary>
 		private void OnPing(object obj, System.Timers.ElapsedEventArgs e) {
 			_connector.BeginExecuteCommand("ping", null, null);
@@ -376,7 +376,7 @@ namespace Selrotia.NetSoul.Core {
 			get {
 				// This is the server clock at login plus the local time elapsed since then, so a
 				// skew of local against server time does not affect it.
-				TimeSpan timeSinceClientConnection = DateTime.Now - _localConnectTime;
+				TimeSpan timeSinceClientConnection = DateTime.UtcNow - _localConnectTime;
 				return _serverConnectTime.AddMilliseconds(timeSinceClientConnection.TotalMilliseconds);
 			}
 		}
@@ -803,7 +803,7 @@ namespace Selrotia.NetSoul.Core {
 
 			// Server time is kept as an offset from this moment; CurrentServerTime adds the local
 			// time elapsed since then to the server's epoch value.
-			_serverConnectTime = new DateTime(1970, 1, 1).AddSeconds(Int32.Parse(parts[5], _invariant));
+			_serverConnectTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(Int32.Parse(parts[5], _invariant));
 			_localConnectTime = DateTime.UtcNow;
 
 			_log.Info("Time deviation from server : " + (_localConnectTime - _serverConnectTime));
@@ -925,6 +925,7 @@ namespace Selrotia.NetSoul.Core {
 					// never queues a command on a disposed connector. Its end, which Dispose raises
 					// as a lost connection, no longer concerns this client or its next connector.
 					_connected = false;
+					_pingTimer.Stop();
 					if (_connector != null) {
 						_connector.ConnectionLost -= new System.EventHandler(this.OnConnectorConnectionLost);
 						_connector.Dispose();
@@ -1276,6 +1277,7 @@ namespace Selrotia.NetSoul.Core {
 			Key.SetValue("ProxyUsername", this.Configuration.ProxyUsername);
 			EncryptedPass = pEncrypter.EncryptMessage(this.Configuration.ProxyPassword, "0.0.0.0");
 			Key.SetValue("ProxyPassword", EncryptedPass);
+			Key.Close();
 
 			lock (_loginConfigs.SyncRoot) {
 				string userPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
@@ -1359,6 +1361,7 @@ namespace Selrotia.NetSoul.Core {
 				if(!LoadUsersFromXml(Key)) {
 					LoadUsersFromSemiColon(Key);
 				}
+				Key.Close();
 
 				return true;
 			}

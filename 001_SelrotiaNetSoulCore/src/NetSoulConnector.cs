@@ -104,7 +104,10 @@ namespace Selrotia.NetSoul.Core
 
             // The item is also the IAsyncResult, and EndExecuteCommand depends on that.
             WorkerItem item = new WorkerItem(command, callback, state);
-            _messageQueue.Enqueue(item);
+            lock (_messageQueue.SyncRoot)
+            {
+                _messageQueue.Enqueue(item);
+            }
             _newQueueItem.Set(); // mark as new item
             return item;
         }
@@ -140,10 +143,10 @@ namespace Selrotia.NetSoul.Core
             if (_log.IsDebugEnabled)
                 _log.Debug("NetSoulConnector.Dispose");
 
-            // A second Dispose call, including the finalizer after an explicit Dispose, throws.
+            // A second Dispose call does nothing.
             if (_disposed)
             {
-                throw new InvalidOperationException("NetSoulConnector: Already disposed.");
+                return;
             }
 
             _disposed = true;
@@ -274,18 +277,18 @@ namespace Selrotia.NetSoul.Core
 
         /// <summary>
         /// Blocks until the reader thread queues a reply line. Returns an empty string once
-        /// disposed.
+        /// disposed or once the connection is lost.
         /// </summary>
         private string GetLine()
         {
-            while (!_disposed)
+            while (!_disposed && _connected)
             {
                 // Wait if empty
                 if (EmptyReadQueue)
                 {
                     _newReadItem.WaitOne();
                 }
-                if (_disposed)
+                if (_disposed || !_connected)
                 {
                     return string.Empty;
                 }
@@ -358,7 +361,7 @@ namespace Selrotia.NetSoul.Core
                         {
                             if (_log.IsDebugEnabled) _log.Debug(ex.ToString());
                             OnConnectionLost();
-                            break;
+                            throw;
                         }
 
                         if (!IsOneWay(item.Command))
@@ -381,7 +384,7 @@ namespace Selrotia.NetSoul.Core
                                     //stock message (not end)
                                     data.Append(line).Append("\n");
                                 }
-                            } while (!done && !_disposed);
+                            } while (!done && !_disposed && _connected);
 
                             item.ResponseBody = data.ToString();
                             item.ResponseCode = line;
@@ -400,9 +403,11 @@ namespace Selrotia.NetSoul.Core
                     }
                     catch (Exception e)
                     {
-                        // Any failure while handling this item, including a split error in
-                        // IsOneWay, is stored on the item, and the item is still completed below.
+                        // Any failure while handling this item, including a failed write or a
+                        // split error in IsOneWay, is stored on the item, and the item is still
+                        // completed below.
                         item.Exception = e;
+                        _inMessageProcessing = false;
                     }
 
                     item.Completed(); // signal the waiting user thread that the response has been recieved
@@ -463,7 +468,9 @@ namespace Selrotia.NetSoul.Core
         private void OnConnectionLost()
         {
             // Can run on the reader thread or the worker thread. Handlers must not assume which.
+            // A worker waiting for a reply is woken first, since a handler may wait for it.
             _connected = false;
+            _newReadItem.Set();
             if (ConnectionLost != null)
             {
                 ConnectionLost(this, new EventArgs());

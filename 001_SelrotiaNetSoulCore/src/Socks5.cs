@@ -160,7 +160,9 @@ namespace Selrotia.NetSoul.Core
 				
 				//read acnowledgement
 				writer.Flush();
-				ret = reader.ReadBytes(10);
+				ret = reader.ReadBytes(4);
+				if(ret.Length != 4)
+					throw new SocksException("Socks: Bad response received from proxy server.");
 				if(ret[1] != 0)
 				{
 					sock.Close();
@@ -168,6 +170,13 @@ namespace Selrotia.NetSoul.Core
 
 
 				}
+				//BND.ADDR (4 or 16 bytes, or a length byte and a name) and BND.PORT
+				reader.ReadBytes((ret[3] == 0x04 ? 16 : ret[3] == 0x03 ? reader.ReadByte() : 4) + 2);
+			}
+			catch
+			{
+				sock.Close();
+				throw;
 			}
 			finally
 			{

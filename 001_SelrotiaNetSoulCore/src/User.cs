@@ -212,9 +212,10 @@ namespace Selrotia.NetSoul.Core
 				
 				OnHostnameResolved();
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw ex;
+				// A failed lookup leaves the dotted address as HostName. Nothing is thrown on the
+				// DNS callback thread, where it would end the process.
 			}
 		}
 
@@ -385,7 +386,7 @@ namespace Selrotia.NetSoul.Core
 					// We're dealing with dotnetsoul, let's parse the version information
 					// from the dotnetSoul [version] (arch/os) formatted client.
 
-					Match match = Regex.Match(Client, @"\d+.\d+.\d+");
+					Match match = Regex.Match(Client, @"\d+\.\d+\.\d+");
 					// For a client such as "dotnetSoul 0.99.12 (x86/...)", this yields Version
 					// 0.99.12; with no match the result is Version 0.0.
 					if(match.Success)
@@ -449,6 +450,7 @@ namespace Selrotia.NetSoul.Core
 			// Every parsed user starts as "actif" with Time set to the server time passed in.
 			user.State = "actif";
 			user.Time = currentTime;
+			user.LastGlobalUpdate = currentTime;
 
 			return user;
 		}

@@ -163,7 +163,10 @@ namespace Selrotia.NetSoul.Core
 		/// </summary>
 		public void Clear()
 		{
-			_userContainers.Clear();
+			lock(SyncRoot)
+			{
+				_userContainers.Clear();
+			}
 		}
 		#region IUserContainerList Implementation
 		IUserContainer IUserContainerList.GetContainerFromLogin(string login)

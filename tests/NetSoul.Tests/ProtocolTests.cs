@@ -24,10 +24,22 @@ namespace NetSoul.Tests
 				ManualResetEvent connected = new ManualResetEvent(false);
 				alice.Connected += delegate { connected.Set(); };
 
-				alice.Connect();
+				// The server's clock is kept whatever the local time zone.
+				Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+				TimeZoneInfo.ClearCachedData();
+				try
+				{
+					alice.Connect();
 
-				Wait(connected);
-				Assert.True(alice.IsConnected);
+					Wait(connected);
+					Assert.True(alice.IsConnected);
+					Assert.InRange((alice.CurrentServerTime - DateTime.UtcNow).TotalMinutes, -1, 1);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("TZ", null);
+					TimeZoneInfo.ClearCachedData();
+				}
 			}
 		}
 
@@ -172,6 +184,13 @@ namespace NetSoul.Tests
 
 				Wait(mail);
 				Assert.Equal("René <rene@mail.example>", notice.Sender);
+				Assert.Equal("Réunion à 14h", notice.Subject);
+
+				// A subject in two encoded words.
+				mail.Reset();
+				SendMailNotice(server, "bob_b", "carol@mail.example", "=?utf-8?Q?R=C3=A9union?=%20=?utf-8?B?IMOgIDE0aA==?=");
+
+				Wait(mail);
 				Assert.Equal("Réunion à 14h", notice.Subject);
 			}
 		}
