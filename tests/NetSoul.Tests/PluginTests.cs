@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using NetSoul.Forms;
@@ -158,16 +159,71 @@ namespace NetSoul.Tests
 
 					Label sent = (Label)Field(send, "labelProgress");
 					Pump(delegate { return sent.Text == "Sent."; });
-					send.Close();
 					Assert.Equal(content, File.ReadAllBytes(received));
+
+					// Another contact's file is asked about first, and alice's waits for its turn: it
+					// is gone when accepted, so it fails. A third stops halfway, which ends its
+					// transfer. One window of bob's is open at a time.
+					Func<string, TcpClient> other = delegate(string file)
+					{
+						TcpClient peer = new TcpClient("127.0.0.1", 4243);
+						peer.ReceiveTimeout = 10000;
+						BinaryWriter writer = new BinaryWriter(peer.GetStream());
+						foreach (string text in new string[] { "carol_c", file })
+						{
+							writer.Write(text.Length);
+							writer.Write(Encoding.ASCII.GetBytes(text));
+						}
+						return peer;
+					};
+					Action<DialogResult> reply = delegate(DialogResult result)
+					{
+						Form asked = ask;
+						Pump(delegate { return OpenForm("File") != null && OpenForm("File") != asked; }, false);
+						ask = OpenForm("File");
+						ask.Invoke(new MethodInvoker(delegate { ask.DialogResult = result; }));
+					};
+					MethodInvoker closeProgress = delegate
+					{
+						Pump(delegate { progress = OpenForm("FileReceiveDialog"); return progress != null && ((Label)Field(progress, "labelProgress")).Text.EndsWith("bytes"); }, false);
+						progress.Invoke(new MethodInvoker(progress.Close));
+						Pump(delegate { return OpenForm("FileReceiveDialog") == null; }, false);
+					};
+					using (TcpClient carol = other("carol-" + name))
+					{
+						Pump(delegate { return OpenForm("File") != null && OpenForm("File") != ask; }, false);
+						// Bob's box disables every window of this process, alice's too: her click is
+						// made as her own program would take it.
+						File.WriteAllBytes(source, content);
+						typeof(Control).GetMethod("OnClick", Members).Invoke(Field(send, "buttonSend"), new object[] { EventArgs.Empty });
+						Thread.Sleep(500);
+						File.Delete(source);
+						reply(DialogResult.No);
+						Assert.Equal(0, new BinaryReader(carol.GetStream()).ReadInt32());
+					}
+					reply(DialogResult.Yes);
+					closeProgress();
+					using (TcpClient half = other("half-" + name))
+					{
+						reply(DialogResult.Yes);
+						Assert.Equal(1, new BinaryReader(half.GetStream()).ReadInt32());
+						new BinaryWriter(half.GetStream()).Write(10);
+						half.GetStream().Write(new byte[5], 0, 5);
+					}
+					Pump(delegate { return File.Exists(Path.Combine(Path.GetDirectoryName(received), "half-" + name + ":Zone.Identifier")); }, false);
+					closeProgress();
+					Pump(delegate { return sent.Text == "Failed."; });
+					send.Close();
 				}
 				finally
 				{
 					Exit(alice);
 					Exit(bob);
 					File.Delete(source);
-					File.Delete(received);
-					File.Delete(received + ":Zone.Identifier");
+					foreach (string file in Directory.GetFiles(Path.GetDirectoryName(received), "*" + name + "*"))
+					{
+						File.Delete(file);
+					}
 				}
 			}
 		}

@@ -80,6 +80,9 @@ namespace NetSoul
 						break;
 					Th = new Thread(new ThreadStart(TransmitionThread));
 					Th.Start();
+					// One transfer at a time: the next peer waits until this one's socket is done.
+					Th.Join();
+					TransSock.Close();
 				}
 			}
 			catch (Exception){}
@@ -134,7 +137,7 @@ namespace NetSoul
 					m_OnPacketReceived(Tot, Len);
 					BW.Write(t, 0, Tmp);
 				}
-				while (Tot < Len);
+				while (Tot < Len && Tmp != 0);
 				r.Close();
 			}
 			r = new FileStream(String.Format("{0}:Zone.Identifier", TargetPath), FileMode.Create);
@@ -196,11 +199,22 @@ namespace NetSoul
 					BR.Close();
 					r.Close();
 				}
-				catch (Exception) {}
+				catch (Exception)
+				{
+					// The file could not be read or sent whole: the transfer failed.
+					Result = 0;
+					if (r != null)
+						r.Close();
+				}
 			}
 			catch (Exception E)
 			{
 				MessageBox.Show(null, String.Format("File Transfer Failed.\r\n{0}", E.Message), "File", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
+			finally
+			{
+				// Also tells a receiver still waiting for the rest that nothing more comes.
+				TransSock.Close();
 			}
 			return 1;
 		}
@@ -230,8 +244,12 @@ namespace NetSoul
 		private int ReceiveInt()
 		{
 			Byte [] t = new Byte[4];
+			int Got = 0;
+			int Tmp;
 
-			TransSock.Receive(t, 4, SocketFlags.None);
+			// The four bytes may come in several reads; an ended stream leaves the rest at zero.
+			while (Got < 4 && (Tmp = TransSock.Receive(t, Got, 4 - Got, SocketFlags.None)) > 0)
+				Got += Tmp;
 			return (BitConverter.ToInt32(t, 0));
 		}
 
@@ -239,6 +257,10 @@ namespace NetSoul
 		{
 			int Size = ReceiveInt();
 			String Str = "";
+			// A login or a file name: a negative length, or one past the longest path, gives an
+			// empty string, which the receiver refuses.
+			if (Size < 0 || Size > 4096)
+				return Str;
 			Byte [] t = new Byte[Size];
 			TransSock.Receive(t, 0, Size, SocketFlags.None);
 			Str = Encoding.ASCII.GetString(t);
