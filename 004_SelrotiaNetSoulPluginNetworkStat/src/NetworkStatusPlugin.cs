@@ -195,9 +195,12 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 			// This runs on a thread-pool thread. A tick that arrives while an earlier ping is
 			// still running is dropped rather than starting a second ping.
 			if (this._checking == true) return;
-			if (System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToLower() == "devbox\\devuser") 
+			using (System.Security.Principal.WindowsIdentity identity = System.Security.Principal.WindowsIdentity.GetCurrent())
 			{
-				_toolbarItem.Text = (GC.GetTotalMemory(false) / 1024.0 / 1024.0).ToString("0.00");
+				if (identity.Name.ToLower() == "devbox\\devuser") 
+				{
+					_toolbarItem.Text = (GC.GetTotalMemory(false) / 1024.0 / 1024.0).ToString("0.00");
+				}
 			}
 			_checking = true;
 			TraceRoute tr = new TraceRoute();
@@ -205,12 +208,19 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 			_checking = false;
 
 			// Invoke moves the result to the UI thread, which owns the status bar item. It throws
-			// if the control's handle does not exist yet.
+			// if the control's handle does not exist yet, or no longer does.
 			if (_nsApp.UserInterface.Control.Created) 
 			{
 				// The result is scaled by 1000 and shown as milliseconds. A negative value stays
 				// negative and marks the host unreachable.
-				_nsApp.UserInterface.Control.Invoke(new UpdateTextHandler(this.UpdateText), new object[] { text * 1000 });
+				try
+				{
+					_nsApp.UserInterface.Control.Invoke(new UpdateTextHandler(this.UpdateText), new object[] { text * 1000 });
+				}
+				catch (InvalidOperationException)
+				{
+					// The window closed during the ping.
+				}
 			}
 		}
 
