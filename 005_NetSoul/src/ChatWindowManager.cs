@@ -43,6 +43,7 @@ namespace NetSoul
         public void Dispose()
         {
             SyncProxy.UnregisterSyncProxies(_nsClient, _guiControl);
+            this._styleWatcher.Dispose();
             this.Dispose(true);
         }
 

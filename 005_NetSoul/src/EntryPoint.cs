@@ -62,17 +62,18 @@ namespace NetSoul
         static bool HasMultipleInstances()
         {
             RegistryKey Key = Registry.CurrentUser.OpenSubKey(@"Software\dotnetSoul", true);
+            // Without the key, as on a first run, the setting has its default: not allowed.
+            bool AllowMultipleInstances = false;
             if (Key != null)
             {
-                bool AllowMultipleInstances = bool.Parse((string)Key.GetValue("AllowMultipleInstances", "False"));
-
-                bool Value;
-                _instanceMutex = new Mutex(true, ".netsoul-{f17169a3-2c84-4935-a09f-3a0eb144e449}", out Value);
-
-                return (!Value && !AllowMultipleInstances);
+                AllowMultipleInstances = bool.Parse((string)Key.GetValue("AllowMultipleInstances", "False"));
+                Key.Close();
             }
 
-            return false;
+            bool Value;
+            _instanceMutex = new Mutex(true, ".netsoul-{f17169a3-2c84-4935-a09f-3a0eb144e449}", out Value);
+
+            return (!Value && !AllowMultipleInstances);
         }
 
         static void OnThreadException(object Sender, ThreadExceptionEventArgs args)

@@ -138,6 +138,7 @@ namespace NetSoul
 				using (FileStream stream = File.OpenRead(fileName))
 				{
 					Bitmap bmp = new Bitmap(stream);
+					bmp.Dispose();
 				}
 
 				return true;

@@ -123,6 +123,63 @@ namespace NetSoul.Tests
 			}
 		}
 
+		/// <summary>
+		/// File > Options: the Chat Window Style and Sounds links open their pages, a sound stays
+		/// when its file dialog is cancelled, and OK keeps what was left alone and hands the client
+		/// the Save Password box.
+		/// </summary>
+		[Fact]
+		public void OptionsLinksOpenTheirPagesAndOkKeepsWhatWasLeftAlone()
+		{
+			using (new RegistryKeep(@"Software\dotnetSoul"))
+			{
+				MainForm form = Start(null, "alice_a", "");
+				try
+				{
+					form.Configuration.ZLockOnFullScreen = true;
+					form.SoundHandler.SoundEventList[0].Filename = "/tmp/connect.wav";
+					Form shown = null;
+					TabPage stylePage = null, soundPage = null;
+					string browsed = null, doubleClicked = null;
+					Answer("Options", delegate(Form options)
+					{
+						shown = options;
+						TabControl pages = (TabControl) Field(options, "tabControl1");
+						foreach (string name in new string[] { "linkLabel2", "linkLabel5" })
+						{
+							LinkLabel link = (LinkLabel) Field(options, name);
+							typeof(LinkLabel).GetMethod("OnLinkClicked", Members).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+							stylePage = soundPage;
+							soundPage = pages.SelectedTab;
+						}
+						ListView sounds = (ListView) Field(options, "listView2");
+						sounds.Items[0].Selected = true;
+						Answer("Select Sound File", delegate(Form dialog) { dialog.DialogResult = DialogResult.Cancel; });
+						Click(options, "buttonEx6");
+						browsed = form.SoundHandler.SoundEventList[0].Filename;
+						sounds.Items[0].Selected = true;
+						Answer("Select Sound File", delegate(Form dialog) { dialog.DialogResult = DialogResult.Cancel; });
+						typeof(Control).GetMethod("OnDoubleClick", Members).Invoke(sounds, new object[] { EventArgs.Empty });
+						doubleClicked = form.SoundHandler.SoundEventList[0].Filename;
+						((CheckBox) Field(options, "checkBox8")).Checked = true;
+						Click(options, "buttonOk");
+					});
+					Click(form, "menuItemOptions");
+
+					Assert.Same(Field(shown, "tabPage2"), stylePage);
+					Assert.Same(Field(shown, "tabPage5"), soundPage);
+					Assert.Equal("/tmp/connect.wav", browsed);
+					Assert.Equal("/tmp/connect.wav", doubleClicked);
+					Assert.True(form.Configuration.ZLockOnFullScreen);
+					Assert.True(form.NsClient.Configuration.SavePassword);
+				}
+				finally
+				{
+					Exit(form);
+				}
+			}
+		}
+
 		[Fact]
 		public void ReconnectLogsInAgainActive()
 		{

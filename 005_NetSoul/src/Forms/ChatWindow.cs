@@ -183,9 +183,11 @@ namespace NetSoul.Forms
 
         protected override void Dispose(bool disposing)
         {
-            // Proxies are removed before base disposal so network events stop reaching this form
-            // once it is torn down.
+            // Proxies and the encryption handlers are removed before base disposal so network
+            // events stop reaching this form once it is torn down.
             SyncProxy.UnregisterSyncProxies(_nsClient, this);
+            _nsClient.EncryptedConnectionOK -= new EventHandler(OnEcnryptionOK);
+            _nsClient.EncryptionCancelled   -= new EventHandler(OnEcnryptionCancelled);
 
             if (disposing)
             {
@@ -527,11 +529,10 @@ namespace NetSoul.Forms
             else
                 peerLogin = user;
 
-            // Only a leading "/me" marks an action message, but Replace removes every "/me" in the
-            // text.
+            // Only a leading "/me" marks an action message, and only that one is removed.
             if (message.StartsWith("/me"))
             {
-                message = message.Replace("/me", "");
+                message = message.Substring("/me".Length);
                 bMessageMe = true;
             }
 
@@ -592,21 +593,25 @@ namespace NetSoul.Forms
                     }
                 }
 
-                using (StreamReader sr = new StreamReader(path, Encoding.UTF8))
+                // A first conversation has no log yet.
+                if (File.Exists(path))
                 {
-                    // Only the last 1024 bytes (or the whole file if it is shorter) are replayed;
-                    // for a 5000-byte log the read starts at byte 3976.
-                    sr.BaseStream.Seek(-Math.Min(1024, sr.BaseStream.Length), System.IO.SeekOrigin.End);
-                    // Read partial line, garbage left (a shorter file is read whole)
-                    if (sr.BaseStream.Position > 0)
-                        sr.ReadLine();
-                    // Read rest of history
-                    StringBuilder history = new StringBuilder();
-                    string        line;
-                    while ((line = sr.ReadLine()) != null)
-                        history.Append(line).Append("\r\n");
-                    htmlView.AppendRawHtml(string.Format("<span id=\"history\">{0}</span>", CreateHtmlImagedString(history.ToString())));
-                    htmlView.AppendRawHtml("<hr/>");
+                    using (StreamReader sr = new StreamReader(path, Encoding.UTF8))
+                    {
+                        // Only the last 1024 bytes (or the whole file if it is shorter) are replayed;
+                        // for a 5000-byte log the read starts at byte 3976.
+                        sr.BaseStream.Seek(-Math.Min(1024, sr.BaseStream.Length), System.IO.SeekOrigin.End);
+                        // Read partial line, garbage left (a shorter file is read whole)
+                        if (sr.BaseStream.Position > 0)
+                            sr.ReadLine();
+                        // Read rest of history
+                        StringBuilder history = new StringBuilder();
+                        string        line;
+                        while ((line = sr.ReadLine()) != null)
+                            history.Append(line).Append("\r\n");
+                        htmlView.AppendRawHtml(string.Format("<span id=\"history\">{0}</span>", CreateHtmlImagedString(history.ToString())));
+                        htmlView.AppendRawHtml("<hr/>");
+                    }
                 }
                 textBox1.Focus();
 
@@ -816,9 +821,12 @@ namespace NetSoul.Forms
                         // Either put in address bar or in window border
                         base.Icon = Converter.BitmapToIcon(ortho);
                         pictureBox1.SizeMode = PictureBoxSizeMode.StretchImage;
-                        // A copy is shown so the picture box doesn't depend on the bitmap read
-                        // from the still-open file stream.
-                        pictureBox1.Image = image.Clone() as Bitmap;
+                        // A copy of the pixels is shown so the picture box doesn't depend on the
+                        // bitmap read from the file stream, which is closed next.
+                        pictureBox1.Image = new Bitmap(image);
+                        graphic.Dispose();
+                        ortho.Dispose();
+                        image.Dispose();
                     }
                 }
                 else
@@ -896,7 +904,8 @@ namespace NetSoul.Forms
         private void ChatWindow_KeyPress(object sender, KeyPressEventArgs e)
         {
             // && binds tighter than ||, so Enter alone sends as well as Ctrl+S.
-            if (((Control.ModifierKeys & Keys.Control) != 0) && e.KeyChar == 's' || e.KeyChar == '\r')
+            // With Ctrl held, S types the control character 19.
+            if (((Control.ModifierKeys & Keys.Control) != 0) && e.KeyChar == '\x13' || e.KeyChar == '\r')
             {
                 System.EventArgs args = new EventArgs();
                 button1_Click(this, args);
@@ -945,7 +954,7 @@ namespace NetSoul.Forms
         {
             EncryptedConnectionOKEventArgs evt = e as EncryptedConnectionOKEventArgs;
             _encryptionEnabled = true;
-            buttonItemStopCrypt.Enabled = false;
+            buttonItemStopCrypt.Enabled = true;
             DisplayTimedLine("SystemText", "Encryption Enabled");
         }
 
@@ -1088,7 +1097,7 @@ namespace NetSoul.Forms
                 {
                     // Doubled braces survive the first String.Format as a literal {0}, which the
                     // second Format then fills with the smiley file path.
-                    String style = "width:{0}px;height={1}px;display:inline-block;filter:progid:DXImageTransform.Microsoft.AlphaImageLoader(src='file://{{0}}', sizingMethod='scale');";
+                    String style = "width:{0}px;height:{1}px;display:inline-block;filter:progid:DXImageTransform.Microsoft.AlphaImageLoader(src='file://{{0}}', sizingMethod='scale');";
                     style = String.Format(style, smiley.Bitmap.Width, smiley.Bitmap.Height);
                     String inner = String.Format("<span class=\"smileyImage\" title=\"{1}\" style=\"" + style + "\">&nbsp;</span> ", smiley.FileName.Replace("\\", "/"), smiley.SmileyString);
                     value = Regex.Replace(value, string.Format("<{0}>", smileyId), inner, RegexOptions.IgnoreCase);

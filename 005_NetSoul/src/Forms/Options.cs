@@ -181,6 +181,7 @@ namespace NetSoul.Forms
 				{
 					components.Dispose();
 				}
+				_cssWatcher.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -1675,7 +1676,7 @@ namespace NetSoul.Forms
 			// 
 			// openFileDialog1
 			// 
-			this.openFileDialog1.Filter = "\"Wav files (*.wav)|*.wav|All files (*.*)|*.*\"";
+			this.openFileDialog1.Filter = "Wav files (*.wav)|*.wav|All files (*.*)|*.*";
 			this.openFileDialog1.RestoreDirectory = true;
 			this.openFileDialog1.Title = "Select Sound File";
 			// 
@@ -1840,6 +1841,7 @@ namespace NetSoul.Forms
 			// Windows".
 			RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
 			string val = (string) key.GetValue("dotnetSoul");
+			key.Close();
 			if (val != null)
 			{
 				// Checking the box here raises checkBox9_CheckedChanged, which rewrites the Run
@@ -1875,6 +1877,9 @@ namespace NetSoul.Forms
 			checkBox15.Checked = m_Form1.Configuration.AskLocationWhenSigningUp;
 			checkBox16.Checked = m_Form1.Configuration.DisplayPicture;
 			checkBox17.Checked = m_Form1.Configuration.EnableLogging;
+			checkBoxZLockFullScreen.Checked = m_Form1.Configuration.ZLockOnFullScreen;
+			label14.Font = m_Form1.Configuration.MessageFont;
+			label16.Font = m_Form1.Configuration.ContactListFont;
 			label3.Text = m_Form1.VersionString;
 			checkBoxShowMultipleLogins.Checked = m_Form1.Configuration.ShowMultipleLogins;
 
@@ -1965,9 +1970,8 @@ namespace NetSoul.Forms
 			// A port that is not a number throws here, before any later setting is stored.
 			nsClient.Configuration.Port = int.Parse(textBox2.Text);
 			nsClient.Configuration.Location = textBox6.Text;
-			// This copies the SavePassword value held before this apply. The check box is written
-			// into the GUI configuration further down.
-			nsClient.Configuration.SavePassword = m_Form1.Configuration.SavePassword;
+			// The check box is also written into the GUI configuration further down.
+			nsClient.Configuration.SavePassword = checkBox8.Checked;
 			nsClient.Configuration.ConnectMethod = (Selrotia.NetSoul.Core.ConnectMethod)comboBoxProxyType.SelectedIndex;
 			nsClient.Configuration.ProxyUsername = this.textBoxProxyUser.Text;
 			nsClient.Configuration.ProxyPassword = this.textBoxProxyPass.Text;
@@ -1990,7 +1994,8 @@ namespace NetSoul.Forms
 			m_Form1.Configuration.SavePassword = checkBox8.Checked;
 			m_Form1.Configuration.GroupUsers = checkBox10.Checked;
 			m_Form1.Configuration.CheckForNewVersions = checkBox11.Checked;
-			// The fonts are taken from the preview labels that the font handlers set.
+			// The fonts are taken from the preview labels that Options_Load and the font handlers
+			// set.
 			m_Form1.Configuration.MessageFont = label14.Font;
 			m_Form1.Configuration.ContactListFont = label16.Font;
 			m_Form1.Configuration.UseStandardMessageWindows = checkBox4.Checked;
@@ -2087,6 +2092,7 @@ namespace NetSoul.Forms
 				{
 					key.DeleteValue("dotnetSoul");
 				}
+				key.Close();
 			}
 			catch (Exception)
 			{
@@ -2128,8 +2134,7 @@ namespace NetSoul.Forms
 
 		private void buttonEx6_Click(object sender, System.EventArgs e)
 		{
-			openFileDialog1.ShowDialog();
-			if (listView2.SelectedItems.Count > 0)
+			if (openFileDialog1.ShowDialog() == DialogResult.OK && listView2.SelectedItems.Count > 0)
 			{
 				System.Windows.Forms.ListViewItem item = listView2.SelectedItems[0];
 				m_Form1.SoundHandler.SoundEventList[item.Index].Filename = openFileDialog1.FileName;
@@ -2179,16 +2184,16 @@ namespace NetSoul.Forms
 				{
 					return;
 				}
-				string contactList = (string) key.GetValue("contact-list");
+				string contactList = (string) key.GetValue("contact-list", "");
+				key.Close();
 			
 				// Entries are separated by ':' and fields within an entry by ';'. For example,
-				// "a;b:c;d" gives two entries. An entry with a non-empty first field must also
-				// have a second field.
+				// "a;b:c;d" gives two entries. An entry without a second field is skipped.
 				string[] contacts = contactList.Split(':');
 				foreach(string contact in contacts)
 				{
 					string[] detail = contact.Split(';');
-					if (detail[0].Length > 0)
+					if (detail[0].Length > 0 && detail.Length > 1)
 					{
 						nsClient.UserList.Add(new Selrotia.NetSoul.Core.UserContainer(detail[1], detail[0], ""));
 					}
@@ -2352,8 +2357,7 @@ namespace NetSoul.Forms
 
 		private void listView2_DoubleClick(object sender, System.EventArgs e)
 		{
-			openFileDialog1.ShowDialog();
-			if (listView2.SelectedItems.Count > 0)
+			if (openFileDialog1.ShowDialog() == DialogResult.OK && listView2.SelectedItems.Count > 0)
 			{
 				System.Windows.Forms.ListViewItem item = listView2.SelectedItems[0];
 				m_Form1.SoundHandler.SoundEventList[item.Index].Filename = openFileDialog1.FileName;

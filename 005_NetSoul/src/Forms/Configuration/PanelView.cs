@@ -39,6 +39,7 @@ namespace NetSoul.Forms.Configuration
 			{
 				if( components != null )
 					components.Dispose();
+				_TitleFont.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -186,6 +187,7 @@ namespace NetSoul.Forms.Configuration
 					_TitleFont, _BlackBrush,
 					0, 0);
 				pe.Graphics.ResetTransform();
+				fmt.Dispose();
 			}
 			else
 			{

@@ -20,6 +20,8 @@ namespace NetSoul.Forms.Controls
 		public event System.EventHandler ContactDoubleClick = null;
 		private Selrotia.NetSoul.Core.NetSoulClient _nsClient = null;
 		private GuiConfiguration _configuration = null;
+		// One font serves every group node, whatever the number of refreshes.
+		private static Font _groupFont = new Font("Tahoma", 8.0f, FontStyle.Bold);
 
 		public SimpleUserListControl()
 		{
@@ -208,7 +210,7 @@ namespace NetSoul.Forms.Controls
 				foreach (Group group in _nsClient.Groups)
 				{
 					TreeListNode node = viewControl.Nodes.Add(group.Name, 11);
-					node.Font = new Font("Tahoma", 8.0f, FontStyle.Bold);
+					node.Font = _groupFont;
 					node.Expanded = true;
 					node.Nodes.Comparer = new UserNodeComparer();
 				}
@@ -216,7 +218,7 @@ namespace NetSoul.Forms.Controls
 				// General is added after every group, so it shows last. Users whose group has no
 				// node of its own land here. It is removed below if nobody was placed in it.
 				TreeListNode empty = viewControl.Nodes.Add("General", 11);
-				empty.Font = new Font("Tahoma", 8.0f, FontStyle.Bold);
+				empty.Font = _groupFont;
 				foreach(UserContainer user in _nsClient.UserList)
 				{
 					InsertUser(user);
