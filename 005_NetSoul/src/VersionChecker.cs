@@ -30,7 +30,7 @@ namespace NetSoul
 			try
 			{
 				WebClient wc = new WebClient();
-				byte[] dt = wc.DownloadData("http://updates.example/netsoul/dotnetsoul/dotnetsoul.xml");
+				byte[] dt = wc.DownloadData("https://updates.example/netsoul/dotnetsoul/dotnetsoul.xml");
 
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
@@ -46,7 +46,8 @@ namespace NetSoul
 					string description = release["description"].InnerText;
 
 					Version currentVersion = GetType().Assembly.GetName().Version;
-					if (currentVersion < version)
+					// Only a file fetched over HTTPS is offered: over plain HTTP it could be swapped on the way.
+					if (currentVersion < version && file.Scheme == Uri.UriSchemeHttps)
 					{
 						int n = file.AbsolutePath.LastIndexOf("/");
 						string fileName = _userPath + "\\" + file.AbsolutePath.Substring(n + 1);

@@ -2,12 +2,17 @@
 // SOAP service, locations.xml, the photo service, the update feed and its files, and the
 // UserSupportService SOAP service. It is an HTTP proxy on 127.0.0.1:<port> (first argument):
 // point http_proxy at it and it answers those URLs itself, from the files of its data folder.
+// The update host is reached over HTTPS (CONNECT): the stand-in answers it with its own
+// certificate, data/updates.pfx, which it has this user's Mono trust (cert-sync --user).
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -42,10 +47,15 @@ namespace WebServices
 
 		static readonly object _dataLock = new object();
 		static string _data;
+		static X509Certificate2 _certificate;
 
 		static void Main(string[] args)
 		{
 			_data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+			_certificate = new X509Certificate2(Path.Combine(_data, "updates.pfx"), "");
+			ProcessStartInfo trust = new ProcessStartInfo("cert-sync", "--quiet --user \"" + Path.Combine(_data, "updates.pem") + "\"");
+			trust.UseShellExecute = false;
+			Process.Start(trust).WaitForExit();
 			TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0], CultureInfo.InvariantCulture));
 			listener.Start();
 			Console.WriteLine("Web services stand-in on 127.0.0.1:{0}, data in {1}", args[0], _data);
@@ -62,8 +72,24 @@ namespace WebServices
 			{
 				try
 				{
-					NetworkStream stream = client.GetStream();
-					Exchange exchange = ReadRequest(stream);
+					Stream stream = client.GetStream();
+					string line = ReadLine(stream);
+					string scheme = "http://";
+					if (line.StartsWith("CONNECT "))
+					{
+						// HTTPS through the proxy: the request comes inside TLS, on the stand-in's certificate.
+						while (ReadLine(stream).Length > 0)
+						{
+						}
+						byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+						stream.Write(established, 0, established.Length);
+						SslStream tls = new SslStream(stream);
+						tls.AuthenticateAsServer(_certificate);
+						stream = tls;
+						line = ReadLine(stream);
+						scheme = "https://";
+					}
+					Exchange exchange = ReadRequest(stream, line, scheme);
 					if (exchange == null)
 					{
 						return;
@@ -96,12 +122,11 @@ namespace WebServices
 		}
 
 		/// <summary>
-		/// Reads the request line (absolute form from a proxy client, or a path with a Host
-		/// header), the headers and a Content-Length body.
+		/// Reads what follows the request line (absolute form from a proxy client, or a path with
+		/// a Host header, on the scheme given): the headers and a Content-Length body.
 		/// </summary>
-		static Exchange ReadRequest(NetworkStream stream)
+		static Exchange ReadRequest(Stream stream, string line, string scheme)
 		{
-			string line = ReadLine(stream);
 			if (string.IsNullOrEmpty(line))
 			{
 				return null;
@@ -113,7 +138,7 @@ namespace WebServices
 				int colon = line.IndexOf(':');
 				exchange.Headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
 			}
-			exchange.Url = target.StartsWith("/") ? new Uri("http://" + exchange.Headers["Host"] + target) : new Uri(target);
+			exchange.Url = target.StartsWith("/") ? new Uri(scheme + exchange.Headers["Host"] + target) : new Uri(target);
 
 			if (exchange.Headers.ContainsKey("Content-Length"))
 			{
@@ -137,7 +162,7 @@ namespace WebServices
 			return exchange;
 		}
 
-		static string ReadLine(NetworkStream stream)
+		static string ReadLine(Stream stream)
 		{
 			StringBuilder line = new StringBuilder();
 			int b;
@@ -154,6 +179,12 @@ namespace WebServices
 		static void Route(Exchange exchange)
 		{
 			string where = exchange.Url.Host + exchange.Url.AbsolutePath;
+			if (where.StartsWith(UpdatesRoot) && exchange.Url.Scheme != Uri.UriSchemeHttps)
+			{
+				// The update host answers over HTTPS only.
+				exchange.Status = 404;
+				return;
+			}
 			switch (where)
 			{
 				case "service.messaging.example/ns/UserConfig.asmx":
@@ -253,7 +284,7 @@ namespace WebServices
 				{
 					feed.WriteAttributeString(name, release.GetAttribute(name));
 				}
-				feed.WriteElementString("file", "http://" + UpdatesRoot + release.GetAttribute("file"));
+				feed.WriteElementString("file", "https://" + UpdatesRoot + release.GetAttribute("file"));
 				feed.WriteElementString("description", release.InnerText.Trim());
 				feed.WriteEndElement();
 				feed.WriteEndElement();

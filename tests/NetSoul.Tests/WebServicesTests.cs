@@ -122,6 +122,9 @@ namespace NetSoul.Tests
 			}
 		}
 
+		/// <summary>
+		/// The feed and the file come over HTTPS: the stand-in answers the update host on no other.
+		/// </summary>
 		[Fact]
 		public void VersionCheckerTellsOfANewerReleaseOfItsEditionOnly()
 		{
