@@ -63,7 +63,7 @@ namespace Selrotia.NetSoul.Core
 			} 
 			catch(Exception)
 			{
-				return "null";
+				return string.Empty;
 			}
 		}
 	}
