@@ -52,7 +52,7 @@ namespace NetSoul
 			catch (Exception){}
 		}
 
-		public void InitReceiver()
+		public bool InitReceiver()
 		{
 			try
 			{
@@ -62,10 +62,11 @@ namespace NetSoul
 				ListenSock.Listen(1);
 				Acc = new Thread(new ThreadStart(AcceptThread));
 				Acc.Start();
+				return true;
 			}
 			catch (SocketException)
 			{
-				;
+				return false;
 			}
 		}
 

@@ -19,7 +19,10 @@ namespace NetSoul
 		{
 			InitializeComponent();
 			_receiver = new FileTransfer();
-			_receiver.InitReceiver();
+			if (!_receiver.InitReceiver())
+			{
+				labelInfo.Text = "Files cannot be received: port 4243 could not be opened.";
+			}
 		}
 
 		protected override void Dispose(bool disposing)
