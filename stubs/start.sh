@@ -8,5 +8,5 @@ dotnet build NetSoul.slnx
 mono stubs/NetSoulServer/bin/Debug/net48/NetSoulServer.exe 4242 & server=$!
 mono stubs/WebServices/bin/Debug/net48/WebServices.exe 8080 & web=$!
 trap 'kill $server $web' EXIT
-cd 005_NetSoul/bin/Debug/net48
+cd NetSoul/bin/Debug/net48
 LANG=C.UTF-8 MONO_IOMAP=all http_proxy=http://127.0.0.1:8080 mono NetSoul.exe
