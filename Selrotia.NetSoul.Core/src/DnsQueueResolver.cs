@@ -29,7 +29,7 @@ namespace Selrotia.NetSoul.Core
 				{
 					// Only BeginResolve the first one. When the first one is done, call it's
 					// callback as well as EndResolve, as well as the next one's BeginResolve.
-					Dns.BeginResolve(address.ToString(), new AsyncCallback(EndResolve), null);
+					Dns.BeginResolve(address, new AsyncCallback(EndResolve), null);
 				}
 				
 				// Always enqueue.
@@ -67,7 +67,7 @@ namespace Selrotia.NetSoul.Core
 						// The next item stays in the queue while it resolves, which keeps Count
 						// nonzero so Enqueue does not start a second lookup.
 						item=_queue.Peek() as Item;
-						Dns.BeginResolve(item.Address.ToString(), new AsyncCallback(EndResolve), null);
+						Dns.BeginResolve(item.Address, new AsyncCallback(EndResolve), null);
 					}
 				}
 			}

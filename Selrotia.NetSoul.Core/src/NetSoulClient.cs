@@ -684,9 +684,7 @@ namespace Selrotia.NetSoul.Core {
 
 					ParseUserList(response.ResponseBody, parsedUsers);
 
-					User[] users = parsedUsers.ToArray(typeof(User)) as User[];
-
-					return users;
+					return parsedUsers.ToArray(typeof(User)) as User[];
 				} else {
 					_log.Debug("Not connected.");
 				}
@@ -1256,9 +1254,9 @@ namespace Selrotia.NetSoul.Core {
 				}
 			}
 
-			PassEncrypter pEncrypter = new PassEncrypter();
+			PassEncrypter encrypter = new PassEncrypter();
 
-			string EncryptedPass = pEncrypter.EncryptMessage(this.Configuration.Password, "0.0.0.0");
+			string EncryptedPass = encrypter.EncryptMessage(this.Configuration.Password, "0.0.0.0");
 
 			Key.SetValue("Login", this.Configuration.Login);
 			if (this.Configuration.SavePassword) {
@@ -1275,7 +1273,7 @@ namespace Selrotia.NetSoul.Core {
 			Key.SetValue("ProxyHost", this.Configuration.ProxyAddress);
 			Key.SetValue("ProxyPort", this.Configuration.ProxyPort);
 			Key.SetValue("ProxyUsername", this.Configuration.ProxyUsername);
-			EncryptedPass = pEncrypter.EncryptMessage(this.Configuration.ProxyPassword, "0.0.0.0");
+			EncryptedPass = encrypter.EncryptMessage(this.Configuration.ProxyPassword, "0.0.0.0");
 			Key.SetValue("ProxyPassword", EncryptedPass);
 			Key.Close();
 
@@ -1339,8 +1337,8 @@ namespace Selrotia.NetSoul.Core {
 				this.Configuration.Login = (string) Key.GetValue("Login");
 				this.Configuration.Password = (string) Key.GetValue("drowssap:-)");
 				
-				PassEncrypter PE2 = new PassEncrypter();
-				this.Configuration.Password = PE2.DecryptMessage(this.Configuration.Password, "0.0.0.0");
+				PassEncrypter encrypter = new PassEncrypter();
+				this.Configuration.Password = encrypter.DecryptMessage(this.Configuration.Password, "0.0.0.0");
 
 				this.Configuration.Server = (string) Key.GetValue("Server");
 				this.Configuration.Port = (int) Key.GetValue("Port");
@@ -1350,7 +1348,7 @@ namespace Selrotia.NetSoul.Core {
 				this.Configuration.ProxyPort = (int) Key.GetValue("ProxyPort", 1080);
 				this.Configuration.ProxyUsername = (string) Key.GetValue("ProxyUsername", "");
 				this.Configuration.ProxyPassword = (string) Key.GetValue("ProxyPassword", "");
-				this.Configuration.ProxyPassword = PE2.DecryptMessage(this.Configuration.ProxyPassword, "0.0.0.0");
+				this.Configuration.ProxyPassword = encrypter.DecryptMessage(this.Configuration.ProxyPassword, "0.0.0.0");
 
 				this.Configuration.UserData = (string) Key.GetValue("UserData");
 
@@ -1424,8 +1422,8 @@ namespace Selrotia.NetSoul.Core {
 					string usersVal = (Key.GetValue("Users") as string).Substring(1);
 					users.LoadXml(usersVal);
 
-					XmlNodeList e1 = users.SelectNodes("/users/user");
-					foreach (XmlNode n in e1) {
+					XmlNodeList nodes = users.SelectNodes("/users/user");
+					foreach (XmlNode n in nodes) {
 						UserContainer e = new UserContainer();
 
 						e.Login = n.Attributes["login"].Value.Trim();
@@ -1439,8 +1437,8 @@ namespace Selrotia.NetSoul.Core {
 					usersVal = (Key.GetValue("Groups") as string).Substring(1);
 					users.LoadXml(usersVal);
 
-					e1 = users.SelectNodes("/groups/group");
-					foreach (XmlNode g in e1) {
+					nodes = users.SelectNodes("/groups/group");
+					foreach (XmlNode g in nodes) {
 						insideFirstConfig.Groups.Add(new Group(g.Attributes["name"].Value));
 					}
 
@@ -1517,7 +1515,7 @@ namespace Selrotia.NetSoul.Core {
 			try {
 				_log.Info("Uploading contact list to the server");
 
-				Selrotia.NetSoul.Core.UserConfigService.UserConfig userConfig = new Selrotia.NetSoul.Core.UserConfigService.UserConfig();
+				UserConfig userConfig = new UserConfig();
 				userConfig.AllowAutoRedirect = true;
 				// Download User List from server.
 				UserList list = null;
@@ -1555,7 +1553,7 @@ namespace Selrotia.NetSoul.Core {
 						}
 
 						ArrayList groups = new ArrayList();
-						foreach (Selrotia.NetSoul.Core.Group group in this.Groups) {
+						foreach (Group group in this.Groups) {
 							GroupInfo info = new GroupInfo();
 							info.Name = group.Name;
 							groups.Add(info);

@@ -51,7 +51,7 @@ namespace Selrotia.NetSoul.Core
         public NetSoulConnector(string server, int port, ConnectMethod connectMethod, IPEndPoint proxy, string username, string password)
         {
             // Must be filled before the threads start, since the worker reads it on every command.
-            InitOneWayMethods();
+            InitOneWayCommands();
 
             switch (connectMethod)
             {
@@ -128,8 +128,7 @@ namespace Selrotia.NetSoul.Core
             }
 
             IAsyncResult result = BeginExecuteCommand(command, null, null);
-            CommandResponse response = EndExecuteCommand(result);
-            return response;
+            return EndExecuteCommand(result);
         }
 
         #region IDisposable and cleanup
@@ -205,7 +204,7 @@ namespace Selrotia.NetSoul.Core
         private void ReaderThread()
         {
             string line = string.Empty;
-            Regex notePattern = new Regex(@"^user_cmd.*", RegexOptions.IgnoreCase);
+            Regex userCommandPattern = new Regex(@"^user_cmd.*", RegexOptions.IgnoreCase);
             // Case-insensitive: a line that starts with a digit or with "rep" counts as part of a
             // command reply.
             Regex cmdPattern = new Regex(@"^\d+.*|^rep.*", RegexOptions.IgnoreCase);
@@ -251,7 +250,7 @@ namespace Selrotia.NetSoul.Core
                     }
                 }
                 // This handels user_cmd
-                else if( notePattern.Match(line).Success)
+                else if( userCommandPattern.Match(line).Success)
                 {
                     // beware rep message
                     if (line.IndexOf("rep") != 0)
@@ -422,7 +421,7 @@ namespace Selrotia.NetSoul.Core
 
 
 
-        private void InitOneWayMethods()
+        private void InitOneWayCommands()
         {
             _oneWayCommands.Add("state");
             _oneWayCommands.Add("ping");

@@ -18,7 +18,7 @@ namespace Selrotia.NetSoul.Core
 			CryptoStream EncStreamCrypt = new CryptoStream(stmCrypt, TripleDes.CreateEncryptor(), CryptoStreamMode.Write );
 
 			//Get the byte sequence from the string
-			byte[] encodedBytes = ASCIIEncoding.UTF8.GetBytes(plainMessage);
+			byte[] encodedBytes = Encoding.UTF8.GetBytes(plainMessage);
 
 			EncStreamCrypt.Write(encodedBytes,0,encodedBytes.Length);
 
@@ -59,7 +59,7 @@ namespace Selrotia.NetSoul.Core
 
 				DecStreamCrypt.Close();
 
-				return  ASCIIEncoding.UTF8.GetString(data);
+				return  Encoding.UTF8.GetString(data);
 			} 
 			catch(Exception)
 			{

@@ -86,11 +86,11 @@ namespace Selrotia.NetSoul.Core
 
 		public void RemoveId(int id)
 		{
-			foreach( User ClientList in _contactList )
+			foreach( User user in _contactList )
 			{
-				if( ClientList.UserId == id )
+				if( user.UserId == id )
 				{
-					_contactList.Remove(ClientList);
+					_contactList.Remove(user);
 					return;
 				}
 			}

@@ -56,10 +56,10 @@ namespace Selrotia.NetSoul.Core
 		{
 			lock(SyncRoot)
 			{
-				foreach(UserContainer containerList in _userContainers)
+				foreach(UserContainer container in _userContainers)
 				{
-					if(containerList.Login == login)
-						return containerList;
+					if(container.Login == login)
+						return container;
 				}
 				return null;
 			}
@@ -88,9 +88,9 @@ namespace Selrotia.NetSoul.Core
 		{
 			lock(SyncRoot)
 			{
-				foreach(UserContainer containerList in _userContainers)
+				foreach(UserContainer container in _userContainers)
 				{
-					foreach(User user in containerList)
+					foreach(User user in container)
 					{
 						if( user.UserId == userId )
 							return user;
@@ -109,9 +109,9 @@ namespace Selrotia.NetSoul.Core
 		{
 			lock(SyncRoot)
 			{
-				foreach(UserContainer containerList in _userContainers)
+				foreach(UserContainer container in _userContainers)
 				{
-					foreach(User user in containerList)
+					foreach(User user in container)
 					{
 						if( user.Login == login )
 							return user;
@@ -129,9 +129,9 @@ namespace Selrotia.NetSoul.Core
 		{
 			StringBuilder strBuild = new StringBuilder();
 			int counter = 0;
-			foreach(UserContainer user in _userContainers)
+			foreach(UserContainer container in _userContainers)
 			{
-				strBuild.Append(user.Login);
+				strBuild.Append(container.Login);
 				if(counter < _userContainers.Count -1)
 				{
 					strBuild.Append(",");

@@ -100,7 +100,7 @@ namespace Selrotia.NetSoul.Core
 			MD5 hash=MD5.Create();
 			// ASCII encoding turns any non-ASCII character into '?' before hashing; the output is
 			// 32 lowercase hex digits.
-			byte[] bytes=hash.ComputeHash(UTF8Encoding.ASCII.GetBytes(s));
+			byte[] bytes=hash.ComputeHash(Encoding.ASCII.GetBytes(s));
 			StringBuilder builder=new StringBuilder();
 			foreach(byte b in bytes)
 				builder.Append(b.ToString("x2", _invariant));
@@ -126,7 +126,7 @@ namespace Selrotia.NetSoul.Core
 		{
 			// workaround:
 			// http://discuss.develop.com/archives/wa.exe?A2=ind0405&L=DOTNET-CLR&P=R31935
-			Encoding enc=utf8 ? UTF8Encoding.UTF8 : Encoding.Default;
+			Encoding enc=utf8 ? Encoding.UTF8 : Encoding.Default;
 
 			message=HttpUtility.UrlEncode(message, enc);
 			// UrlEncode leaves space as '+' and leaves !()'* as they are; these are rewritten as
