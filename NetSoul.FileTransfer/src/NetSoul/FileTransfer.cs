@@ -13,10 +13,10 @@ namespace NetSoul
 	{ 
 		private Socket					ListenSock;
 		private Socket					TransSock;
-		private	Thread					Th;
+		private	Thread					TransmittingThread;
 		private Thread					WindowThread;
-		private	Thread					Acc;
-		private FileReceiveDialog		fr;
+		private	Thread					AcceptingThread;
+		private FileReceiveDialog		ReceiveDialog;
 		public	delegate bool	OnIncomingFile	(string User, string File);
 		public	OnIncomingFile m_OnIncomingFile;
 		public	delegate bool	OnPacketReceived	(int Position, int Total);
@@ -30,7 +30,7 @@ namespace NetSoul
 		private	string FileName;
 		private string Host;
 
-		private	IPEndPoint ipLocalEndPoint;
+		private	IPEndPoint RemoteEndPoint;
 
 		static FileTransfer()
 		{
@@ -41,11 +41,11 @@ namespace NetSoul
 		{
 		}
 
-		public void DestroyDeamon()
+		public void DestroyDaemon()
 		{
 			try
 			{
-				Acc.Abort();
+				AcceptingThread.Abort();
 				ListenSock.Close();
 				TransSock.Close();
 			}
@@ -60,8 +60,8 @@ namespace NetSoul
 				IPEndPoint ipLocalEndPoint = new IPEndPoint(IPAddress.Any, 4243); 
 				ListenSock.Bind(ipLocalEndPoint);
 				ListenSock.Listen(1);
-				Acc = new Thread(new ThreadStart(AcceptThread));
-				Acc.Start();
+				AcceptingThread = new Thread(new ThreadStart(AcceptThread));
+				AcceptingThread.Start();
 				return true;
 			}
 			catch (SocketException)
@@ -79,10 +79,10 @@ namespace NetSoul
 					TransSock = ListenSock.Accept();
 					if (TransSock == null)
 						break;
-					Th = new Thread(new ThreadStart(TransmitionThread));
-					Th.Start();
+					TransmittingThread = new Thread(new ThreadStart(TransmissionThread));
+					TransmittingThread.Start();
 					// One transfer at a time: the next peer waits until this one's socket is done.
-					Th.Join();
+					TransmittingThread.Join();
 					TransSock.Close();
 				}
 			}
@@ -91,14 +91,13 @@ namespace NetSoul
 
 		public void ShowThread()
 		{
-			fr.ShowDialog();
+			ReceiveDialog.ShowDialog();
 		}
 
-		private void TransmitionThread()
+		private void TransmissionThread()
 		{
-			string		FileName	= string.Empty;
 			string		User		= ReceiveString();
-			FileName				= Path.GetFileName(ReceiveString());
+			string		FileName	= Path.GetFileName(ReceiveString());
 
 			string		ReceivedDir	= String.Format("{0}\\Received files", _userPath);
 			string		TargetPath	= Path.GetFullPath(Path.Combine(ReceivedDir, FileName));
@@ -116,33 +115,33 @@ namespace NetSoul
 			}
 			SendInt(1);
 			WindowThread = new Thread(new ThreadStart(ShowThread));
-			fr = new FileReceiveDialog();
-			m_OnPacketReceived	+= new OnPacketReceived(fr.OnPacketReceived);
+			ReceiveDialog = new FileReceiveDialog();
+			m_OnPacketReceived	+= new OnPacketReceived(ReceiveDialog.OnPacketReceived);
 			WindowThread.Start();
-			if (!System.IO.Directory.Exists(String.Format("{0}\\Received files", _userPath)))
+			if (!System.IO.Directory.Exists(ReceivedDir))
 			{
-				System.IO.Directory.CreateDirectory(String.Format("{0}\\Received files", _userPath));
+				System.IO.Directory.CreateDirectory(ReceivedDir);
 			}
-			FileStream	r = new FileStream(TargetPath, FileMode.Create);
+			FileStream	Target = new FileStream(TargetPath, FileMode.Create);
 
-			using(BinaryWriter	BW = new BinaryWriter(r))
+			using(BinaryWriter	BW = new BinaryWriter(Target))
 			{
-				int Len		= ReceiveInt();
-				int Tot = 0;
-				int Tmp = 0;
-				Byte [] t = new Byte[1024];
+				int Length	= ReceiveInt();
+				int Total = 0;
+				int Count = 0;
+				Byte [] Buffer = new Byte[1024];
 				do
 				{
-					Tmp	= TransSock.Receive(t);
-					Tot += Tmp;
-					m_OnPacketReceived(Tot, Len);
-					BW.Write(t, 0, Tmp);
+					Count	= TransSock.Receive(Buffer);
+					Total += Count;
+					m_OnPacketReceived(Total, Length);
+					BW.Write(Buffer, 0, Count);
 				}
-				while (Tot < Len && Tmp != 0);
-				r.Close();
+				while (Total < Length && Count != 0);
+				Target.Close();
 			}
-			r = new FileStream(String.Format("{0}:Zone.Identifier", TargetPath), FileMode.Create);
-			using(StreamWriter SW = new StreamWriter(r))
+			Target = new FileStream(String.Format("{0}:Zone.Identifier", TargetPath), FileMode.Create);
+			using(StreamWriter SW = new StreamWriter(Target))
 			{
 				SW.WriteLine("[ZoneTransfer]");
 				SW.WriteLine("ZoneId=3");
@@ -161,11 +160,10 @@ namespace NetSoul
 	
 			ipAddr					= ipHost.AddressList[0];
 			TransSock				= new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-			ipAddr					= ipHost.AddressList[0];
-			ipLocalEndPoint			= new IPEndPoint(ipAddr, 4243);
+			RemoteEndPoint			= new IPEndPoint(ipAddr, 4243);
 			try
 			{
-				TransSock.Connect(ipLocalEndPoint);
+				TransSock.Connect(RemoteEndPoint);
 				SendString(Login);
 				SendString(GetFileFromPath(FileName));
 				if (ReceiveInt() == 0)
@@ -173,39 +171,39 @@ namespace NetSoul
 					return 0;
 				}
 				Result = 1;
-				FileStream		r = null;
+				FileStream		Source = null;
 				BinaryReader	BR = null;
 
-				int				Len;
-				int				Tot;
-				byte [] t;
-				int Tmp;
+				int				Length;
+				int				Total;
+				byte [] Buffer;
+				int Count;
 				try
 				{
-					r = new FileStream(FileName, System.IO.FileMode.Open);
-					BR = new BinaryReader(r);
-					r.Seek(0, System.IO.SeekOrigin.End);
-					Len = (int)r.Position;
-					SendInt ((int)r.Position);
-					r.Seek(0, System.IO.SeekOrigin.Begin);
-					Tmp = 0;
-					Tot = 0;
+					Source = new FileStream(FileName, System.IO.FileMode.Open);
+					BR = new BinaryReader(Source);
+					Source.Seek(0, System.IO.SeekOrigin.End);
+					Length = (int)Source.Position;
+					SendInt ((int)Source.Position);
+					Source.Seek(0, System.IO.SeekOrigin.Begin);
+					Count = 0;
+					Total = 0;
 					do
 					{
-						t = BR.ReadBytes(1024);
-						Tmp = TransSock.Send(t);
-						Tot += Tmp;
-						m_OnPacketReceived(Tot, Len);
-					} while (t.Length != 0);
+						Buffer = BR.ReadBytes(1024);
+						Count = TransSock.Send(Buffer);
+						Total += Count;
+						m_OnPacketReceived(Total, Length);
+					} while (Buffer.Length != 0);
 					BR.Close();
-					r.Close();
+					Source.Close();
 				}
 				catch (Exception)
 				{
 					// The file could not be read or sent whole: the transfer failed.
 					Result = 0;
-					if (r != null)
-						r.Close();
+					if (Source != null)
+						Source.Close();
 				}
 			}
 			catch (Exception E)
@@ -222,50 +220,45 @@ namespace NetSoul
 
 		private string GetFileFromPath(string		Str)
 		{
-			string		Dest = Str;
 			int			LastIdx = Str.LastIndexOf("\\");
 
-			Dest = Str.Substring(LastIdx + 1, Str.Length - 1 - LastIdx);
-			return (Dest);
+			return (Str.Substring(LastIdx + 1, Str.Length - 1 - LastIdx));
 		}
 
 		private void SendString(string Str)
 		{
-			Byte [] t = Encoding.ASCII.GetBytes(Str);
-			SendInt(t.Length);
-			TransSock.Send(t);
+			Byte [] Data = Encoding.ASCII.GetBytes(Str);
+			SendInt(Data.Length);
+			TransSock.Send(Data);
 		}
 
 		private void SendInt(int i)
 		{
-			Byte [] t = BitConverter.GetBytes(i);
-			TransSock.Send(t);
+			TransSock.Send(BitConverter.GetBytes(i));
 		}
 
 		private int ReceiveInt()
 		{
-			Byte [] t = new Byte[4];
+			Byte [] Data = new Byte[4];
 			int Got = 0;
-			int Tmp;
+			int Count;
 
 			// The four bytes may come in several reads; an ended stream leaves the rest at zero.
-			while (Got < 4 && (Tmp = TransSock.Receive(t, Got, 4 - Got, SocketFlags.None)) > 0)
-				Got += Tmp;
-			return (BitConverter.ToInt32(t, 0));
+			while (Got < 4 && (Count = TransSock.Receive(Data, Got, 4 - Got, SocketFlags.None)) > 0)
+				Got += Count;
+			return (BitConverter.ToInt32(Data, 0));
 		}
 
 		public string ReceiveString()
 		{
 			int Size = ReceiveInt();
-			String Str = "";
 			// A login or a file name: a negative length, or one past the longest path, gives an
 			// empty string, which the receiver refuses.
 			if (Size < 0 || Size > 4096)
-				return Str;
-			Byte [] t = new Byte[Size];
-			TransSock.Receive(t, 0, Size, SocketFlags.None);
-			Str = Encoding.ASCII.GetString(t);
-			return Str;
+				return "";
+			Byte [] Data = new Byte[Size];
+			TransSock.Receive(Data, 0, Size, SocketFlags.None);
+			return Encoding.ASCII.GetString(Data);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace NetSoul
 		{
 			if (disposing)
 			{
-				_receiver.DestroyDeamon();
+				_receiver.DestroyDaemon();
 			}
 			base.Dispose(disposing);
 		}

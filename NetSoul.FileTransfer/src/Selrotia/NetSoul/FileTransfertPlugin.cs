@@ -65,11 +65,11 @@ namespace Selrotia.NetSoul
 		/// <summary>
 		/// Initialize the plugin
 		/// </summary>
-		/// <param name="nsClient">the netsoul ref</param>
-		public void Init(INetsoulApplication nsClient)
+		/// <param name="nsApp">the netsoul ref</param>
+		public void Init(INetsoulApplication nsApp)
         {
-            _nsClient = nsClient.Core;
-            _transfertForm = new FileTransferForm(nsClient.Core);
+            _nsClient = nsApp.Core;
+            _transfertForm = new FileTransferForm(nsApp.Core);
 		}
 
 		public bool FillMainMenu(IMenuItem item)
