@@ -21,9 +21,9 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 	{
 		private Selrotia.NetSoul.Core.INetsoulApplication _nsApp = null;
 
-		private delegate void UpdateTextHandler(double text);
+		private delegate void UpdateTextHandler(double rtt);
 
-		private Selrotia.NetSoul.Core.IStatusBarItem _toolbarItem = null;
+		private Selrotia.NetSoul.Core.IStatusBarItem _statusBarItem = null;
 
 		private volatile string _host = "ns-server.example";
 		private System.Threading.Timer _timer = null;
@@ -142,28 +142,28 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 		private void BuildStatusBar()
 		{
 			// Status bar
-			_toolbarItem = _nsApp.UserInterface.AddStatusBarItem();
-			_toolbarItem.Clicked += new EventHandler(OnToolbarItemClicked);
+			_statusBarItem = _nsApp.UserInterface.AddStatusBarItem();
+			_statusBarItem.Clicked += new EventHandler(OnStatusBarItemClicked);
 			// For one Windows login the item is widened to hold the memory figure written on each
 			// tick.
 			if (System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToLower() == "devbox\\devuser") 
 			{
-				_toolbarItem.Width = 100;
+				_statusBarItem.Width = 100;
 			}
 			else
 			{
-				_toolbarItem.Width = 23;
+				_statusBarItem.Width = 23;
 			}
-			_toolbarItem.ToolTipText = "Inactive";
+			_statusBarItem.ToolTipText = "Inactive";
 
 			_gray = (Bitmap)_images.Images[0];
 			_red = (Bitmap)_images.Images[2];
 			_green = (Bitmap)_images.Images[1];
 
-			_toolbarItem.Bitmap = _gray;				
+			_statusBarItem.Bitmap = _gray;				
 		}
 
-		private void OnToolbarItemClicked(object sender, EventArgs e) 
+		private void OnStatusBarItemClicked(object sender, EventArgs e) 
 		{
 			using (HostConfigurationForm hostConfigForm = new HostConfigurationForm())
 			{
@@ -199,12 +199,12 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 			{
 				if (identity.Name.ToLower() == "devbox\\devuser") 
 				{
-					_toolbarItem.Text = (GC.GetTotalMemory(false) / 1024.0 / 1024.0).ToString("0.00");
+					_statusBarItem.Text = (GC.GetTotalMemory(false) / 1024.0 / 1024.0).ToString("0.00");
 				}
 			}
 			_checking = true;
 			TraceRoute tr = new TraceRoute();
-			double text = tr.Ping(_host, 500);
+			double rtt = tr.Ping(_host, 500);
 			_checking = false;
 
 			// Invoke moves the result to the UI thread, which owns the status bar item. It throws
@@ -215,7 +215,7 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 				// negative and marks the host unreachable.
 				try
 				{
-					_nsApp.UserInterface.Control.Invoke(new UpdateTextHandler(this.UpdateText), new object[] { text * 1000 });
+					_nsApp.UserInterface.Control.Invoke(new UpdateTextHandler(this.UpdateText), new object[] { rtt * 1000 });
 				}
 				catch (InvalidOperationException)
 				{
@@ -228,8 +228,8 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 		{
 			_timer.Dispose();
 			_timer = null;
-			_toolbarItem.Bitmap = _gray;
-			_toolbarItem.ToolTipText = "Host checker is disabled.";
+			_statusBarItem.Bitmap = _gray;
+			_statusBarItem.ToolTipText = "Host checker is disabled.";
 		}
 
 		private void StartTimer()
@@ -237,8 +237,8 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 			// Due time 0 runs the first check at once. The period is the last back-off interval,
 			// because _currentTimeOut is not reset here.
 			_timer = new System.Threading.Timer(new TimerCallback(OnTimerTick), null/*state*/, 0/*dueTime*/, _currentTimeOut/*period*/);
-			_toolbarItem.Bitmap = _gray;				
-			_toolbarItem.ToolTipText = "Host checker is initializing...";
+			_statusBarItem.Bitmap = _gray;				
+			_statusBarItem.ToolTipText = "Host checker is initializing...";
 		}
 
 		private void UpdateText(double rtt) 
@@ -262,13 +262,13 @@ namespace Selrotia.NetSoul.Plugin.NetworkStatus
 
 			if (rtt < 0) 
 			{
-				_toolbarItem.Bitmap = _red;
-				_toolbarItem.ToolTipText = "Host " + _host +" is unreachable.";
+				_statusBarItem.Bitmap = _red;
+				_statusBarItem.ToolTipText = "Host " + _host +" is unreachable.";
 				return;
 			}
 
-			_toolbarItem.Bitmap = _green;
-			_toolbarItem.ToolTipText = "Host " + _host + " is reachable. (" + rtt.ToString("F1") + " ms)";
+			_statusBarItem.Bitmap = _green;
+			_statusBarItem.ToolTipText = "Host " + _host + " is reachable. (" + rtt.ToString("F1") + " ms)";
 		}
 	}
 }
