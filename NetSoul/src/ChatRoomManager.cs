@@ -352,7 +352,7 @@ namespace NetSoul {
 
 		protected virtual void OnUserMessage(string login, string message) {
 			if (UserMessage != null) {
-				UserMessage(this, new RommUserMessageArgs(login, message));
+				UserMessage(this, new RoomUserMessageArgs(login, message));
 			}
 		}
 
@@ -413,11 +413,11 @@ namespace NetSoul {
 		}
 	}
 
-	public class RommUserMessageArgs : EventArgs {
+	public class RoomUserMessageArgs : EventArgs {
 		private string	_user;
 		private string	_message;
 
-		public RommUserMessageArgs(string user, string message) {
+		public RoomUserMessageArgs(string user, string message) {
 			_user = user;
 			_message = message;
 		}

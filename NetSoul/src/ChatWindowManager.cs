@@ -81,7 +81,7 @@ namespace NetSoul
             }
         }
 
-        public static ChatWindowManager Intance
+        public static ChatWindowManager Instance
         {
             get { return _instance; }
         }
@@ -93,10 +93,10 @@ namespace NetSoul
 
             if (this.GetIgnoredUser(message.User.Login) != null)
             {
-                string Path = System.Environment.CurrentDirectory + "\\Logs\\" + "Ignored List " + "_log.txt";
+                string logPath = System.Environment.CurrentDirectory + "\\Logs\\" + "Ignored List " + "_log.txt";
                 // FileMode.Append creates the file if it is missing, but the Logs folder under the
                 // current directory must already exist.
-                FileStream log = new FileStream(string.Format(Path), FileMode.Append);
+                FileStream log = new FileStream(logPath, FileMode.Append);
                 BinaryWriter logWriter = new BinaryWriter(log);
 
                 // Each entry is the login, a comma, the long time, a line break, the message text
@@ -154,15 +154,15 @@ namespace NetSoul
                 // ask for it. Otherwise it opens minimized and flashes.
                 if (this._config.PopupNewWindowsToFront && setFocus)
                 {
-                    ((Control)chatWin.Window).Show();
+                    chatWin.Window.Show();
                     chatWin.Window.FlashChatWindow();
                 }
                 else
                 {
-                    if (!((Control)chatWin.Window).Focused)
+                    if (!chatWin.Window.Focused)
                     {
                         chatWin.Window.WindowState = FormWindowState.Minimized;
-                        ((Control)chatWin.Window).Show();
+                        chatWin.Window.Show();
                         chatWin.Window.Init();
                         chatWin.Window.FlashChatWindow();
                     }

@@ -70,10 +70,10 @@ namespace NetSoul
                 Key.Close();
             }
 
-            bool Value;
-            _instanceMutex = new Mutex(true, ".netsoul-{f17169a3-2c84-4935-a09f-3a0eb144e449}", out Value);
+            bool createdNew;
+            _instanceMutex = new Mutex(true, ".netsoul-{f17169a3-2c84-4935-a09f-3a0eb144e449}", out createdNew);
 
-            return (!Value && !AllowMultipleInstances);
+            return (!createdNew && !AllowMultipleInstances);
         }
 
         static void OnThreadException(object Sender, ThreadExceptionEventArgs args)

@@ -114,23 +114,23 @@ namespace NetSoul
 		{
 			try
 			{
-				using (Stream stream2 = new FileStream(fileName, FileMode.Open))
+				using (Stream file = new FileStream(fileName, FileMode.Open))
 				{
-					BinaryReader reader = new BinaryReader(stream2);
-					byte[] buffer1 = reader.ReadBytes((int)stream2.Length);
+					BinaryReader reader = new BinaryReader(file);
+					byte[] data = reader.ReadBytes((int)file.Length);
 
-					if (buffer1.Length == _noPictureData.Length)
+					if (data.Length == _noPictureData.Length)
 					{
-						bool found = false;
+						bool differs = false;
 
-						for (int i = 0; i < buffer1.Length; i++)
-							if (buffer1[i] != _noPictureData[i])
+						for (int i = 0; i < data.Length; i++)
+							if (data[i] != _noPictureData[i])
 							{
-								found = true;
+								differs = true;
 								break;
 							}
 
-						if (!found)
+						if (!differs)
 							return false;
 					}
 				}

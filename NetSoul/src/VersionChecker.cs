@@ -30,11 +30,11 @@ namespace NetSoul
 			try
 			{
 				WebClient wc = new WebClient();
-				byte[] dt = wc.DownloadData("https://updates.example/netsoul/dotnetsoul/dotnetsoul.xml");
+				byte[] feed = wc.DownloadData("https://updates.example/netsoul/dotnetsoul/dotnetsoul.xml");
 
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
-				doc.LoadXml(Encoding.UTF8.GetString(dt));
+				doc.LoadXml(Encoding.UTF8.GetString(feed));
 
 				XmlNode release = doc.SelectSingleNode("/dotnetSoul/editions/edition[@name='" + _rootName + "']/latestRelease");
 				if (release != null)

@@ -89,10 +89,10 @@ namespace NetSoul.Forms
             _urlMatching = new Regex("(?<value>(http|ftp|https):\\/\\/[\\w-_]+(\\.[\\w-_]+)+([\\w\\-\\.,@?^=%&:/~\\+#]*[\\w\\-\\@?^=%&/~\\+#])?)");
             _userPath    = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\dotnetSoul\\";
 
-            Stream resourceSteam = typeof(ChatWindow).Assembly.GetManifestResourceStream("NetSoul.smileys.xml");
+            Stream resourceStream = typeof(ChatWindow).Assembly.GetManifestResourceStream("NetSoul.smileys.xml");
 
             XmlDocument xdoc = new XmlDocument();
-            xdoc.Load(resourceSteam);
+            xdoc.Load(resourceStream);
 
             ArrayList smileyList = new ArrayList();
 
@@ -111,24 +111,24 @@ namespace NetSoul.Forms
 
         #region Netsoul / Chat Room connection
 
-        internal ChatWindow(NetSoulClient nsClient, GuiConfiguration config, User bUsr, bool pEncryptionEnabled, ChatRoom room)
+        internal ChatWindow(NetSoulClient nsClient, GuiConfiguration config, User user, bool encryptionEnabled, ChatRoom room)
         {
             _configuration = config;
             _nsClient = nsClient;
-            _user = bUsr;
+            _user = user;
             _chatRoom = room;
-            _encryptionEnabled = pEncryptionEnabled;
+            _encryptionEnabled = encryptionEnabled;
 
             InitializeComponent();
 
-            // Both encryption buttons start disabled; OnEcnryptionCancelled is the only place
+            // Both encryption buttons start disabled; OnEncryptionCancelled is the only place
             // shown that turns the encrypt button back on.
             buttonItemCrypt.Enabled     = false;
             buttonItemStopCrypt.Enabled = false;
 
             // Subscribe to encryption events
-            _nsClient.EncryptedConnectionOK += new EventHandler(OnEcnryptionOK);
-            _nsClient.EncryptionCancelled   += new EventHandler(OnEcnryptionCancelled);
+            _nsClient.EncryptedConnectionOK += new EventHandler(OnEncryptionOK);
+            _nsClient.EncryptionCancelled   += new EventHandler(OnEncryptionCancelled);
 
             // A non-null room makes this a group window: the contact-specific buttons and the
             // picture are turned off and room events are used instead of contact events.
@@ -186,8 +186,8 @@ namespace NetSoul.Forms
             // Proxies and the encryption handlers are removed before base disposal so network
             // events stop reaching this form once it is torn down.
             SyncProxy.UnregisterSyncProxies(_nsClient, this);
-            _nsClient.EncryptedConnectionOK -= new EventHandler(OnEcnryptionOK);
-            _nsClient.EncryptionCancelled   -= new EventHandler(OnEcnryptionCancelled);
+            _nsClient.EncryptedConnectionOK -= new EventHandler(OnEncryptionOK);
+            _nsClient.EncryptionCancelled   -= new EventHandler(OnEncryptionCancelled);
 
             if (disposing)
             {
@@ -721,7 +721,7 @@ namespace NetSoul.Forms
                 ShowRecentLog(_user.Login);
         }
 
-        private void button1_Click(object PSender, System.EventArgs PE)
+        private void OnSendMessage(object sender, System.EventArgs e)
         {
             if (textBox1.Text.Length > 0)
             {
@@ -778,8 +778,7 @@ namespace NetSoul.Forms
             pictureBox1.Visible = false;
             // The text box widens to the picture box's right edge, 458 + 56 - 0 = 514 px with
             // designer values.
-            int width = pictureBox1.Location.X + pictureBox1.Width - textBox1.Location.X;
-            textBox1.Width = width;
+            textBox1.Width = pictureBox1.Location.X + pictureBox1.Width - textBox1.Location.X;
         }
 
         private void OnPictureOK(object sender, EventArgs args)
@@ -886,10 +885,10 @@ namespace NetSoul.Forms
                     break;
             }
             // Any state not listed above falls through to the client check, same as "actif".
-            bool bUserClient     = user.Client.IndexOf("dotnetSoul")!=-1;
-            bool bUserClientUtra = bUserClient && user.Client.IndexOf("Mobile")!=-1;
+            bool isDotNetSoulClient = user.Client.IndexOf("dotnetSoul")!=-1;
+            bool isMobileClient     = isDotNetSoulClient && user.Client.IndexOf("Mobile")!=-1;
 
-            return bUserClientUtra ? 4 : 1;
+            return isMobileClient ? 4 : 1;
         }
 
 
@@ -907,8 +906,7 @@ namespace NetSoul.Forms
             // With Ctrl held, S types the control character 19.
             if (((Control.ModifierKeys & Keys.Control) != 0) && e.KeyChar == '\x13' || e.KeyChar == '\r')
             {
-                System.EventArgs args = new EventArgs();
-                button1_Click(this, args);
+                OnSendMessage(this, new EventArgs());
                 e.Handled = true;
             }
         }
@@ -950,15 +948,14 @@ namespace NetSoul.Forms
             textBox1.Focus();
         }
 
-        private void OnEcnryptionOK(object Sender, EventArgs e)
+        private void OnEncryptionOK(object Sender, EventArgs e)
         {
-            EncryptedConnectionOKEventArgs evt = e as EncryptedConnectionOKEventArgs;
             _encryptionEnabled = true;
             buttonItemStopCrypt.Enabled = true;
             DisplayTimedLine("SystemText", "Encryption Enabled");
         }
 
-        private void OnEcnryptionCancelled(object Sender, EventArgs e)
+        private void OnEncryptionCancelled(object Sender, EventArgs e)
         {
             _encryptionEnabled = false;
             buttonItemCrypt.Enabled = true;
@@ -1206,7 +1203,7 @@ namespace NetSoul.Forms
 
         private void OnChatRoomUserMessage(object sender, EventArgs e)
         {
-            RommUserMessageArgs args = e as RommUserMessageArgs;
+            RoomUserMessageArgs args = e as RoomUserMessageArgs;
             AppendMessage(args.User, args.Message, Color.Red, false);
         }
 
