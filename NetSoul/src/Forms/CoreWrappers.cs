@@ -76,7 +76,7 @@ namespace NetSoul.Forms
 
 		#endregion
 
-		#region INetSoulMenuItem Members
+		#region IMenuItem Members
 
 
 		public Selrotia.NetSoul.Core.IMenuItem this[int index]
@@ -179,7 +179,7 @@ namespace NetSoul.Forms
 
 		#endregion
 
-		#region INetSoulMenuItem Members
+		#region IMenuItem Members
 
 
 		public Selrotia.NetSoul.Core.IMenuItem this[int index]
@@ -229,7 +229,7 @@ namespace NetSoul.Forms
 			_panel.Parent.PanelClick += new StatusBarPanelClickEventHandler(OnPanelClick);
 		}
 
-		#region IStatusBarItem Membersk
+		#region IStatusBarItem Members
 
 		public event System.EventHandler 	Clicked;
 		

@@ -63,7 +63,7 @@ namespace NetSoul.Forms
 		private System.Windows.Forms.CheckBox checkBox1;
 		private System.Windows.Forms.OpenFileDialog openFileDialog1;
 		private Selrotia.NetSoul.Core.NetSoulClient nsClient;
-		private MainForm m_Form1;
+		private MainForm m_MainForm;
 		private System.Windows.Forms.CheckBox checkBox2;
 		private System.Windows.Forms.CheckBox checkBox3;
 		private System.Windows.Forms.GroupBox groupBox5;
@@ -153,21 +153,20 @@ namespace NetSoul.Forms
 		{
 			get
 			{
-				CreateParams parms = base.CreateParams;
-				return parms;
+				return base.CreateParams;
 			}
 		}
 		/// <summary>
 		/// Both references must be set here, because Options_Load reads them.
 		/// </summary>
-		internal Options(Selrotia.NetSoul.Core.NetSoulClient bClient, MainForm pForm1)
+		internal Options(Selrotia.NetSoul.Core.NetSoulClient client, MainForm mainForm)
 		{
 			//
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			nsClient = bClient;
-			m_Form1 = pForm1;
+			nsClient = client;
+			m_MainForm = mainForm;
 		}
 
 		/// <summary>
@@ -1861,27 +1860,27 @@ namespace NetSoul.Forms
 			textBox2.Text = String.Format("{0}",nsClient.Configuration.Port);
 			// Opacity from 0.0 to 1.0 maps to the 0–100 track bar. The cast truncates, so 0.857
 			// becomes 85.
-			trackBar1.Value = (int) (m_Form1.Configuration.Opacity * 100);
-			checkBox2.Checked = m_Form1.Configuration.AlwaysOnTop;
-			checkBox1.Checked = m_Form1.Configuration.DisableSounds;
-			checkBox3.Checked = m_Form1.Configuration.MinimizeOnStartup;
-			checkBox5.Checked = m_Form1.Configuration.HideOfflineContacts;
-			checkBoxAllowMultipleInstance.Checked = m_Form1.Configuration.AllowMultipleInstances;
-			checkBox8.Checked = m_Form1.Configuration.SavePassword;
-			checkBox10.Checked = m_Form1.Configuration.GroupUsers;
-			checkBox11.Checked = m_Form1.Configuration.CheckForNewVersions;
-			checkBox4.Checked = m_Form1.Configuration.UseStandardMessageWindows;
-			checkBox12.Checked = m_Form1.Configuration.ExitWithCross;
-			checkBox13.Checked = m_Form1.Configuration.DisableSmileys;
-			checkBox14.Checked = m_Form1.Configuration.PopupNewWindowsToFront;
-			checkBox15.Checked = m_Form1.Configuration.AskLocationWhenSigningUp;
-			checkBox16.Checked = m_Form1.Configuration.DisplayPicture;
-			checkBox17.Checked = m_Form1.Configuration.EnableLogging;
-			checkBoxZLockFullScreen.Checked = m_Form1.Configuration.ZLockOnFullScreen;
-			label14.Font = m_Form1.Configuration.MessageFont;
-			label16.Font = m_Form1.Configuration.ContactListFont;
-			label3.Text = m_Form1.VersionString;
-			checkBoxShowMultipleLogins.Checked = m_Form1.Configuration.ShowMultipleLogins;
+			trackBar1.Value = (int) (m_MainForm.Configuration.Opacity * 100);
+			checkBox2.Checked = m_MainForm.Configuration.AlwaysOnTop;
+			checkBox1.Checked = m_MainForm.Configuration.DisableSounds;
+			checkBox3.Checked = m_MainForm.Configuration.MinimizeOnStartup;
+			checkBox5.Checked = m_MainForm.Configuration.HideOfflineContacts;
+			checkBoxAllowMultipleInstance.Checked = m_MainForm.Configuration.AllowMultipleInstances;
+			checkBox8.Checked = m_MainForm.Configuration.SavePassword;
+			checkBox10.Checked = m_MainForm.Configuration.GroupUsers;
+			checkBox11.Checked = m_MainForm.Configuration.CheckForNewVersions;
+			checkBox4.Checked = m_MainForm.Configuration.UseStandardMessageWindows;
+			checkBox12.Checked = m_MainForm.Configuration.ExitWithCross;
+			checkBox13.Checked = m_MainForm.Configuration.DisableSmileys;
+			checkBox14.Checked = m_MainForm.Configuration.PopupNewWindowsToFront;
+			checkBox15.Checked = m_MainForm.Configuration.AskLocationWhenSigningUp;
+			checkBox16.Checked = m_MainForm.Configuration.DisplayPicture;
+			checkBox17.Checked = m_MainForm.Configuration.EnableLogging;
+			checkBoxZLockFullScreen.Checked = m_MainForm.Configuration.ZLockOnFullScreen;
+			label14.Font = m_MainForm.Configuration.MessageFont;
+			label16.Font = m_MainForm.Configuration.ContactListFont;
+			label3.Text = m_MainForm.VersionString;
+			checkBoxShowMultipleLogins.Checked = m_MainForm.Configuration.ShowMultipleLogins;
 
 			// The combo items must stay in the same order as ConnectMethod, because the index is
 			// cast straight to and from the enum. Setting it also runs
@@ -1900,7 +1899,7 @@ namespace NetSoul.Forms
 			System.Windows.Forms.ListViewItem item;
 			// The user list is shared with the client, so it is read under its SyncRoot while the
 			// view is rebuilt.
-			lock (m_Form1.NsClient.UserList.SyncRoot)
+			lock (m_MainForm.NsClient.UserList.SyncRoot)
 			{
 				listView1.Items.Clear();
 				foreach(Selrotia.NetSoul.Core.UserContainer container in nsClient.UserList)
@@ -1914,7 +1913,7 @@ namespace NetSoul.Forms
 		private void LoadIgnoreList()
 		{
 			listView4.Items.Clear();
-			foreach(Selrotia.NetSoul.Core.User user in m_Form1.ChatWindowManager.IgnoreList)
+			foreach(Selrotia.NetSoul.Core.User user in m_MainForm.ChatWindowManager.IgnoreList)
 			{
 				System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(user.Login, 0);
 				listView4.Items.AddRange(new System.Windows.Forms.ListViewItem[] {item});
@@ -1947,16 +1946,16 @@ namespace NetSoul.Forms
 			listView2.Items.Clear();
 			// Row i is SoundEventList[i]. The preview and browse handlers depend on this row
 			// order.
-			for (int i=0;i<m_Form1.SoundHandler.SoundEventList.Length;++i)
+			for (int i=0;i<m_MainForm.SoundHandler.SoundEventList.Length;++i)
 			{
 				int index = 6;
 				// The icon shows whether a sound file is assigned to the event.
-				if (m_Form1.SoundHandler.SoundEventList[i].Filename.Length == 0)
+				if (m_MainForm.SoundHandler.SoundEventList[i].Filename.Length == 0)
 				{
 					index = 7;
 				}
-				System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem((string) m_Form1.SoundHandler.SoundEventList[i].EventName, index);
-				item.SubItems.Add(m_Form1.SoundHandler.SoundEventList[i].Filename);
+				System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(m_MainForm.SoundHandler.SoundEventList[i].EventName, index);
+				item.SubItems.Add(m_MainForm.SoundHandler.SoundEventList[i].Filename);
 				listView2.Items.AddRange(new System.Windows.Forms.ListViewItem[] {item});
 			}
 
@@ -1986,33 +1985,33 @@ namespace NetSoul.Forms
 			}
 
 			// This is null when no style sheet is selected.
-			m_Form1.Configuration.ChatWindowCSS = comboBoxCSSFiles.SelectedItem as string;
-			m_Form1.Configuration.AlwaysOnTop = checkBox2.Checked;
-			m_Form1.Configuration.DisableSounds = checkBox1.Checked;
-			m_Form1.Configuration.MinimizeOnStartup = checkBox3.Checked;
-			m_Form1.Configuration.HideOfflineContacts = checkBox5.Checked;
-			m_Form1.Configuration.SavePassword = checkBox8.Checked;
-			m_Form1.Configuration.GroupUsers = checkBox10.Checked;
-			m_Form1.Configuration.CheckForNewVersions = checkBox11.Checked;
+			m_MainForm.Configuration.ChatWindowCSS = comboBoxCSSFiles.SelectedItem as string;
+			m_MainForm.Configuration.AlwaysOnTop = checkBox2.Checked;
+			m_MainForm.Configuration.DisableSounds = checkBox1.Checked;
+			m_MainForm.Configuration.MinimizeOnStartup = checkBox3.Checked;
+			m_MainForm.Configuration.HideOfflineContacts = checkBox5.Checked;
+			m_MainForm.Configuration.SavePassword = checkBox8.Checked;
+			m_MainForm.Configuration.GroupUsers = checkBox10.Checked;
+			m_MainForm.Configuration.CheckForNewVersions = checkBox11.Checked;
 			// The fonts are taken from the preview labels that Options_Load and the font handlers
 			// set.
-			m_Form1.Configuration.MessageFont = label14.Font;
-			m_Form1.Configuration.ContactListFont = label16.Font;
-			m_Form1.Configuration.UseStandardMessageWindows = checkBox4.Checked;
-			m_Form1.Configuration.ExitWithCross = checkBox12.Checked;
-			m_Form1.Configuration.DisableSmileys = checkBox13.Checked;
-			m_Form1.Configuration.PopupNewWindowsToFront = checkBox14.Checked;
-			m_Form1.Configuration.AskLocationWhenSigningUp = checkBox15.Checked;
-			m_Form1.Configuration.DisplayPicture = checkBox16.Checked;
-			m_Form1.Configuration.EnableLogging = checkBox17.Checked;
-			m_Form1.Configuration.ZLockOnFullScreen = checkBoxZLockFullScreen.Checked;
-			m_Form1.Configuration.AllowMultipleInstances = checkBoxAllowMultipleInstance.Checked;
-			m_Form1.Configuration.ShowMultipleLogins = checkBoxShowMultipleLogins.Checked;
+			m_MainForm.Configuration.MessageFont = label14.Font;
+			m_MainForm.Configuration.ContactListFont = label16.Font;
+			m_MainForm.Configuration.UseStandardMessageWindows = checkBox4.Checked;
+			m_MainForm.Configuration.ExitWithCross = checkBox12.Checked;
+			m_MainForm.Configuration.DisableSmileys = checkBox13.Checked;
+			m_MainForm.Configuration.PopupNewWindowsToFront = checkBox14.Checked;
+			m_MainForm.Configuration.AskLocationWhenSigningUp = checkBox15.Checked;
+			m_MainForm.Configuration.DisplayPicture = checkBox16.Checked;
+			m_MainForm.Configuration.EnableLogging = checkBox17.Checked;
+			m_MainForm.Configuration.ZLockOnFullScreen = checkBoxZLockFullScreen.Checked;
+			m_MainForm.Configuration.AllowMultipleInstances = checkBoxAllowMultipleInstance.Checked;
+			m_MainForm.Configuration.ShowMultipleLogins = checkBoxShowMultipleLogins.Checked;
 			// Contact and group edits are sent first. The GUI configuration is then saved, and
 			// only after that applied to the main form.
 			SaveUserGroupsChanges();
-			m_Form1.SaveGUIConfiguration();
-			m_Form1.ApplyOptionChanges();
+			m_MainForm.SaveGUIConfiguration();
+			m_MainForm.ApplyOptionChanges();
 		}
 		private void SaveUserGroupsChanges()
 		{
@@ -2020,9 +2019,9 @@ namespace NetSoul.Forms
 			// uploads again. Nothing is sent while disconnected.
 			if (_userGroupsChanged)
 			{
-				if (m_Form1.NsClient.IsConnected)
+				if (m_MainForm.NsClient.IsConnected)
 				{
-					m_Form1.NsClient.BeginUploadUserListToServer();
+					m_MainForm.NsClient.BeginUploadUserListToServer();
 					nsClient.BeginRefreshContactList();
 
 				}
@@ -2053,7 +2052,7 @@ namespace NetSoul.Forms
 			// change is live and is not undone by Cancel. For example, 75 becomes 0.75.
 			if (trackBar1.Value != 0)
 			{
-				m_Form1.Opacity = trackBar1.Value / 100.0;
+				m_MainForm.Opacity = trackBar1.Value / 100.0;
 			}
 		}
 
@@ -2121,7 +2120,7 @@ namespace NetSoul.Forms
 		private void buttonEx1_Click(object sender, System.EventArgs e)
 		{
 			ApplyChanges(); 
-			m_Form1.Reconnect();
+			m_MainForm.Reconnect();
 			this.Close();
 		}
 
@@ -2129,7 +2128,7 @@ namespace NetSoul.Forms
 		{
 			// The selected row index is cast to SoundEvents, so the event list order must match
 			// the enum order. With no row ever selected, the index is 0.
-			m_Form1.SoundHandler.Play((SoundEvents) CurrentSoundIndex);
+			m_MainForm.SoundHandler.Play((SoundEvents) CurrentSoundIndex);
 		}
 
 		private void buttonEx6_Click(object sender, System.EventArgs e)
@@ -2137,14 +2136,14 @@ namespace NetSoul.Forms
 			if (openFileDialog1.ShowDialog() == DialogResult.OK && listView2.SelectedItems.Count > 0)
 			{
 				System.Windows.Forms.ListViewItem item = listView2.SelectedItems[0];
-				m_Form1.SoundHandler.SoundEventList[item.Index].Filename = openFileDialog1.FileName;
+				m_MainForm.SoundHandler.SoundEventList[item.Index].Filename = openFileDialog1.FileName;
 			}
 			LoadSoundList();
 		}
 
 		private void buttonEx7_Click(object sender, System.EventArgs e)
 		{
-			lock (m_Form1.NsClient.UserList.SyncRoot)
+			lock (m_MainForm.NsClient.UserList.SyncRoot)
 			{
 				if (textBox3.Text.Length > 0)
 				{
@@ -2159,7 +2158,7 @@ namespace NetSoul.Forms
 
 		private void buttonEx8_Click(object sender, System.EventArgs e)
 		{
-			lock (m_Form1.NsClient.UserList.SyncRoot)
+			lock (m_MainForm.NsClient.UserList.SyncRoot)
 			{
 				if (listView1.SelectedItems.Count > 0)
 				{
@@ -2177,7 +2176,7 @@ namespace NetSoul.Forms
 
 		private void buttonEx9_Click(object sender, System.EventArgs e)
 		{
-			lock (m_Form1.NsClient.UserList.SyncRoot)
+			lock (m_MainForm.NsClient.UserList.SyncRoot)
 			{
 				RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\bNetSoul\\setup");
 				if (key == null)
@@ -2205,7 +2204,7 @@ namespace NetSoul.Forms
 
 		private void buttonAddGroup_Click(object sender, System.EventArgs e)
 		{
-			lock (m_Form1.NsClient.UserList.SyncRoot)
+			lock (m_MainForm.NsClient.UserList.SyncRoot)
 			{
 				if (textBox7.Text.Length == 0)
 				{
@@ -2256,7 +2255,7 @@ namespace NetSoul.Forms
 
 			// Both gradient stops come from the stored message window colours. The panel repaints
 			// when either colour button invalidates it.
-			LinearGradientBrush lgb = new LinearGradientBrush(new Rectangle(0,0,panel1.Width,20), m_Form1.Configuration.Colors.MessageWindowColor1, m_Form1.Configuration.Colors.MessageWindowColor2, LinearGradientMode.Horizontal);
+			LinearGradientBrush lgb = new LinearGradientBrush(new Rectangle(0,0,panel1.Width,20), m_MainForm.Configuration.Colors.MessageWindowColor1, m_MainForm.Configuration.Colors.MessageWindowColor2, LinearGradientMode.Horizontal);
 			g.FillRectangle(lgb, 0,0,panel1.Width, panel1.Height);
 		}
 
@@ -2264,7 +2263,7 @@ namespace NetSoul.Forms
 		{
 			if (DialogResult.OK == colorDialog1.ShowDialog())
 			{
-				m_Form1.Configuration.Colors.MessageWindowColor1 = colorDialog1.Color;
+				m_MainForm.Configuration.Colors.MessageWindowColor1 = colorDialog1.Color;
 			}
 			panel1.Invalidate();
 		}
@@ -2273,7 +2272,7 @@ namespace NetSoul.Forms
 		{
 			if (DialogResult.OK == colorDialog1.ShowDialog())
 			{
-				m_Form1.Configuration.Colors.MessageWindowColor2 = colorDialog1.Color;
+				m_MainForm.Configuration.Colors.MessageWindowColor2 = colorDialog1.Color;
 			}
 			panel1.Invalidate();
 		}
@@ -2282,7 +2281,7 @@ namespace NetSoul.Forms
 		{
 			if (DialogResult.OK == colorDialog1.ShowDialog())
 			{
-				m_Form1.Configuration.Colors.ListBackgroundColor = colorDialog1.Color;
+				m_MainForm.Configuration.Colors.ListBackgroundColor = colorDialog1.Color;
 			}
 			panel2.Invalidate();		
 		}
@@ -2292,7 +2291,7 @@ namespace NetSoul.Forms
 			Graphics g = e.Graphics;
 
 			// Both stops use the same colour, so the fill is solid.
-			LinearGradientBrush lgb = new LinearGradientBrush(new Rectangle(0,0,Width,20), m_Form1.Configuration.Colors.ListBackgroundColor, m_Form1.Configuration.Colors.ListBackgroundColor, LinearGradientMode.Horizontal);
+			LinearGradientBrush lgb = new LinearGradientBrush(new Rectangle(0,0,Width,20), m_MainForm.Configuration.Colors.ListBackgroundColor, m_MainForm.Configuration.Colors.ListBackgroundColor, LinearGradientMode.Horizontal);
 			g.FillRectangle(lgb, 0,0,panel2.Width, panel2.Height);
 		}
 
@@ -2309,7 +2308,7 @@ namespace NetSoul.Forms
 			if (MessageBox.Show(this, "Add contact : " + textBox8.Text + " to IgnoreList ?", ".netSoul",MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
 			{
 				Selrotia.NetSoul.Core.User user = new Selrotia.NetSoul.Core.User(textBox8.Text, false);
-				m_Form1.ChatWindowManager.IgnoreList.Add(user);
+				m_MainForm.ChatWindowManager.IgnoreList.Add(user);
 			}
 
 			textBox8.Text = "";
@@ -2331,8 +2330,8 @@ namespace NetSoul.Forms
 				System.Windows.Forms.ListViewItem item = listView4.SelectedItems[0];
 				if (MessageBox.Show(this, "Remove contact : " + item.Text + " from IgnoreList ?", ".netSoul",MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
 				{
-					Selrotia.NetSoul.Core.User user = m_Form1.ChatWindowManager.GetIgnoredUser(item.Text);
-					m_Form1.ChatWindowManager.IgnoreList.Remove(user);
+					Selrotia.NetSoul.Core.User user = m_MainForm.ChatWindowManager.GetIgnoredUser(item.Text);
+					m_MainForm.ChatWindowManager.IgnoreList.Remove(user);
 				}
 			}
 			LoadIgnoreList();
@@ -2360,7 +2359,7 @@ namespace NetSoul.Forms
 			if (openFileDialog1.ShowDialog() == DialogResult.OK && listView2.SelectedItems.Count > 0)
 			{
 				System.Windows.Forms.ListViewItem item = listView2.SelectedItems[0];
-				m_Form1.SoundHandler.SoundEventList[item.Index].Filename = openFileDialog1.FileName;
+				m_MainForm.SoundHandler.SoundEventList[item.Index].Filename = openFileDialog1.FileName;
 			}
 			LoadSoundList();		
 		}
@@ -2528,7 +2527,7 @@ namespace NetSoul.Forms
 			// configuration value is used.
 			if (comboBoxCSSFiles.SelectedItem == null)
 			{
-				selected = m_Form1.Configuration.ChatWindowCSS;
+				selected = m_MainForm.Configuration.ChatWindowCSS;
 			}
 			else
 			{

@@ -140,14 +140,10 @@ namespace NetSoul.Forms.Configuration
 				litePts[3].X = (int)barSize;
 			}
 
-			Pen pForeBrush;
-			Pen pHiliteBrush;
-			pForeBrush = _lightPen;
-			pHiliteBrush = _darkPen;
-			pe.Graphics.DrawLine(pForeBrush, darkPts[0], darkPts[1]);
-			pe.Graphics.DrawLine(pForeBrush, darkPts[2], darkPts[3]);
-			pe.Graphics.DrawLine(pHiliteBrush, litePts[0], litePts[1]);
-			pe.Graphics.DrawLine(pHiliteBrush, litePts[2], litePts[3]);
+			pe.Graphics.DrawLine(_lightPen, darkPts[0], darkPts[1]);
+			pe.Graphics.DrawLine(_lightPen, darkPts[2], darkPts[3]);
+			pe.Graphics.DrawLine(_darkPen, litePts[0], litePts[1]);
+			pe.Graphics.DrawLine(_darkPen, litePts[2], litePts[3]);
 
 			if ((this.Dock == System.Windows.Forms.DockStyle.Top) || 
 				(this.Dock == System.Windows.Forms.DockStyle.Bottom))
@@ -168,17 +164,15 @@ namespace NetSoul.Forms.Configuration
 					litePts[i].Y += 4;
 				}
 			}
-			pe.Graphics.DrawLine(pForeBrush, darkPts[0], darkPts[1]);
-			pe.Graphics.DrawLine(pForeBrush, darkPts[2], darkPts[3]);
-			pe.Graphics.DrawLine(pHiliteBrush, litePts[0], litePts[1]);
-			pe.Graphics.DrawLine(pHiliteBrush, litePts[2], litePts[3]);
+			pe.Graphics.DrawLine(_lightPen, darkPts[0], darkPts[1]);
+			pe.Graphics.DrawLine(_lightPen, darkPts[2], darkPts[3]);
+			pe.Graphics.DrawLine(_darkPen, litePts[0], litePts[1]);
+			pe.Graphics.DrawLine(_darkPen, litePts[2], litePts[3]);
 
 			//Draw the Text.
 			if ((this.Dock == System.Windows.Forms.DockStyle.Top) || 
 				(this.Dock == System.Windows.Forms.DockStyle.Bottom))
 			{
-				StringFormat fmt = new StringFormat();
-                fmt.FormatFlags = StringFormatFlags.DirectionVertical;
 				// Moving the origin to near the bottom and rotating -90 degrees makes the title
 				// read upwards; ResetTransform must follow so the base paint is not rotated.
 				pe.Graphics.TranslateTransform(0, clientSize.Height - 6);
@@ -187,7 +181,6 @@ namespace NetSoul.Forms.Configuration
 					_TitleFont, _BlackBrush,
 					0, 0);
 				pe.Graphics.ResetTransform();
-				fmt.Dispose();
 			}
 			else
 			{

@@ -217,15 +217,15 @@ namespace NetSoul.Forms.Controls
 
 				// General is added after every group, so it shows last. Users whose group has no
 				// node of its own land here. It is removed below if nobody was placed in it.
-				TreeListNode empty = viewControl.Nodes.Add("General", 11);
-				empty.Font = _groupFont;
+				TreeListNode general = viewControl.Nodes.Add("General", 11);
+				general.Font = _groupFont;
 				foreach(UserContainer user in _nsClient.UserList)
 				{
 					InsertUser(user);
 				}
-				if(empty.Nodes.Count == 0)
+				if(general.Nodes.Count == 0)
 				{
-					viewControl.Nodes.Remove(empty);
+					viewControl.Nodes.Remove(general);
 				}
 			}
 			viewControl.Invalidate(true);
@@ -264,12 +264,12 @@ namespace NetSoul.Forms.Controls
 					{
 						foreach (User u in user)
 						{
-							TreeListNode tmp = userNode.Nodes.Add(u.Address.ToString(), GetImageIndexFromState(u));
-							tmp.Fields[1] = u.Host;
+							TreeListNode loginNode = userNode.Nodes.Add(u.Address.ToString(), GetImageIndexFromState(u));
+							loginNode.Fields[1] = u.Host;
 							// The login node carries the contact container so that double-click
 							// and right-click on a login resolve to the same contact.
-							tmp.Tag = user;
-							tmp.FrontColor = u.IsDotNetSoul ? Color.FromArgb(0, 107, 174) : Color.Black;
+							loginNode.Tag = user;
+							loginNode.FrontColor = u.IsDotNetSoul ? Color.FromArgb(0, 107, 174) : Color.Black;
 						}
 					}
 				}
