@@ -555,8 +555,8 @@ namespace NetSoul.Forms
                 // The sender's own login gets the "my" CSS classes and everyone else the peer
                 // classes; the color argument is not used here.
                 string cssClass = user == _nsClient.Configuration.Login ? "myLogin" : "peerLogin";
-                htmlView.AppendText(cssClass, string.Format("{0}", peerLogin));
-                htmlView.AppendText("", string.Format(" : ", peerLogin));
+                htmlView.AppendText(cssClass, peerLogin);
+                htmlView.AppendText("", " : ");
                 cssClass = user == _nsClient.Configuration.Login ? "myText" : "PeerText";
                 htmlView.AppendRawHtml(string.Format("<span id=\"{0}\">{1}</span><br>", cssClass, CreateHtmlImagedString(message)));
                 // History is keyed by this window's contact login, so in a room with no contact
@@ -1190,7 +1190,7 @@ namespace NetSoul.Forms
 
         private void OnChatRoomUserJoined(object sender, EventArgs e)
         {
-            log.Info(string.Format("ChatWindow.SyncChatRoomUserJoined."));
+            log.Info("ChatWindow.SyncChatRoomUserJoined.");
             RoomUserOperation args = e as RoomUserOperation;
             AppendGrayTextLine(string.Format("{0} has joined the room.", args.User));
         }
