@@ -184,7 +184,7 @@ namespace NetSoul
 					BR = new BinaryReader(Source);
 					Source.Seek(0, System.IO.SeekOrigin.End);
 					Length = (int)Source.Position;
-					SendInt ((int)Source.Position);
+					SendInt (Length);
 					Source.Seek(0, System.IO.SeekOrigin.Begin);
 					Count = 0;
 					Total = 0;
